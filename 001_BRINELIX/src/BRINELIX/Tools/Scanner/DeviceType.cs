@@ -1,0 +1,12 @@
+namespace BRINELIX.Tools.Scanner
+{
+	/// <summary>
+	/// All covers both USB devices and removable drives.
+	/// </summary>
+	public enum DeviceType
+	{
+		USBDevice,
+		RemovableDrive,
+		All
+	}
+}

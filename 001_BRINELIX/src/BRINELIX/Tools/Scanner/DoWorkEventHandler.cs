@@ -1,0 +1,9 @@
+using System.ComponentModel;
+
+namespace BRINELIX.Tools.Scanner
+{
+	/// <summary>
+	/// Same signature as the System.ComponentModel handler, declared in this namespace.
+	/// </summary>
+	public delegate void DoWorkEventHandler (object sender, DoWorkEventArgs e);
+}

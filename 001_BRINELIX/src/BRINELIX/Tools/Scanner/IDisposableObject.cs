@@ -1,0 +1,16 @@
+using System;
+
+namespace BRINELIX.Tools.Scanner
+{
+	/// <summary>
+	/// CheckDisposed presumably throws once disposed, while TryCheckDisposed reports it as a bool.
+	/// </summary>
+	public interface IDisposableObject : IDisposable
+	{
+		void CheckDisposed ();
+		bool TryCheckDisposed ();
+
+		event EventHandler ObjectDisposed;
+		
+	}
+}
