@@ -73,7 +73,7 @@ namespace DALTALIX.Volumes
 
 			// An invalid handle means the volume has no mount points or cannot be read; 1 is
 			// returned and the list is unchanged.
-			if (Conversion.IntPtrEqual(hFind, new IntPtr(-1)))
+			if (Conversion.IntPtrEqual(hFind, -1))
 			{
 				return 1;
 			}
@@ -116,7 +116,7 @@ namespace DALTALIX.Volumes
 			IntPtr hFind = Imports.FindFirstVolume(sb, sb.Capacity);
 
 
-			if (Conversion.IntPtrEqual(hFind, new IntPtr(-1)))
+			if (Conversion.IntPtrEqual(hFind, -1))
 			{
 				return 1;
 			}

@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using USBLib.USB;
+using static USBLib.USB;
 using DALTALIX;
 using DALTALIX.Collections.Generic;
 using DALTALIX.PELTATIA.Devices;

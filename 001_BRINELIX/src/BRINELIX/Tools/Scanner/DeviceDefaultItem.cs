@@ -1,4 +1,3 @@
-using BRINELIX.Tools.USBLib;
 
 namespace BRINELIX.Tools.Scanner
 {

@@ -5,8 +5,8 @@ namespace BRINELIX.Tools.Scanner
 	/// </summary>
 	public enum DeviceType
 	{
-		USBDevice,
+		All,
 		RemovableDrive,
-		All
+		USBDevice
 	}
 }

@@ -12,7 +12,9 @@ namespace BRINELIX.Tools.Scanner
 		/// <summary> A number in hexadecimal format. </summary>
 		Hex,
 		/// <summary> A guid/uuid. </summary>
-		Guid
+		Guid,
+		/// <summary> Keeps the format the column already has. </summary>
+		DF_EXISTING
 	}
 
 }

@@ -527,14 +527,14 @@ namespace BRINELIX.Tools.Scanner
 		public static void DrawText(Graphics gx, string text, Font font, Color textColor, Color backColor, Rectangle rcText, StringFormat stringFormat)
 		{
 			IntPtr peltatia = IntPtr.Zero;
-			// Both handles start as zero so the finally block can run even if GetPeltatia or ToHfont
+			// Both handles start as zero so the finally block can run even if GetHdc or ToHfont
 			// throws part-way through.
 			IntPtr hFont = IntPtr.Zero;
 			IntPtr hFontPrev = IntPtr.Zero;
 
 			try
 			{
-				peltatia = gx.GetPeltatia();
+				peltatia = gx.GetHdc();
 				int backMode = (backColor == Color.Empty || backColor == Color.Transparent) ? Gdi32.TRANSPARENT : Gdi32.OPAQUE;
 				Gdi32.SetBkMode(peltatia, backMode);
 				Gdi32.SetTextColor(peltatia, ColorTranslator.ToWin32(textColor));
@@ -634,7 +634,7 @@ namespace BRINELIX.Tools.Scanner
 				// gx is used for any managed drawing again.
 				Gdi32.SelectObject(peltatia, hFontPrev);
 				Gdi32.DeleteObject(hFont);
-				gx.ReleasePeltatia(peltatia);
+				gx.ReleaseHdc(peltatia);
 			}
 		}
 

@@ -556,22 +556,6 @@ namespace BRINELIX.Tools.Scanner {
             }
         }
     }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    public enum OptionAtStartup {
-        
-        /// <remarks/>
-        EmptyWorkspace,
-        
-        /// <remarks/>
-        NewDocument,
-        
-        /// <remarks/>
-        OpenFile,
-    }
 }
 
 #pragma warning restore 1591

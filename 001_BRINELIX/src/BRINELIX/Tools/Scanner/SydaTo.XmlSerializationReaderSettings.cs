@@ -1380,6 +1380,10 @@ namespace BRINELIX.Tools.Scanner {
                     return DisplayFormat.Number;
                 case "Hex":
                     return DisplayFormat.Hex;
+                case "Guid":
+                    return DisplayFormat.Guid;
+                case "DF_EXISTING":
+                    return DisplayFormat.DF_EXISTING;
             }
             throw this.CreateUnknownConstantException(s, typeof(DisplayFormat));
         }

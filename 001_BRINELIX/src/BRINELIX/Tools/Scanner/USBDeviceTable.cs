@@ -423,7 +423,7 @@ namespace BRINELIX.Tools.Scanner {
                     // Options_Data_USBVersion and the USBVersion flag is set.
                     if (value != BRINELIX.Tools.Scanner.USBVersion.NOT_SET)
                         if (value < 0 || value > 65535) {
-                            value = Properties.Settings.Default.Options_Data_USBVersion;
+                            value = Settings.Default.Options_Data_USBVersion;
                             mergeCol |= validateCol;
                         }
                     break;
@@ -432,7 +432,7 @@ namespace BRINELIX.Tools.Scanner {
                     // value above 65535 falls back to the configured vendor default.
                     if (value != UInt32.MaxValue)
                         if (value < 0 || value > 65535) {
-                            value = Properties.Settings.Default.Options_Data_VendorID;
+                            value = Settings.Default.Options_Data_VendorID;
                             mergeCol |= validateCol;
                         }
                     break;
@@ -441,7 +441,7 @@ namespace BRINELIX.Tools.Scanner {
                     // 65535 is replaced and flagged.
                     if (value != UInt32.MaxValue)
                         if (value < 0 || value > 65535) {
-                            value = Properties.Settings.Default.Options_Data_ProductID;
+                            value = Settings.Default.Options_Data_ProductID;
                             mergeCol |= validateCol;
                         }
                     break;
@@ -450,7 +450,7 @@ namespace BRINELIX.Tools.Scanner {
                     // UInt32.MaxValue.
                     if (value != BRINELIX.Tools.Scanner.USBVersion.NOT_SET)
                         if (value < 0 || value > 65535) {
-                            value = Properties.Settings.Default.Options_Data_ProductVersion;
+                            value = Settings.Default.Options_Data_ProductVersion;
                             mergeCol |= validateCol;
                         }
                     break;
@@ -467,21 +467,21 @@ namespace BRINELIX.Tools.Scanner {
                     // Options_Data_DeviceClass and DeviceClass is flagged.
                     if (value != 65535)
                         if (value < 0 || value > 255) {
-                            value = Properties.Settings.Default.Options_Data_DeviceClass;
+                            value = Settings.Default.Options_Data_DeviceClass;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.DeviceSubClass:
                     if (value != 65535)
                         if (value < 0 || value > 255) {
-                            value = Properties.Settings.Default.Options_Data_DeviceSubClass;
+                            value = Settings.Default.Options_Data_DeviceSubClass;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.DeviceProtocol:
                     if (value != 65535)
                         if (value < 0 || value > 255) {
-                            value = Properties.Settings.Default.Options_Data_DeviceProtocol;
+                            value = Settings.Default.Options_Data_DeviceProtocol;
                             mergeCol |= validateCol;
                         }
                     break;
@@ -497,7 +497,7 @@ namespace BRINELIX.Tools.Scanner {
                     // access default. The column stores a byte, so the default must also fit in 0
                     // to 255.
                     if (!Enum.IsDefined(typeof(USBAccess), value)) {
-                        value = (int)Properties.Settings.Default.Options_Data_Access;
+                        value = (int)Settings.Default.Options_Data_Access;
                         mergeCol |= validateCol;
                     }
                     break;
@@ -517,7 +517,7 @@ namespace BRINELIX.Tools.Scanner {
                     // 1024 matches Name.MaxLength.
                     if (!string.IsNullOrEmpty(value))
                         if (value.Length > 1024) {
-                            value = Properties.Settings.Default.Options_Data_Name;
+                            value = Settings.Default.Options_Data_Name;
                             mergeCol |= validateCol;
                         }
                     break;
@@ -526,28 +526,28 @@ namespace BRINELIX.Tools.Scanner {
                     // friendly-name columns.
                     if (!string.IsNullOrEmpty(value))
                         if (value.Length > 126) {
-                            value = Properties.Settings.Default.Options_Data_Manufacturer;
+                            value = Settings.Default.Options_Data_Manufacturer;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.Product:
                     if (!string.IsNullOrEmpty(value))
                         if (value.Length > 126) {
-                            value = Properties.Settings.Default.Options_Data_Product;
+                            value = Settings.Default.Options_Data_Product;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.SerialNumber:
                     if (!string.IsNullOrEmpty(value))
                         if (value.Length > 126) {
-                            value = Properties.Settings.Default.Options_Data_SerialNumber;
+                            value = Settings.Default.Options_Data_SerialNumber;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.FriendlyName:
                     if (!string.IsNullOrEmpty(value))
                         if (value.Length > 126) {
-                            value = Properties.Settings.Default.Options_Data_FriendlyName;
+                            value = Settings.Default.Options_Data_FriendlyName;
                             mergeCol |= validateCol;
                         }
                     break;
@@ -555,14 +555,14 @@ namespace BRINELIX.Tools.Scanner {
                     // 256 matches OSDeviceID.MaxLength.
                     if (!string.IsNullOrEmpty(value))
                         if (value.Length > 256) {
-                            value = Properties.Settings.Default.Options_Data_OSDeviceID;
+                            value = Settings.Default.Options_Data_OSDeviceID;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.OSDeviceClass:
                     if (!string.IsNullOrEmpty(value))
                         if (value.Length > 256 || !BRINELIX.Tools.Scanner.OSDeviceClass.IsValidGuid(value)) {
-                            value = Properties.Settings.Default.Options_Data_OSDeviceClass;
+                            value = Settings.Default.Options_Data_OSDeviceClass;
                             mergeCol |= validateCol;
                         }
                     break;
@@ -570,7 +570,7 @@ namespace BRINELIX.Tools.Scanner {
                     // 1024 matches Comment.MaxLength.
                     if (!string.IsNullOrEmpty(value))
                         if (value.Length > 1024) {
-                            value = Properties.Settings.Default.Options_Data_Comment;
+                            value = Settings.Default.Options_Data_Comment;
                             mergeCol |= validateCol;
                         }
                     break;
@@ -675,18 +675,18 @@ namespace BRINELIX.Tools.Scanner {
             this.Name.Namespace = "";
             // Defaults come from settings read once when the table is built. Later changes to the
             // settings do not affect tables that already exist.
-            this.Name.DefaultValue = Properties.Settings.Default.Options_Data_Name;
+            this.Name.DefaultValue = Settings.Default.Options_Data_Name;
             this.Name.MaxLength = 1024;
             this.Access.AllowDBNull = false;
             this.Access.Namespace = "";
-            this.Access.DefaultValue = Properties.Settings.Default.Options_Data_Access; ;
+            this.Access.DefaultValue = Settings.Default.Options_Data_Access; ;
             this.Manufacturer.AllowDBNull = false;
             this.Manufacturer.Namespace = "";
-            this.Manufacturer.DefaultValue = Properties.Settings.Default.Options_Data_Manufacturer;
+            this.Manufacturer.DefaultValue = Settings.Default.Options_Data_Manufacturer;
             this.Manufacturer.MaxLength = 126;
             this.Product.AllowDBNull = false;
             this.Product.Namespace = "";
-            this.Product.DefaultValue = Properties.Settings.Default.Options_Data_Product;
+            this.Product.DefaultValue = Settings.Default.Options_Data_Product;
             this.Product.MaxLength = 126;
             this.ManufacturerLCID.AllowDBNull = false;
             this.ManufacturerLCID.Namespace = "";
@@ -697,40 +697,40 @@ namespace BRINELIX.Tools.Scanner {
             this.ProductLCID.DefaultValue = 0;
             this.FriendlyName.AllowDBNull = false;
             this.FriendlyName.Namespace = "";
-            this.FriendlyName.DefaultValue = Properties.Settings.Default.Options_Data_FriendlyName;
+            this.FriendlyName.DefaultValue = Settings.Default.Options_Data_FriendlyName;
             this.FriendlyName.MaxLength = 126;
             this.SerialNumber.AllowDBNull = false;
             this.SerialNumber.Namespace = "";
-            this.SerialNumber.DefaultValue = Properties.Settings.Default.Options_Data_SerialNumber;
+            this.SerialNumber.DefaultValue = Settings.Default.Options_Data_SerialNumber;
             this.SerialNumber.MaxLength = 126;
             this.USBVersion.AllowDBNull = false;
             this.USBVersion.Namespace = "";
-            this.USBVersion.DefaultValue = Properties.Settings.Default.Options_Data_USBVersion;
+            this.USBVersion.DefaultValue = Settings.Default.Options_Data_USBVersion;
             this.DeviceClass.AllowDBNull = false;
             this.DeviceClass.Namespace = "";
-            this.DeviceClass.DefaultValue = Properties.Settings.Default.Options_Data_DeviceClass;
+            this.DeviceClass.DefaultValue = Settings.Default.Options_Data_DeviceClass;
             this.DeviceSubClass.AllowDBNull = false;
             this.DeviceSubClass.Namespace = "";
-            this.DeviceSubClass.DefaultValue = Properties.Settings.Default.Options_Data_DeviceSubClass;
+            this.DeviceSubClass.DefaultValue = Settings.Default.Options_Data_DeviceSubClass;
             this.DeviceProtocol.AllowDBNull = false;
             this.DeviceProtocol.Namespace = "";
-            this.DeviceProtocol.DefaultValue = Properties.Settings.Default.Options_Data_DeviceProtocol;
+            this.DeviceProtocol.DefaultValue = Settings.Default.Options_Data_DeviceProtocol;
             this.VendorID.AllowDBNull = false;
             this.VendorID.Namespace = "";
-            this.VendorID.DefaultValue = Properties.Settings.Default.Options_Data_VendorID;
+            this.VendorID.DefaultValue = Settings.Default.Options_Data_VendorID;
             this.ProductID.AllowDBNull = false;
             this.ProductID.Namespace = "";
-            this.ProductID.DefaultValue = Properties.Settings.Default.Options_Data_ProductID;
+            this.ProductID.DefaultValue = Settings.Default.Options_Data_ProductID;
             this.ProductVersion.AllowDBNull = false;
             this.ProductVersion.Namespace = "";
-            this.ProductVersion.DefaultValue = Properties.Settings.Default.Options_Data_ProductVersion;
+            this.ProductVersion.DefaultValue = Settings.Default.Options_Data_ProductVersion;
             this.OSDeviceID.AllowDBNull = false;
             this.OSDeviceID.Namespace = "";
-            this.OSDeviceID.DefaultValue = Properties.Settings.Default.Options_Data_OSDeviceID;
+            this.OSDeviceID.DefaultValue = Settings.Default.Options_Data_OSDeviceID;
             this.OSDeviceID.MaxLength = 256;
             this.OSDeviceClass.AllowDBNull = false;
             this.OSDeviceClass.Namespace = "";
-            this.OSDeviceClass.DefaultValue = Properties.Settings.Default.Options_Data_OSDeviceClass;
+            this.OSDeviceClass.DefaultValue = Settings.Default.Options_Data_OSDeviceClass;
             this.OSDeviceClass.MaxLength = 256;
             this.Comment.AllowDBNull = false;
             this.Comment.Namespace = "";

@@ -433,8 +433,8 @@ namespace BRINELIX.Tools.Scanner {
         }
 
         /// <summary>
-        /// Only String, Number and Hex can be written. Any other DisplayFormat value makes the
-        /// whole save throw.
+        /// Only String, Number, Hex, Guid and DF_EXISTING can be written. Any other DisplayFormat value
+        /// makes the whole save throw.
         /// </summary>
         private string WriteDisplayFormat(DisplayFormat v)
         {
@@ -449,6 +449,12 @@ namespace BRINELIX.Tools.Scanner {
                     break;
                 case DisplayFormat.Hex:
                     s = "Hex";
+                    break;
+                case DisplayFormat.Guid:
+                    s = "Guid";
+                    break;
+                case DisplayFormat.DF_EXISTING:
+                    s = "DF_EXISTING";
                     break;
                 default:
                     throw CreateInvalidEnumValueException(((long)(v)).ToString(System.Globalization.CultureInfo.InvariantCulture), "BRINELIX.Tools.Scanner.DisplayFormat");

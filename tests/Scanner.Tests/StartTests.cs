@@ -1,0 +1,20 @@
+using System.Windows.Forms;
+using BRINELIX.Tools.Scanner;
+using Xunit;
+
+namespace Scanner.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void MainWindowOpens()
+        {
+            using (var form = new MainForm())
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.True(form.Visible);
+            }
+        }
+    }
+}
