@@ -9,7 +9,7 @@ namespace Scanner.Tests
         [Fact]
         public void MainWindowOpens()
         {
-            using (var form = new MainForm())
+            using (var form = new MainForm(TestSetup.DeviceManager))
             {
                 form.Show();
                 Application.DoEvents();

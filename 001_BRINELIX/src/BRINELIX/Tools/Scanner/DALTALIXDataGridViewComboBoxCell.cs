@@ -237,9 +237,9 @@ namespace BRINELIX.Tools.Scanner
             if (comboBox != null)
             {
                 // The editing panel takes the selection colour so it matches a selected cell
-                // behind the control.
-                if ((GetInheritedState(rowIndex) & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected)
-                    DataGridView.EditingPanel.BackColor = dataGridViewCellStyle.SelectionBackColor;
+                // behind the control. Mono has no editing panel: its control sits on the grid.
+                if ((GetInheritedState(rowIndex) & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected && comboBox.Parent is Panel)
+                    comboBox.Parent.BackColor = dataGridViewCellStyle.SelectionBackColor;
 
                 //force comboBox initialization
                 IntPtr handle = comboBox.Handle;

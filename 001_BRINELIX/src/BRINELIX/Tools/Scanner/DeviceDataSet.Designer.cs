@@ -1131,6 +1131,12 @@ namespace BRINELIX.Tools.Scanner {
         }
 
         private void WriteColumnXml(System.Xml.XmlWriter writer, System.Collections.Generic.List<DataColumn> cols) {
+            if (cols.Contains(this.tableRSDevice.Name) && !string.IsNullOrEmpty(Name))
+                writer.WriteAttributeString("name", Name);
+
+            if (cols.Contains(this.tableRSDevice.Enforcement))
+                writer.WriteAttributeString("enforcement", Enforcement.ToString());
+
             if (cols.Contains(this.tableRSDevice.SerialNumber) && !string.IsNullOrEmpty(SerialNumber))
                 writer.WriteAttributeString("serialNumber", SerialNumber);
 

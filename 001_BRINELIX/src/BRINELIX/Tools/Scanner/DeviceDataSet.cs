@@ -270,7 +270,8 @@ namespace BRINELIX.Tools.Scanner
 			return AddUSBDevice(clone.Name, clone.Access, clone.Manufacturer, DeviceManager.LCID_OS, clone.Product,
 				DeviceManager.LCID_OS, clone.FriendlyName, clone.SerialNumber, clone.usbVersion, clone.DeviceClass,
 				clone.DeviceSubClass, clone.DeviceProtocol, clone.VendorID, clone.ProductID, clone.ProductVersion,
-				clone.OSDeviceID, clone.OSDeviceClass, clone.Comment, clone.Scanned, clone.ScanDate);
+				clone.OSDeviceID, clone.OSDeviceClass, clone.Comment, clone.Scanned, clone.ScanDate,
+				GetStringDescriptors(clone.GetManufacturerRows()), GetStringDescriptors(clone.GetProductRows()));
 		}
 
 		public USBDeviceRow AddUSBDevice(string name, USBAccess access, string manufacturer, string product,
@@ -310,11 +311,13 @@ namespace BRINELIX.Tools.Scanner
 
 		public USBDeviceRow MergeUSBDevice(USBDeviceRow clone, ref DeviceDataSet mergeDataSet)
 		{
+			List<StringDescriptor> manufacturerList = GetStringDescriptors(clone.GetManufacturerRows());
+			List<StringDescriptor> productList = GetStringDescriptors(clone.GetProductRows());
 			USBDeviceRow newRow = AddUSBDevice(clone.Name, clone.Access, clone.Manufacturer, DeviceManager.LCID_OS,
 				clone.Product, DeviceManager.LCID_OS, clone.FriendlyName, clone.SerialNumber,
 				clone.usbVersion, clone.DeviceClass, clone.DeviceSubClass, clone.DeviceProtocol, clone.VendorID,
 				clone.ProductID, clone.ProductVersion, clone.OSDeviceID, clone.OSDeviceClass,
-				clone.Comment, clone.Scanned, clone.ScanDate);
+				clone.Comment, clone.Scanned, clone.ScanDate, manufacturerList, productList);
 			// A null result means the row was dropped as a duplicate or by the check. The
 			// duplicate reference set by CheckUSBDevice tells which row it collided with.
 			if (newRow == null)
@@ -340,7 +343,7 @@ namespace BRINELIX.Tools.Scanner
 						DeviceManager.LCID_OS, clone.Product, DeviceManager.LCID_OS, clone.FriendlyName,
 						clone.SerialNumber, clone.usbVersion, clone.DeviceClass, clone.DeviceSubClass,
 						clone.DeviceProtocol, clone.VendorID, clone.ProductID, clone.ProductVersion, clone.OSDeviceID,
-						clone.OSDeviceClass, clone.Comment, clone.Scanned, clone.ScanDate,
+						clone.OSDeviceClass, clone.Comment, clone.Scanned, clone.ScanDate, manufacturerList, productList,
 						USBMergeColumn.Manufacturer | USBMergeColumn.Product | USBMergeColumn.FriendlyName |
 						USBMergeColumn.SerialNumber | USBMergeColumn.USBVersion | USBMergeColumn.DeviceClass |
 						USBMergeColumn.DeviceSubClass | USBMergeColumn.DeviceProtocol | USBMergeColumn.VendorID |
@@ -683,11 +686,11 @@ namespace BRINELIX.Tools.Scanner
 				// clone child rows
 				foreach (ManufacturerRow mfr in clone.GetManufacturerRows())
 				{
-					ManufacturerTable.AddRow(ManufacturerTable.CloneManufacturerRow(mfr));
+					ManufacturerTable.AddRow(mfr.Value, mfr.LCID, mfr.Language, row.ID);
 				}
 				foreach (ProductRow prod in clone.GetProductRows())
 				{
-					ProductTable.AddRow(ProductTable.CloneProductRow(prod));
+					ProductTable.AddRow(prod.Value, prod.LCID, prod.Language, row.ID);
 				}
 			}
 			return row;
@@ -1709,6 +1712,20 @@ namespace BRINELIX.Tools.Scanner
 			}
 
 			return newHash;
+		}
+
+		/// <summary>
+		/// The strings of a row's manufacturer or product child rows, so that a copy of the row
+		/// gets child rows of its own.
+		/// </summary>
+		private static List<StringDescriptor> GetStringDescriptors(DataRow[] rows)
+		{
+			List<StringDescriptor> result = new List<StringDescriptor>();
+			foreach (DataRow row in rows)
+			{
+				result.Add(new StringDescriptor((string)row["value"], (int)row["lcid"], (string)row["language"]));
+			}
+			return result;
 		}
 
 		private bool ReadBool(XmlReader reader)

@@ -38,7 +38,7 @@ namespace BRINELIX.Tools.Scanner
 					expression.AppendFormat ("{0} {1}", criteria.Column, this.BuildSubExpression (criteria.Operator,
 					                                                                              criteria.Value));
 				} else {
-					expression.AppendFormat ("{0} {1} {2}", criteria.LogicalOperator, criteria.Column,
+					expression.AppendFormat (" {0} {1} {2}", criteria.LogicalOperator, criteria.Column,
 					                         this.BuildSubExpression (criteria.Operator, criteria.Value));
 				}
 			}

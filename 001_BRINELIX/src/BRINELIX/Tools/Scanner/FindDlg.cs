@@ -339,6 +339,12 @@ namespace BRINELIX.Tools.Scanner
                     this.cmbLookIn.Items.Insert(0, new ListBoxItem<int>(Properties.Resources.SAVE_SELECTION, -3));
                 }
             }
+
+            // With Options_Find_Populate, "Find what" starts with the text of the current cell.
+            if (Settings.Default.Options_Find_Populate && currentCell != null && currentCell.Value != null)
+            {
+                this.cmbFindWhat.Text = currentCell.FormattedValue.ToString();
+            }
         }
 
         private void ProcessSearch(FindEvent action, bool all)

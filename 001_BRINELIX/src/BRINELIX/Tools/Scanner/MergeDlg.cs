@@ -191,6 +191,8 @@ namespace BRINELIX.Tools.Scanner
             resources.ApplyResources(this.tabMerge, "tabMerge");
             this.tabMerge.Controls.Add(this.tpFiles);
             this.tabMerge.Controls.Add(this.tpInvalid);
+            this.tabMerge.Controls.Add(this.tpDuplicate);
+            this.tabMerge.Controls.Add(this.tpErrors);
             this.tabMerge.HotTrack = true;
             this.tabMerge.Name = "tabMerge";
             this.tabMerge.SelectedIndex = 0;
@@ -312,6 +314,7 @@ namespace BRINELIX.Tools.Scanner
             resources.ApplyResources(this.tsInvalid, "tsInvalid");
             this.tsInvalid.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
             this.tsInvalid.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.tsInvalidBtnMergeDevice,
             this.tsInvalidBtnMergeAll,
             this.toolStripSeparator1,
             this.tsInvalidBtnViewUSB,
@@ -486,7 +489,7 @@ namespace BRINELIX.Tools.Scanner
             // 
             // mergeFileDialog
             // 
-            this.mergeFileDialog.DefaultExt = "*.xls";
+            this.mergeFileDialog.DefaultExt = "xml";
             resources.ApplyResources(this.mergeFileDialog, "mergeFileDialog");
             this.mergeFileDialog.Multiselect = true;
             // 
@@ -637,6 +640,11 @@ namespace BRINELIX.Tools.Scanner
         private ComponentResourceManager _resourceManager = new ComponentResourceManager(typeof(MergeDlg));
         private OnReportFileProgress _onReportFileProgress;
         private OnReportErrorProgress _onReportErrorProgress;
+        /// <summary>
+        /// lsvFiles index of each file passed to the file worker, in the worker's order, so the
+        /// worker's file index can be mapped back to its list item.
+        /// </summary>
+        private List<int> _mergeFileItems = new List<int>();
         #endregion
 
         /// <summary>
@@ -1116,6 +1124,7 @@ namespace BRINELIX.Tools.Scanner
 
             grdRSDDuplicate.ColumnOffset = GRID_IMG_COL + 1; // hide merge state columns
             grdRSDDuplicate.DeviceType = DeviceType.RemovableDrive;
+            grdRSDDuplicate.AddColumns(RSDeviceTable.ColumnNames, RSDeviceTable.ColumnDisplayNames);
 
             imgCol = new DataGridViewImageColumn();
             imgCol.DisplayIndex = 0;
@@ -1127,9 +1136,15 @@ namespace BRINELIX.Tools.Scanner
             devCol = new DataGridViewTextBoxColumn();
             devCol.Visible = false;
             devCol.Name = devCol.DataPropertyName = mrgStCol;
+            grdRSDDuplicate.Columns.Insert(0, imgCol);
+            grdRSDDuplicate.Columns.Insert(0, devCol);
+            grdRSDDuplicate.ReadOnly = true;
+            grdRSDDuplicate.AllowUserToAddRows = false;
+            grdRSDDuplicate.CellFormatting += gridMerge_CellFormatting;
 
             grdUSBDuplicate.ColumnOffset = GRID_IMG_COL + 1; // hide merge state columns
             grdUSBDuplicate.DeviceType = DeviceType.USBDevice;
+            grdUSBDuplicate.AddColumns(USBDeviceTable.ColumnNames, USBDeviceTable.ColumnDisplayNames);
             imgCol = new DataGridViewImageColumn();
             imgCol.DisplayIndex = 0;
             imgCol.Image = imgDevice.Images[DEVICE_IMG_DUPLICATE];
@@ -1140,6 +1155,11 @@ namespace BRINELIX.Tools.Scanner
             devCol = new DataGridViewTextBoxColumn();
             devCol.Visible = false;
             devCol.Name = devCol.DataPropertyName = mrgStUsbCol;
+            grdUSBDuplicate.Columns.Insert(0, imgCol);
+            grdUSBDuplicate.Columns.Insert(0, devCol);
+            grdUSBDuplicate.ReadOnly = true;
+            grdUSBDuplicate.AllowUserToAddRows = false;
+            grdUSBDuplicate.CellFormatting += gridMerge_CellFormatting;
 
             // These handlers must be attached before any file is read, or the invalid and
             // duplicate counters miss those rows.
@@ -1149,14 +1169,20 @@ namespace BRINELIX.Tools.Scanner
             // The filter has the form "<state column> = <byte value>". When a row's state changes
             // to None it drops out of the view, and the positions of the rows after it shift down
             // by one.
+            // The filter is also given to the binding source, which sets its own filter on the
+            // view when the view becomes its data source.
             _rsdInvalidView = new DataView(_mergeDataSet.RSDeviceTable, string.Format("{0} = {1}", mrgStCol, (byte)MergeRowState.Invalid), null, DataViewRowState.CurrentRows);
+            _rsdInvalidBinding.Filter = _rsdInvalidView.RowFilter;
             _rsdInvalidBinding.DataSource = _rsdInvalidView;
             _usbInvalidView = new DataView(_mergeDataSet.USBDeviceTable, string.Format("{0} = {1}", mrgStUsbCol, (byte)MergeRowState.Invalid), null, DataViewRowState.CurrentRows);
+            _usbInvalidBinding.Filter = _usbInvalidView.RowFilter;
             _usbInvalidBinding.DataSource = _usbInvalidView;
 
             _rsdDupView = new DataView(_mergeDataSet.RSDeviceTable, string.Format("{0} = {1}", mrgStCol, (byte)MergeRowState.Duplicate), null, DataViewRowState.CurrentRows);
+            _rsdDupBinding.Filter = _rsdDupView.RowFilter;
             _rsdDupBinding.DataSource = _rsdDupView;
             _usbDupView = new DataView(_mergeDataSet.USBDeviceTable, string.Format("{0} = {1}", mrgStUsbCol, (byte)MergeRowState.Duplicate), null, DataViewRowState.CurrentRows);
+            _usbDupBinding.Filter = _usbDupView.RowFilter;
             _usbDupBinding.DataSource = _usbDupView;
 
             // Default matches the initial check state of the view toggles: the USB toggle starts
@@ -1258,9 +1284,6 @@ namespace BRINELIX.Tools.Scanner
         {
             if (set)
             {
-                // AcceptChanges marks every row as Unchanged. Afterwards, the RowStateFilter of
-                // Added in the device completion handler sees only rows added by the latest merge.
-                _mergeDataSet.AcceptChanges();
                 _rsdInvalidBinding.ResetBindings(false);
                 _usbInvalidBinding.ResetBindings(false);
                 _rsdDupBinding.ResetBindings(false);
@@ -1276,6 +1299,9 @@ namespace BRINELIX.Tools.Scanner
                 // tables do not drive the bound grids from a non-UI thread.
                 grdUSBDuplicate.DataSource = grdRSDInvalid.DataSource =
                     grdUSBInvalid.DataSource = grdRSDDuplicate.DataSource = null;
+                // AcceptChanges marks every row as Unchanged. Afterwards, the RowStateFilter of
+                // Added in the device completion handler sees only rows added by the latest merge.
+                _mergeDataSet.AcceptChanges();
             }
         }
 
@@ -1296,19 +1322,20 @@ namespace BRINELIX.Tools.Scanner
         }
 
         /// <summary>
-        /// Runs on the UI thread through Invoke. SubItems[2] is the status column added in
+        /// Runs on the UI thread through Invoke. index is the worker's file index, which
+        /// _mergeFileItems maps to the list item. SubItems[2] is the status column added in
         /// PopulateFileList.
         /// </summary>
         private void ReportFileProgress(int index, int stateImgIndex, string text)
         {
-            ListViewItem item = lsvFiles.Items[index];
+            ListViewItem item = lsvFiles.Items[_mergeFileItems[index]];
             item.StateImageIndex = stateImgIndex;
             item.SubItems[2].Text = text;
         }
 
         private void ReportErrorProgress(int index, int stateImgIndex, string text, string fileError)
         {
-            ListViewItem item = lsvFiles.Items[index];
+            ListViewItem item = lsvFiles.Items[_mergeFileItems[index]];
             item.StateImageIndex = stateImgIndex;
             item.SubItems[2].Text = text;
 
@@ -1530,10 +1557,10 @@ namespace BRINELIX.Tools.Scanner
                         _rsdDupCount--;
                         mergedRow = _rsdDupView[rowIndex].Row as RSDeviceRow;
                         // Duplicates are matched to existing entries through the hash table by
-                        // MergeHashID. If no match or parent row is found, nothing is changed and
-                        // the row is still cleared.
+                        // MergeHashID. If no match or parent row is found, or Options_Merge_Comment
+                        // is off, nothing is changed and the row is still cleared.
                         RSDHashRow originalRow = DeviceManager.RSDHashTable.Find(mergedRow.MergeHashID);
-                        if (originalRow != null && originalRow.ParentRow != null)
+                        if (originalRow != null && originalRow.ParentRow != null && Settings.Default.Options_Merge_Comment)
                         {
                             _modified = true;
                             // The comment is appended with the current culture's list separator.
@@ -1585,14 +1612,15 @@ namespace BRINELIX.Tools.Scanner
                     case MergeDeviceOperation.Invalid: // copy row to main tables
                         _usbInvalidCount--;
                         mergedRow = _usbInvalidView[rowIndex].Row as USBDeviceRow;
-                        USBDeviceRow clonedRow = DeviceManager.USBDeviceTable.CloneUSBDeviceRow(mergedRow);
-                        DeviceManager.DataSet.MergeUSBDevice(clonedRow, ref _mergeDataSet);
+                        // The merge-set row itself is passed, because a detached clone has no
+                        // manufacturer and product child rows to copy.
+                        DeviceManager.DataSet.MergeUSBDevice(mergedRow, ref _mergeDataSet);
                         break;
                     case MergeDeviceOperation.Duplicate: // append comment
                         _usbDupCount--;
                         mergedRow = _usbDupView[rowIndex].Row as USBDeviceRow;
                         USBHashRow originalRow = DeviceManager.USBHashTable.Find(mergedRow.MergeHashID);
-                        if (originalRow != null && originalRow.ParentRow != null)
+                        if (originalRow != null && originalRow.ParentRow != null && Settings.Default.Options_Merge_Comment)
                         {
                             _modified = true;
                             originalRow.ParentRow.Comment += string.Format("{0}{1}", 
@@ -1707,6 +1735,7 @@ namespace BRINELIX.Tools.Scanner
         {
             UpdateUI(UpdateUIEvent.BeginAsync);
             List<string> fileNames = null;
+            _mergeFileItems.Clear();
             if (!all)
             {
                 fileNames = new List<string>(lsvFiles.SelectedItems.Count);
@@ -1715,6 +1744,7 @@ namespace BRINELIX.Tools.Scanner
                     // The full path is stored in ToolTipText, while the item text holds only the
                     // file name.
                     fileNames.Add(item.ToolTipText);
+                    _mergeFileItems.Add(item.Index);
                 }
             }
             else if (_mergeFileCount == lsvFiles.Items.Count)
@@ -1723,6 +1753,7 @@ namespace BRINELIX.Tools.Scanner
                 foreach (ListViewItem item in lsvFiles.Items)
                 {
                     fileNames.Add(item.ToolTipText);
+                    _mergeFileItems.Add(item.Index);
                 }
             }
             else
@@ -1733,6 +1764,7 @@ namespace BRINELIX.Tools.Scanner
                     if (item.StateImageIndex < 0)
                     {
                         fileNames.Add(item.ToolTipText);
+                        _mergeFileItems.Add(item.Index);
                     }
                 }
             }

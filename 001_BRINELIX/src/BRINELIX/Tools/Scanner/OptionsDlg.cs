@@ -296,6 +296,8 @@ namespace BRINELIX.Tools.Scanner
             this.grdInvalid.Name = "grdInvalid";
             this.grdInvalid.RowHeadersDefaultCellStyle = dataGridViewCellStyle1;
             this.grdInvalid.RowsDefaultCellStyle = dataGridViewCellStyle1;
+            // Mono checks the columns' sort modes when the selection mode is set, not at EndInit.
+            this.dataGridViewTextBoxColumn1.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             this.grdInvalid.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.ColumnHeaderSelect;
             this.grdInvalid.ShowRowNumbers = true;
             this.grdInvalid.Tag = BRINELIX.Tools.Scanner.DeviceType.USBDevice;
@@ -381,7 +383,10 @@ namespace BRINELIX.Tools.Scanner
             this.value,
             this.format});
             resources.ApplyResources(this.grdDefault, "grdDefault");
+            this.grdDefault.AllowUserToAddRows = false;
             this.grdDefault.Name = "grdDefault";
+            this.grdDefault.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.grdDefault_EditingControlShowing);
+            this.grdDefault.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.grdDefault_CellValidating);
             // 
             // column
             // 
@@ -418,6 +423,7 @@ namespace BRINELIX.Tools.Scanner
             this.tsBtnViewUSB.Image = global::BRINELIX.Tools.Scanner.Properties.Resources.USBDevice16x16;
             resources.ApplyResources(this.tsBtnViewUSB, "tsBtnViewUSB");
             this.tsBtnViewUSB.Name = "tsBtnViewUSB";
+            this.tsBtnViewUSB.Click += new System.EventHandler(this.tsBtnViewUSB_Click);
             // 
             // tsBtnViewRSD
             // 
@@ -425,6 +431,7 @@ namespace BRINELIX.Tools.Scanner
             this.tsBtnViewRSD.Image = global::BRINELIX.Tools.Scanner.Properties.Resources.RSDevice16x16;
             resources.ApplyResources(this.tsBtnViewRSD, "tsBtnViewRSD");
             this.tsBtnViewRSD.Name = "tsBtnViewRSD";
+            this.tsBtnViewRSD.Click += new System.EventHandler(this.tsBtnViewRSD_Click);
             // 
             // tpFind
             // 
@@ -569,6 +576,44 @@ namespace BRINELIX.Tools.Scanner
             }
         }
 
+        private void tsBtnViewUSB_Click(object sender, EventArgs e)
+        {
+            ShowDefaultRows(DeviceType.USBDevice);
+        }
+
+        private void tsBtnViewRSD_Click(object sender, EventArgs e)
+        {
+            ShowDefaultRows(DeviceType.RemovableDrive);
+        }
+
+        /// <summary>
+        /// A default value is typed in; the list of the value cell only holds the values given.
+        /// </summary>
+        private void grdDefault_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            ComboBox combo = e.Control as ComboBox;
+            if (combo != null)
+            {
+                combo.DropDownStyle = ComboBoxStyle.DropDown;
+            }
+        }
+
+        /// <summary>
+        /// A typed value joins the list of its cell, because a combo box cell only takes a value
+        /// from its list.
+        /// </summary>
+        private void grdDefault_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
+        {
+            if (e.ColumnIndex == VALUE_INDEX && e.RowIndex >= 0)
+            {
+                DataGridViewComboBoxCell cell = (DataGridViewComboBoxCell)grdDefault.Rows[e.RowIndex].Cells[VALUE_INDEX];
+                if (!cell.Items.Contains(e.FormattedValue))
+                {
+                    cell.Items.Add(e.FormattedValue);
+                }
+            }
+        }
+
         #endregion
 
         #region Methods
@@ -590,6 +635,7 @@ namespace BRINELIX.Tools.Scanner
             {
                 row = grdDefault.Rows[grdDefault.Rows.Add()];
                 row.Cells[COLUMN_INDEX].Value = USBDeviceTable.ColumnDisplayNames[i];
+                ShowDefault(row, i);
 
                 // Add row with flag values for merge.
 
@@ -603,12 +649,13 @@ namespace BRINELIX.Tools.Scanner
             // One extra row after the USB columns, taken from RSDeviceTable's display names at
             // index 3.
             row.Cells[COLUMN_INDEX].Value = RSDeviceTable.ColumnDisplayNames[3];
+            ShowDefault(row, deviceColumnCount);
 
             row = grdInvalid.Rows[grdInvalid.Rows.Add()];
             row.Cells[COLUMN_INDEX].Value = RSDeviceTable.ColumnDisplayNames[3];
-            // The save loop writes this row back at index deviceColumnCount. It reads and writes
-            // the same slot only while USBDeviceTable has 17 display names.
-            row.Cells[INVALID_INDEX].Value = Settings.Default.Options_Merge_Invalid[17];
+            // The save loop writes this row back at index deviceColumnCount, the slot it is read
+            // from.
+            row.Cells[INVALID_INDEX].Value = Settings.Default.Options_Merge_Invalid[deviceColumnCount];
             
             // Initialize UI elements in Options - Find
 
@@ -681,8 +728,55 @@ namespace BRINELIX.Tools.Scanner
             cmbStartup.DataBindings.Add("SelectedValue", Settings.Default, "Options_Gen_AtStartup", true, DataSourceUpdateMode.OnPropertyChanged);
         }
         
+        /// <summary>
+        /// Shows the saved default of grdDefault row i, Options_Data_Device_Defaults[i], if there
+        /// is one.
+        /// </summary>
+        private void ShowDefault(DataGridViewRow row, int i)
+        {
+            if (i < Settings.Default.Options_Data_Device_Defaults.Count && Settings.Default.Options_Data_Device_Defaults[i] != null)
+            {
+                DeviceDefaultItem item = Settings.Default.Options_Data_Device_Defaults[i];
+                // A combo box cell only shows a value from its list.
+                ((DataGridViewComboBoxCell)row.Cells[VALUE_INDEX]).Items.Add(item.Value);
+                row.Cells[VALUE_INDEX].Value = item.Value;
+                ((DataGridViewComboBoxCell)row.Cells[FORMAT_INDEX]).Items.Add(item.Format);
+                row.Cells[FORMAT_INDEX].Value = item.Format;
+            }
+        }
+
+        /// <summary>
+        /// Shows the default rows of one device type: the USB columns, or the columns a removable
+        /// drive shares with them and the removable drive row after them.
+        /// </summary>
+        private void ShowDefaultRows(DeviceType type)
+        {
+            int deviceColumnCount = USBDeviceTable.ColumnNames.Length;
+
+            tsBtnViewUSB.Checked = type == DeviceType.USBDevice;
+            tsBtnViewRSD.Checked = !tsBtnViewUSB.Checked;
+            grdDefault.CurrentCell = null;
+            for (int i = 0; i < grdDefault.RowCount; i++)
+            {
+                grdDefault.Rows[i].Visible = type == DeviceType.USBDevice ? i < deviceColumnCount :
+                    i == deviceColumnCount || Array.IndexOf(RSDeviceTable.ColumnNames, USBDeviceTable.ColumnNames[i]) >= 0;
+            }
+        }
+
+        /// <summary>
+        /// Row i of grdDefault is kept as Options_Data_Device_Defaults[i], like the merge flags.
+        /// </summary>
         private void SaveDefaultSettings()
         {
+            Settings.Default.Options_Data_Device_Defaults.Clear();
+            for (int i = 0; i < grdDefault.RowCount; i++)
+            {
+                object value = grdDefault.Rows[i].Cells[VALUE_INDEX].Value;
+                object format = grdDefault.Rows[i].Cells[FORMAT_INDEX].Value;
+                Settings.Default.Options_Data_Device_Defaults.Add(new DeviceDefaultItem(
+                    value == null ? string.Empty : value.ToString(),
+                    format == null ? DisplayFormat.DF_EXISTING : (DisplayFormat)format));
+            }
         }
 
         private void SaveInvalidSettings()

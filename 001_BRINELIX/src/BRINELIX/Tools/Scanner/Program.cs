@@ -8,12 +8,20 @@ namespace BRINELIX.Tools.Scanner
     /// </summary>
     internal static class Program
     {
+        /// <summary>
+        /// Loads the settings, sets up the one device manager, runs the main window and saves the
+        /// settings when it closes.
+        /// </summary>
         [STAThread]
         private static void Main()
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new MainForm());
+            Settings settings = Settings.Default;
+            DeviceManager deviceManager = new DeviceManager();
+            deviceManager.Initialize();
+            Application.Run(new MainForm(deviceManager));
+            settings.Save();
         }
     }
 }

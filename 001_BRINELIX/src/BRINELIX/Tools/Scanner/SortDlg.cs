@@ -325,13 +325,17 @@ namespace BRINELIX.Tools.Scanner {
         private void InitializeSortItem() {
 
             // Criteria are rebuilt in grid row order, so the first row is the first sort level.
-            // Every row needs a column and a direction chosen, because both cell values are read
-            // without a null check.
+            // Rows without a column, such as a blank level or the new-row placeholder, are
+            // skipped.
             _sortItem.Criteria.Clear();
 
             for (Int32 i = 0; i < grdSort.RowCount; i++) {
                 DataGridViewRow
                     dr = grdSort.Rows[i];
+
+                if (dr.Cells[COLUMN_INDEX].Value == null) {
+                    continue;
+                }
 
                 String
                     column = dr.Cells[COLUMN_INDEX].Value.ToString();
@@ -401,8 +405,12 @@ namespace BRINELIX.Tools.Scanner {
                 rCount = grdSort.Rows.GetRowCount(
                     DataGridViewElementStates.Selected);
 
+            // The grid is bound, so the copies are added to the bound list.
             for (Int32 i = 0; i < rCount; i++) {
-                grdSort.Rows.AddCopy(grdSort.SelectedRows[i].Index);
+                SortCriteria
+                    item = (SortCriteria)_sortBinding[grdSort.SelectedRows[i].Index];
+
+                _sortBinding.Add(new SortCriteria(item.Column, item.Direction));
             }
         }
 
@@ -416,18 +424,37 @@ namespace BRINELIX.Tools.Scanner {
                 rCount = grdSort.Rows.GetRowCount(
                     DataGridViewElementStates.Selected);
 
+            // The selected indexes are taken first and moved nearest the target end first, so a
+            // moved level never passes another selected one.
+            List<Int32>
+                rows = new List<Int32>(rCount);
+
             for (Int32 i = 0; i < rCount; i++) {
+                rows.Add(grdSort.SelectedRows[i].Index);
+            }
+
+            rows.Sort();
+            if (!up) {
+                rows.Reverse();
+            }
+
+            // The current cell is left first, so its editor cannot write into the level that
+            // moves into its row.
+            grdSort.CurrentCell = null;
+            grdSort.ClearSelection();
+
+            foreach (Int32 curRowIndex in rows) {
                 Int32
-                    curRowIndex = grdSort.SelectedRows[i].Index,
                     newRowIndex = up ? curRowIndex - 1 : curRowIndex + 1;
 
-                // A row moves by inserting a copy at the neighbouring index and then removing the
-                // selected original.
-                grdSort.Rows.InsertCopy(
-                    curRowIndex,
-                    newRowIndex);
-                grdSort.Rows.Remove(
-                    grdSort.SelectedRows[i]);
+                // The grid is bound, so a level moves by taking its criterion out of the bound
+                // list and inserting it at the neighbouring index; it stays selected.
+                Object
+                    item = _sortBinding[curRowIndex];
+
+                _sortBinding.RemoveAt(curRowIndex);
+                _sortBinding.Insert(newRowIndex, item);
+                grdSort.Rows[newRowIndex].Selected = true;
             }
         }
         #endregion

@@ -336,10 +336,9 @@ namespace BRINELIX.Tools.Scanner {
             // Returns from the last attribute to the element node itself. IsEmptyElement and
             // ReadStartElement both need the reader on the element, not on an attribute.
             base.Reader.MoveToElement();
-            // An empty <Settings/> yields the defaults: empty lists, zero numbers and a zero Point
-            // and Size, null strings, and the first member of each enum, such as DeviceType.All
-            // and FormWindowState.Normal. Skip moves past the element so the caller resumes after
-            // it.
+            // An empty <Settings/> yields the defaults: empty lists and the values the Settings
+            // constructor sets (SettingsFile.cs). Skip moves past the element so the caller
+            // resumes after it.
             if ((base.Reader.IsEmptyElement == true)) {
                 base.Reader.Skip();
                 return o;

@@ -506,17 +506,19 @@ namespace BRINELIX.Tools.Scanner {
         }
 
         /// <summary>
-        /// Null and empty strings skip the length checks and return unchanged. Only the default
-        /// case turns null into an empty string. The limits here must stay equal to the MaxLength
-        /// values set in InitClass, or Rows.Add will throw for a string that passed validation.
+        /// Empty strings skip the length checks and return unchanged. Null, a value the report
+        /// left out while its Options_Merge_Invalid flag is on, is replaced and flagged like an
+        /// overlong one; only the default case turns null into an empty string. The limits here
+        /// must stay equal to the MaxLength values set in InitClass, or Rows.Add will throw for a
+        /// string that passed validation.
         /// </summary>
         public string Validate(string value, USBMergeColumn validateCol,
                 ref USBMergeColumn mergeCol) {
             switch (validateCol) {
                 case USBMergeColumn.Name:
                     // 1024 matches Name.MaxLength.
-                    if (!string.IsNullOrEmpty(value))
-                        if (value.Length > 1024) {
+                    if (value != string.Empty)
+                        if (value == null || value.Length > 1024) {
                             value = Settings.Default.Options_Data_Name;
                             mergeCol |= validateCol;
                         }
@@ -524,52 +526,52 @@ namespace BRINELIX.Tools.Scanner {
                 case USBMergeColumn.Manufacturer:
                     // 126 matches the MaxLength of the manufacturer, product, serial and
                     // friendly-name columns.
-                    if (!string.IsNullOrEmpty(value))
-                        if (value.Length > 126) {
+                    if (value != string.Empty)
+                        if (value == null || value.Length > 126) {
                             value = Settings.Default.Options_Data_Manufacturer;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.Product:
-                    if (!string.IsNullOrEmpty(value))
-                        if (value.Length > 126) {
+                    if (value != string.Empty)
+                        if (value == null || value.Length > 126) {
                             value = Settings.Default.Options_Data_Product;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.SerialNumber:
-                    if (!string.IsNullOrEmpty(value))
-                        if (value.Length > 126) {
+                    if (value != string.Empty)
+                        if (value == null || value.Length > 126) {
                             value = Settings.Default.Options_Data_SerialNumber;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.FriendlyName:
-                    if (!string.IsNullOrEmpty(value))
-                        if (value.Length > 126) {
+                    if (value != string.Empty)
+                        if (value == null || value.Length > 126) {
                             value = Settings.Default.Options_Data_FriendlyName;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.OSDeviceID:
                     // 256 matches OSDeviceID.MaxLength.
-                    if (!string.IsNullOrEmpty(value))
-                        if (value.Length > 256) {
+                    if (value != string.Empty)
+                        if (value == null || value.Length > 256) {
                             value = Settings.Default.Options_Data_OSDeviceID;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.OSDeviceClass:
-                    if (!string.IsNullOrEmpty(value))
-                        if (value.Length > 256 || !BRINELIX.Tools.Scanner.OSDeviceClass.IsValidGuid(value)) {
+                    if (value != string.Empty)
+                        if (value == null || value.Length > 256 || !BRINELIX.Tools.Scanner.OSDeviceClass.IsValidGuid(value)) {
                             value = Settings.Default.Options_Data_OSDeviceClass;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.Comment:
                     // 1024 matches Comment.MaxLength.
-                    if (!string.IsNullOrEmpty(value))
-                        if (value.Length > 1024) {
+                    if (value != string.Empty)
+                        if (value == null || value.Length > 1024) {
                             value = Settings.Default.Options_Data_Comment;
                             mergeCol |= validateCol;
                         }

@@ -9,31 +9,7 @@ namespace BRINELIX.Tools.Scanner {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public partial class SortItem {
         
-        private string nameField;
-        
-        private System.DateTime dateModifiedField;
-        
         private System.Collections.Generic.List<SortCriteria> criteriaField;
-        
-        /// <remarks/>
-        public string Name {
-            get {
-                return this.nameField;
-            }
-            set {
-                this.nameField = value;
-            }
-        }
-        
-        /// <remarks/>
-        public System.DateTime DateModified {
-            get {
-                return this.dateModifiedField;
-            }
-            set {
-                this.dateModifiedField = value;
-            }
-        }
         
         /// <remarks/>
         public System.Collections.Generic.List<SortCriteria> Criteria {
