@@ -214,6 +214,23 @@ namespace Scanner.Tests
         }
 
         [Fact]
+        public void SaveSelectionOfASortedGridWritesTheShownRow()
+        {
+            var form = OpenSample();
+            var usb = Grid(form, DeviceType.USBDevice);
+            var sort = new SortItem("test");
+            sort.Criteria.Add(new SortCriteria(Column(usb, "friendlyName").HeaderText, SortDirection.Descending));
+            form.ApplySort(sort);
+            usb.ClearSelection();
+            usb.Rows[0].Cells[Column(usb, "friendlyName").Index].Selected = true;
+            var path = Path.Combine(_dir, "sorted-selection.xml");
+
+            Assert.True(form.SaveFile(path, SaveData.Selection));
+
+            Assert.Equal("USB Mass Storage Device", (string)Assert.Single(Reports(path)).Attribute("friendlyName"));
+        }
+
+        [Fact]
         public void SortOrdersTheGridByHeaderTextColumn()
         {
             var form = OpenSample();

@@ -585,7 +585,7 @@ namespace BRINELIX.Tools.Scanner
 									build = false;
 								}
 
-								rsDevice = (RSDeviceRow)RSDeviceTable.Rows[index];
+								rsDevice = (RSDeviceRow)((DataRowView)cells[indexCell].OwningRow.DataBoundItem).Row;
 								if (columns == null)
 								{
 									columns = new List<DataColumn>();
@@ -633,7 +633,7 @@ namespace BRINELIX.Tools.Scanner
 									build = false;
 								}
 
-								usbDevice = (USBDeviceRow)USBDeviceTable.Rows[index];
+								usbDevice = (USBDeviceRow)((DataRowView)cells[indexCell].OwningRow.DataBoundItem).Row;
 								if (columns == null)
 								{
 									columns = new List<DataColumn>();
