@@ -30,7 +30,8 @@ namespace BRINELIX.Tools.Scanner
 
 		/// <summary>
 		/// Sets the values an element missing from the file keeps: the "not set" values the device
-		/// tables use, empty strings and a usable window. The lists are left null here, because
+		/// tables use, empty strings, a usable window that starts with a new document, the Find
+		/// messages shown and duplicate comments merged. The lists are left null here, because
 		/// the settings reader appends to a list that already exists; Load fills them afterwards.
 		/// </summary>
 		public Settings()
@@ -38,6 +39,10 @@ namespace BRINELIX.Tools.Scanner
 			this.MainForm_Size = new Size(800, 600);
 			this.Options_Gen_RecentFileValue = 4;
 			this.Options_Gen_StartView = DeviceType.USBDevice;
+			this.Options_Gen_AtStartup = OptionAtStartup.NewDocument;
+			this.Options_Find_DisplayWarning = true;
+			this.Options_Find_DisplayInfo = true;
+			this.Options_Merge_Comment = true;
 			this.Options_Data_Name = string.Empty;
 			this.Options_Data_Access = USBAccess.Default;
 			this.Options_Data_Enforcement = RSDEnforcement.Default;
