@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using DALTALIX.Collections.Generic;
 
 namespace BRINELIX.Tools.Scanner
 {
@@ -8,7 +6,7 @@ namespace BRINELIX.Tools.Scanner
     /// An OS device setup class, keyed by its class GUID in "{...}" form and shown by its display
     /// name (or by the GUID when it has none).
     /// </summary>
-    public class OSDeviceClass : StringKeyedCollectionItem, IZESComboBoxCellItem, IComparable<OSDeviceClass>, IEquatable<OSDeviceClass>
+    public class OSDeviceClass : ComboBoxCellItem<String, OSDeviceClass>
     {
         /// <summary>The value of a class that was not read or not given.</summary>
         public const String NOT_SET = "";
@@ -100,73 +98,23 @@ namespace BRINELIX.Tools.Scanner
             return TryParseValue(text, ref value);
         }
 
-        public Int32 CompareTo(OSDeviceClass other)
+        #endregion
+
+        #region Protected Methods
+
+        /// <summary>Orders by the display text, ignoring case, in the current culture.</summary>
+        protected override Int32 CompareValue(OSDeviceClass other)
         {
-            if (other == null)
-            {
-                return 1;
-            }
             return string.Compare((string)this.FormattedValue, (string)other.FormattedValue, StringComparison.CurrentCultureIgnoreCase);
-        }
-
-        public Boolean Equals(OSDeviceClass other)
-        {
-            return base.Equals((KeyedCollectionItem<String>)other);
-        }
-
-        /// <summary>
-        /// Also equal to its own display text, so typed text selects the item in a combo box.
-        /// </summary>
-        public override Boolean Equals(Object obj)
-        {
-            string text = obj as string;
-            if (text != null)
-            {
-                return string.Equals(text, (string)this.FormattedValue, StringComparison.OrdinalIgnoreCase);
-            }
-            return base.Equals(obj);
-        }
-
-        public override Int32 GetHashCode()
-        {
-            return base.GetHashCode();
         }
 
         #endregion
 
         #region IZESComboBoxCellItem Members
 
-        public IList<IZESComboBoxCellItem> Children
-        {
-            get { return null; }
-        }
-
-        public Object DataSource
-        {
-            get;
-            set;
-        }
-
-        /// <summary>The GUID, as the osDeviceClass column stores it.</summary>
-        public Object DataValue
-        {
-            get { return this.Item; }
-        }
-
-        public Object FormattedValue
+        public override Object FormattedValue
         {
             get { return (this.DisplayName.Length > 0) ? this.DisplayName : this.Item; }
-        }
-
-        public Object KeyValue
-        {
-            get { return this.Key; }
-        }
-
-        public IZESComboBoxCellItem Parent
-        {
-            get;
-            set;
         }
 
         #endregion

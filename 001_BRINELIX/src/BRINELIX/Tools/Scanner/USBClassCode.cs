@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using DALTALIX.Collections.Generic;
 
 namespace BRINELIX.Tools.Scanner
 {
@@ -9,7 +8,7 @@ namespace BRINELIX.Tools.Scanner
     /// A USB class code with its description and the tree of its defined subclasses and their
     /// protocols. 0xFFFF is the blank (not set) class and 0xFFFE marks an invalid entry.
     /// </summary>
-    public class USBClassCode : KeyedCollectionItem<UInt32>, IZESComboBoxCellItem, IComparable<USBClassCode>, IEquatable<USBClassCode>
+    public class USBClassCode : ComboBoxCellItem<UInt32, USBClassCode>
     {
         public const UInt16 NOT_SET = 0xFFFF;
 
@@ -138,38 +137,6 @@ namespace BRINELIX.Tools.Scanner
             return (UInt16)ParseValue(text) != INVALID_VALUE;
         }
 
-        public Int32 CompareTo(USBClassCode other)
-        {
-            if (other == null)
-            {
-                return 1;
-            }
-            return this.Item.CompareTo(other.Item);
-        }
-
-        public Boolean Equals(USBClassCode other)
-        {
-            return base.Equals((KeyedCollectionItem<UInt32>)other);
-        }
-
-        /// <summary>
-        /// Also equal to its own display text, so typed text selects the item in a combo box.
-        /// </summary>
-        public override Boolean Equals(Object obj)
-        {
-            string text = obj as string;
-            if (text != null)
-            {
-                return string.Equals(text, (string)this.FormattedValue, StringComparison.OrdinalIgnoreCase);
-            }
-            return base.Equals(obj);
-        }
-
-        public override Int32 GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         /// <summary>Two hex digits; empty for values above 0xFF.</summary>
         internal static String FormatCode(UInt16 value)
         {
@@ -209,37 +176,20 @@ namespace BRINELIX.Tools.Scanner
         #region IZESComboBoxCellItem Members
 
         /// <summary>The class's subclasses, which the subclass cell lists.</summary>
-        public IList<IZESComboBoxCellItem> Children
+        public override IList<IZESComboBoxCellItem> Children
         {
             get { return new List<IZESComboBoxCellItem>(this.SubClasses); }
         }
 
-        public Object DataSource
-        {
-            get;
-            set;
-        }
-
-        public Object DataValue
+        public override Object DataValue
         {
             get { return this.Code; }
         }
 
         /// <summary>The description, or the hex code when there is none; empty for NOT_SET.</summary>
-        public Object FormattedValue
+        public override Object FormattedValue
         {
             get { return (this.Description.Length > 0) ? this.Description : FormatCode(this.Code); }
-        }
-
-        public Object KeyValue
-        {
-            get { return this.Key; }
-        }
-
-        public IZESComboBoxCellItem Parent
-        {
-            get;
-            set;
         }
 
         #endregion

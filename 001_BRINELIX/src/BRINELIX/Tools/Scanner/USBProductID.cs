@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using DALTALIX.Collections.Generic;
 
 namespace BRINELIX.Tools.Scanner
 {
@@ -8,7 +6,7 @@ namespace BRINELIX.Tools.Scanner
     /// A USB product ID of one vendor with its name, shown as "C52B - Name". The key holds the
     /// vendor ID in its high 32 bits, so the same product ID under two vendors gives two keys.
     /// </summary>
-    public class USBProductID : KeyedCollectionItem<UInt64>, IZESComboBoxCellItem, IComparable<USBProductID>, IEquatable<USBProductID>
+    public class USBProductID : ComboBoxCellItem<UInt64, USBProductID>
     {
         /// <summary>Marks a product ID that was not read or not given; shown blank.</summary>
         public const UInt32 NOT_SET = 0xFFFFFFFF;
@@ -115,73 +113,19 @@ namespace BRINELIX.Tools.Scanner
             return (uint)ParseValue(text, vendorID) != INVALID_VALUE;
         }
 
-        public Int32 CompareTo(USBProductID other)
-        {
-            if (other == null)
-            {
-                return 1;
-            }
-            return this.Item.CompareTo(other.Item);
-        }
-
-        public Boolean Equals(USBProductID other)
-        {
-            return base.Equals((KeyedCollectionItem<UInt64>)other);
-        }
-
-        /// <summary>
-        /// Also equal to its own display text, so typed text selects the item in a combo box.
-        /// </summary>
-        public override Boolean Equals(Object obj)
-        {
-            string text = obj as string;
-            if (text != null)
-            {
-                return string.Equals(text, (string)this.FormattedValue, StringComparison.OrdinalIgnoreCase);
-            }
-            return base.Equals(obj);
-        }
-
-        public override Int32 GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         #endregion
 
         #region IZESComboBoxCellItem Members
 
-        public IList<IZESComboBoxCellItem> Children
-        {
-            get { return null; }
-        }
-
-        public Object DataSource
-        {
-            get;
-            set;
-        }
-
         /// <summary>The product ID alone, as the idProduct column stores it.</summary>
-        public Object DataValue
+        public override Object DataValue
         {
             get { return this.ProductID; }
         }
 
-        public Object FormattedValue
+        public override Object FormattedValue
         {
             get { return USBVendorID.FormatID(this.ProductID, this.Name); }
-        }
-
-        public Object KeyValue
-        {
-            get { return this.Key; }
-        }
-
-        public IZESComboBoxCellItem Parent
-        {
-            get;
-            set;
         }
 
         #endregion

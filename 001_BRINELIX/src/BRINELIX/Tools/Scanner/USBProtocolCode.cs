@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using DALTALIX.Collections.Generic;
 
 namespace BRINELIX.Tools.Scanner
 {
@@ -9,7 +7,7 @@ namespace BRINELIX.Tools.Scanner
     /// class, subclass and protocol in 9 bits each (0x100 for any value above 0xFF), so it is
     /// unique across the whole tree.
     /// </summary>
-    public class USBProtocolCode : KeyedCollectionItem<UInt32>, IZESComboBoxCellItem, IComparable<USBProtocolCode>, IEquatable<USBProtocolCode>
+    public class USBProtocolCode : ComboBoxCellItem<UInt32, USBProtocolCode>
     {
         #region Constructors
 
@@ -63,38 +61,6 @@ namespace BRINELIX.Tools.Scanner
             return (UInt16)ParseValue(text, classCode, subClass) != USBClassCode.INVALID_VALUE;
         }
 
-        public Int32 CompareTo(USBProtocolCode other)
-        {
-            if (other == null)
-            {
-                return 1;
-            }
-            return this.Item.CompareTo(other.Item);
-        }
-
-        public Boolean Equals(USBProtocolCode other)
-        {
-            return base.Equals((KeyedCollectionItem<UInt32>)other);
-        }
-
-        /// <summary>
-        /// Also equal to its own display text, so typed text selects the item in a combo box.
-        /// </summary>
-        public override Boolean Equals(Object obj)
-        {
-            string text = obj as string;
-            if (text != null)
-            {
-                return string.Equals(text, (string)this.FormattedValue, StringComparison.OrdinalIgnoreCase);
-            }
-            return base.Equals(obj);
-        }
-
-        public override Int32 GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         private static UInt32 Pack(UInt16 value)
         {
             return (value > 0xFF) ? 0x100u : value;
@@ -104,36 +70,14 @@ namespace BRINELIX.Tools.Scanner
 
         #region IZESComboBoxCellItem Members
 
-        public IList<IZESComboBoxCellItem> Children
-        {
-            get { return null; }
-        }
-
-        public Object DataSource
-        {
-            get;
-            set;
-        }
-
-        public Object DataValue
+        public override Object DataValue
         {
             get { return this.Protocol; }
         }
 
-        public Object FormattedValue
+        public override Object FormattedValue
         {
             get { return USBClassCode.FormatCode(this.Protocol); }
-        }
-
-        public Object KeyValue
-        {
-            get { return this.Key; }
-        }
-
-        public IZESComboBoxCellItem Parent
-        {
-            get;
-            set;
         }
 
         #endregion

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DALTALIX.Collections.Generic;
 
 namespace BRINELIX.Tools.Scanner
 {
@@ -8,7 +7,7 @@ namespace BRINELIX.Tools.Scanner
     /// A USB subclass code of one class, with the protocols defined for it, shown as its two hex
     /// digits. The key combines class and subclass, so it is unique across all classes.
     /// </summary>
-    public class USBSubClassCode : KeyedCollectionItem<UInt32>, IZESComboBoxCellItem, IComparable<USBSubClassCode>, IEquatable<USBSubClassCode>
+    public class USBSubClassCode : ComboBoxCellItem<UInt32, USBSubClassCode>
     {
         #region Constructors
 
@@ -91,73 +90,24 @@ namespace BRINELIX.Tools.Scanner
             return (UInt16)ParseValue(text, classCode) != USBClassCode.INVALID_VALUE;
         }
 
-        public Int32 CompareTo(USBSubClassCode other)
-        {
-            if (other == null)
-            {
-                return 1;
-            }
-            return this.Item.CompareTo(other.Item);
-        }
-
-        public Boolean Equals(USBSubClassCode other)
-        {
-            return base.Equals((KeyedCollectionItem<UInt32>)other);
-        }
-
-        /// <summary>
-        /// Also equal to its own display text, so typed text selects the item in a combo box.
-        /// </summary>
-        public override Boolean Equals(Object obj)
-        {
-            string text = obj as string;
-            if (text != null)
-            {
-                return string.Equals(text, (string)this.FormattedValue, StringComparison.OrdinalIgnoreCase);
-            }
-            return base.Equals(obj);
-        }
-
-        public override Int32 GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         #endregion
 
         #region IZESComboBoxCellItem Members
 
         /// <summary>The subclass's protocols, which the protocol cell lists.</summary>
-        public IList<IZESComboBoxCellItem> Children
+        public override IList<IZESComboBoxCellItem> Children
         {
             get { return new List<IZESComboBoxCellItem>(this.Protocols); }
         }
 
-        public Object DataSource
-        {
-            get;
-            set;
-        }
-
-        public Object DataValue
+        public override Object DataValue
         {
             get { return this.SubClass; }
         }
 
-        public Object FormattedValue
+        public override Object FormattedValue
         {
             get { return USBClassCode.FormatCode(this.SubClass); }
-        }
-
-        public Object KeyValue
-        {
-            get { return this.Key; }
-        }
-
-        public IZESComboBoxCellItem Parent
-        {
-            get;
-            set;
         }
 
         #endregion

@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using DALTALIX.Collections.Generic;
 
 namespace BRINELIX.Tools.Scanner
 {
     /// <summary>
     /// A USB vendor ID with its name and the product IDs listed for it, shown as "046D - Name".
     /// </summary>
-    public class USBVendorID : KeyedCollectionItem<UInt32>, IZESComboBoxCellItem, IComparable<USBVendorID>, IEquatable<USBVendorID>
+    public class USBVendorID : ComboBoxCellItem<UInt32, USBVendorID>
     {
         /// <summary>Marks a vendor ID that was not read or not given; shown blank.</summary>
         public const UInt32 NOT_SET = 0xFFFFFFFF;
@@ -97,38 +96,6 @@ namespace BRINELIX.Tools.Scanner
             return (uint)ParseValue(text) != INVALID_VALUE;
         }
 
-        public Int32 CompareTo(USBVendorID other)
-        {
-            if (other == null)
-            {
-                return 1;
-            }
-            return this.Item.CompareTo(other.Item);
-        }
-
-        public Boolean Equals(USBVendorID other)
-        {
-            return base.Equals((KeyedCollectionItem<UInt32>)other);
-        }
-
-        /// <summary>
-        /// Also equal to its own display text, so typed text selects the item in a combo box.
-        /// </summary>
-        public override Boolean Equals(Object obj)
-        {
-            string text = obj as string;
-            if (text != null)
-            {
-                return string.Equals(text, (string)this.FormattedValue, StringComparison.OrdinalIgnoreCase);
-            }
-            return base.Equals(obj);
-        }
-
-        public override Int32 GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         /// <summary>
         /// "046D - Name", or the hex digits alone when there is no name; empty for NOT_SET.
         /// </summary>
@@ -175,36 +142,14 @@ namespace BRINELIX.Tools.Scanner
         #region IZESComboBoxCellItem Members
 
         /// <summary>The vendor's products, which the product ID cell lists.</summary>
-        public IList<IZESComboBoxCellItem> Children
+        public override IList<IZESComboBoxCellItem> Children
         {
             get { return new List<IZESComboBoxCellItem>(this.ProductIDs); }
         }
 
-        public Object DataSource
-        {
-            get;
-            set;
-        }
-
-        public Object DataValue
-        {
-            get { return this.Item; }
-        }
-
-        public Object FormattedValue
+        public override Object FormattedValue
         {
             get { return FormatID(this.Item, this.Name); }
-        }
-
-        public Object KeyValue
-        {
-            get { return this.Key; }
-        }
-
-        public IZESComboBoxCellItem Parent
-        {
-            get;
-            set;
         }
 
         #endregion

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using DALTALIX.Collections.Generic;
 
 namespace BRINELIX.Tools.Scanner
 {
@@ -9,7 +7,7 @@ namespace BRINELIX.Tools.Scanner
     /// A USB or product version (bcdUSB, bcdDevice) keyed by its BCD value, shown as "02.00" for
     /// 0x0200.
     /// </summary>
-    public class USBVersion : KeyedCollectionItem<UInt32>, IZESComboBoxCellItem, IComparable<USBVersion>, IEquatable<USBVersion>
+    public class USBVersion : ComboBoxCellItem<UInt32, USBVersion>
     {
         /// <summary>Marks a version that was not read or not given; shown blank, never written to XML.</summary>
         public const UInt32 NOT_SET = (UInt32)USBXml.NOT_SET;
@@ -104,72 +102,13 @@ namespace BRINELIX.Tools.Scanner
             return TryParseValue(text, out value);
         }
 
-        public Int32 CompareTo(USBVersion other)
-        {
-            if (other == null)
-            {
-                return 1;
-            }
-            return this.Item.CompareTo(other.Item);
-        }
-
-        public Boolean Equals(USBVersion other)
-        {
-            return base.Equals((KeyedCollectionItem<UInt32>)other);
-        }
-
-        /// <summary>
-        /// Also equal to its own display text, so typed text selects the item in a combo box.
-        /// </summary>
-        public override Boolean Equals(Object obj)
-        {
-            string text = obj as string;
-            if (text != null)
-            {
-                return string.Equals(text, (string)this.FormattedValue, StringComparison.OrdinalIgnoreCase);
-            }
-            return base.Equals(obj);
-        }
-
-        public override Int32 GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         #endregion
 
         #region IZESComboBoxCellItem Members
 
-        public IList<IZESComboBoxCellItem> Children
-        {
-            get { return null; }
-        }
-
-        public Object DataSource
-        {
-            get;
-            set;
-        }
-
-        public Object DataValue
-        {
-            get { return this.Item; }
-        }
-
-        public Object FormattedValue
+        public override Object FormattedValue
         {
             get { return GetFormattedValue(this.Item, string.Empty); }
-        }
-
-        public Object KeyValue
-        {
-            get { return this.Key; }
-        }
-
-        public IZESComboBoxCellItem Parent
-        {
-            get;
-            set;
         }
 
         #endregion
