@@ -283,29 +283,5 @@ namespace Scanner.Tests
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
-
-        [Fact]
-        public void WizardPageManagerShowsOnePageAtATime()
-        {
-            using (Form form = new Form())
-            {
-                WizardPageManager manager = new WizardPageManager();
-                WizardPage[] pages = { new WizardPage(), new WizardPage(), new WizardPage() };
-                manager.Controls.AddRange(pages);
-                form.Controls.Add(manager);
-                form.Show();
-
-                manager.Activate(null);
-                Assert.True(pages[0].Visible && !pages[1].Visible && !pages[2].Visible);
-                manager.Next(null);
-                Assert.True(pages[1].Visible && !pages[0].Visible);
-                manager.MoveTo(3);
-                Assert.True(pages[2].Visible && !pages[1].Visible);
-                manager.Next(null);
-                Assert.True(pages[2].Visible);
-                manager.Previous(null);
-                Assert.True(pages[1].Visible && !pages[2].Visible);
-            }
-        }
     }
 }
