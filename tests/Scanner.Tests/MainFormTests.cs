@@ -192,6 +192,50 @@ namespace Scanner.Tests
             Assert.Equal(USBAccess.Block, ((USBDeviceRow)TestSetup.DeviceManager.USBDeviceTable.Rows[1]).Access);
         }
 
+        /// <summary>
+        /// Opens the cell's list, picks the entry with the given text as the user does, and moves
+        /// on (commit) or presses Escape (cancel).
+        /// </summary>
+        private static void ChooseFromList(DataGridView grid, string column, string text, bool commit = true)
+        {
+            grid.CurrentCell = grid.Rows[0].Cells[Column(grid, column).Index];
+            Assert.True(grid.BeginEdit(false));
+            var combo = (ComboBox)grid.EditingControl;
+            Assert.True(combo.DropDownWidth >= combo.Width, column + " list is narrower than its cell");
+            combo.SelectedIndex = combo.FindStringExact(text);
+            Assert.True(combo.SelectedIndex >= 0, text + " is not in the " + column + " list");
+            if (commit)
+                Assert.True(grid.EndEdit());
+            else
+                grid.CancelEdit();
+        }
+
+        [Fact]
+        public void EntriesChosenFromComboListsAreStoredShownSavedAndReopened()
+        {
+            var form = OpenSample();
+            var usb = Grid(form, DeviceType.USBDevice);
+            ChooseFromList(usb, "access", "Block");
+            ChooseFromList(usb, "idVendor", "05AC - Apple, Inc.");
+            ChooseFromList(usb, "access", "Always Allow", false);
+
+            var row = (USBDeviceRow)TestSetup.DeviceManager.USBDeviceTable.Rows[0];
+            Assert.Equal(USBAccess.Block, row.Access);
+            Assert.Equal(0x05ACu, row.VendorID);
+            Assert.Equal("Block", usb.Rows[0].Cells[Column(usb, "access").Index].FormattedValue);
+            var path = Path.Combine(_dir, "edited.xml");
+            Assert.True(form.SaveFile(path, SaveData.All));
+            Assert.True(form.NewDocument());
+
+            Assert.True(form.OpenFile(path));
+
+            row = (USBDeviceRow)TestSetup.DeviceManager.USBDeviceTable.Rows[0];
+            Assert.Equal(USBAccess.Block, row.Access);
+            Assert.Equal(0x05ACu, row.VendorID);
+            Assert.Equal("Block", usb.Rows[0].Cells[Column(usb, "access").Index].FormattedValue);
+            Assert.Equal("05AC - Apple, Inc.", usb.Rows[0].Cells[Column(usb, "idVendor").Index].FormattedValue);
+        }
+
         [Fact]
         public void SaveSelectionWritesOnlyTheShownGridsSelectedRowsAndColumns()
         {

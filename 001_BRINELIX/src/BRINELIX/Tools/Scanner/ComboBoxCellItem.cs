@@ -56,6 +56,14 @@ namespace BRINELIX.Tools.Scanner
             return base.GetHashCode();
         }
 
+        /// <summary>
+        /// The display text: the editing combo box shows it, and the cells parse it back.
+        /// </summary>
+        public override String ToString()
+        {
+            return Convert.ToString(this.FormattedValue);
+        }
+
         #endregion
 
         #region Protected Methods

@@ -904,6 +904,10 @@ namespace BRINELIX.Tools.Scanner
 
         private void ClearDocument()
         {
+            // An edit still open would hold on to a row that is about to go; Mono starts one on a
+            // shortcut key such as Ctrl+S, and its grid then shows no rows again.
+            _usbGridView.CancelEdit();
+            _rsdGridView.CancelEdit();
             _gridChangeEvents = false;
             try
             {
