@@ -318,5 +318,59 @@ namespace Scanner.Tests
             find.Hide();
             Settings.Default.Options_Find_Populate = false;
         }
+
+        [Fact]
+        public void ReplaceChangesTheCurrentMatchAndReplaceAllEveryMatchWithTheOptions()
+        {
+            Settings.Default.Options_Gen_EditReadOnly = false;
+            MainForm form = OpenSample();
+            DeviceDataGridView grid = form.ActiveGridView;
+            DataGridViewColumn friendlyName = grid.Columns["friendlyName"];
+            grid.CurrentCell = grid[grid.Columns["name"].Index, 0];
+            // Opened first on the Replace tab: its field and buttons show, the options do not.
+            form.ShowFind(FindEvent.Replace);
+            Application.DoEvents();
+            Form find = form.OwnedForms.OfType<FindDlg>().Single();
+            Assert.True(Find<ComboBox>(find, "cmbReplace").Visible);
+            Assert.True(Find<Button>(find, "btnReplaceAll").Visible);
+            Assert.False(Find<ComboBox>(find, "cmbLookIn").Visible);
+            form.ShowFind(FindEvent.Find);
+            Application.DoEvents();
+            Assert.False(Find<ComboBox>(find, "cmbReplace").Visible);
+            form.ShowFind(FindEvent.Replace);
+            Application.DoEvents();
+
+            ComboBox lookIn = Find<ComboBox>(find, "cmbLookIn");
+            lookIn.SelectedIndex = lookIn.FindStringExact(friendlyName.HeaderText);
+            Find<ComboBox>(find, "cmbFindWhat").Text = "usb";
+            Find<ComboBox>(find, "cmbReplace").Text = "Usb";
+            Button replace = Find<Button>(find, "btnReplace");
+            Button replaceAll = Find<Button>(find, "btnReplaceAll");
+
+            // The first click finds the first match, the second replaces it and moves on.
+            replace.PerformClick();
+            Assert.Equal("USB Input Device", grid.CurrentCell.Value);
+            replace.PerformClick();
+            Assert.Equal(new[] { "Usb Input Device", "USB Mass Storage Device" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[friendlyName.Index].Value));
+            Assert.Equal(friendlyName.Index, grid.CurrentCell.ColumnIndex);
+            Assert.Equal(1, grid.CurrentCell.RowIndex);
+
+            Find<CheckBox>(find, "chkMatchCase").Checked = true;
+            replaceAll.PerformClick();
+            Assert.Equal("USB Mass Storage Device", grid[friendlyName.Index, 1].Value);
+            Find<CheckBox>(find, "chkMatchCase").Checked = false;
+            Find<CheckBox>(find, "chkMatchContents").Checked = true;
+            Find<ComboBox>(find, "cmbFindWhat").Text = "usb mass storage device";
+            Find<ComboBox>(find, "cmbReplace").Text = "Stick";
+            replaceAll.PerformClick();
+            find.Hide();
+
+            Assert.True(form.Modified);
+            string path = Path.Combine(_dir, "replaced.xml");
+            Assert.True(form.SaveFile(path, SaveData.All));
+            // The removable drive, without a friendly name, is written first.
+            Assert.Equal(new[] { null, "Usb Input Device", "Stick" },
+                XDocument.Load(path).Root.Elements().Select(e => (string)e.Attribute("friendlyName")));
+        }
     }
 }

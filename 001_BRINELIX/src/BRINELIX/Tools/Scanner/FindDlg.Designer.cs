@@ -85,6 +85,8 @@ namespace BRINELIX.Tools.Scanner
             this.pnlFind.Controls.Add(this.btnClose);
             this.pnlFind.Controls.Add(this.btnFindNext);
             this.pnlFind.Controls.Add(this.btnFindAll);
+            this.pnlFind.Controls.Add(this.btnReplace);
+            this.pnlFind.Controls.Add(this.btnReplaceAll);
             resources.ApplyResources(this.pnlFind, "pnlFind");
             this.pnlFind.MinimumSize = new System.Drawing.Size(444, 166);
             this.pnlFind.Name = "pnlFind";
@@ -100,6 +102,8 @@ namespace BRINELIX.Tools.Scanner
             this.pnlSwitchPage.Controls.Add(this.chkMatchCase);
             this.pnlSwitchPage.Controls.Add(this.cmbFindWhat);
             this.pnlSwitchPage.Controls.Add(this.lblFindWhat);
+            this.pnlSwitchPage.Controls.Add(this.cmbReplace);
+            this.pnlSwitchPage.Controls.Add(this.lblReplace);
             this.pnlSwitchPage.Controls.Add(this.lblLookIn);
             this.pnlSwitchPage.Controls.Add(this.cmbLookIn);
             this.pnlSwitchPage.MinimumSize = new System.Drawing.Size(417, 88);
@@ -178,6 +182,7 @@ namespace BRINELIX.Tools.Scanner
             // 
             resources.ApplyResources(this.tabFind, "tabFind");
             this.tabFind.Controls.Add(this.tpFind);
+            this.tabFind.Controls.Add(this.tpReplace);
             this.tabFind.Name = "tabFind";
             this.tabFind.SelectedIndex = 0;
             this.tabFind.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;

@@ -235,9 +235,10 @@ namespace BRINELIX.Tools.Scanner
                     this.tabFind.SelectedIndex = FIND_TAB_INDEX;
                 }
 
-                // Changing the tab raises Selected, which runs UpdateUI. If the index is unchanged
-                // no event fires, so UpdateUI is called here.
-                if (saveSelectedIndex == this.tabFind.SelectedIndex)
+                // Changing the tab raises Selected, which runs UpdateUI. If the index is unchanged,
+                // or the tab control has no handle yet (the first opening), no event fires, so
+                // UpdateUI is called here.
+                if (saveSelectedIndex == this.tabFind.SelectedIndex || !this.tabFind.IsHandleCreated)
                 {
                     this.UpdateUI();
                 }
@@ -353,6 +354,7 @@ namespace BRINELIX.Tools.Scanner
             this._owner.SearchInfo.FindEvent = action;
             this._owner.SearchInfo.SearchAll = all;
             this._owner.SearchInfo.SearchString = this.cmbFindWhat.Text;
+            this._owner.SearchInfo.ReplaceString = this.cmbReplace.Text;
             this._owner.SearchInfo.SearchColumnIndex = ((ListBoxItem<int>)this.cmbLookIn.SelectedItem).Item;
             this._owner.SearchInfo.SearchUp = ((ListBoxItem<bool>)this.cmbDirection.SelectedItem).Item;
             this._owner.SearchInfo.MatchCase = this.chkMatchCase.Checked;
@@ -443,7 +445,8 @@ namespace BRINELIX.Tools.Scanner
         }
 
         /// <summary>
-        /// The option controls are shown only while the options are toggled on.
+        /// The option controls are shown only while the options are toggled on, the replace
+        /// controls only on the Replace tab.
         /// </summary>
         private void UpdateUI()
         {
@@ -452,6 +455,12 @@ namespace BRINELIX.Tools.Scanner
                 this.cmbFindWhat.SelectAll();
                 this.cmbFindWhat.Focus();
             }
+
+            var replace = this.tabFind.SelectedIndex == REPLACE_TAB_INDEX;
+            this.lblReplace.Visible = replace;
+            this.cmbReplace.Visible = replace;
+            this.btnReplace.Visible = replace;
+            this.btnReplaceAll.Visible = replace;
 
             this.lblDirection.Visible = this._optionSet;
             this.cmbDirection.Visible = this._optionSet;

@@ -413,7 +413,8 @@ namespace BRINELIX.Tools.Scanner
 
         /// <summary>
         /// Runs the search described by SearchInfo on the active grid: all matches into
-        /// MatchCells ("find all"), the next match made the current cell, or a replace.
+        /// MatchCells ("find all", and the cells a replace-all changed), the next match made the
+        /// current cell, or a replace.
         /// </summary>
         public void Search()
         {
@@ -433,14 +434,12 @@ namespace BRINELIX.Tools.Scanner
                         {
                             ReplaceValue(cell);
                         }
-                        else
-                        {
-                            _searchInfo.MatchCells.Add(cell);
-                        }
+
+                        _searchInfo.MatchCells.Add(cell);
                     }
                 }
 
-                if (_searchInfo.MatchCells.Count == 0 && !replace)
+                if (_searchInfo.MatchCells.Count == 0)
                 {
                     ShowNotFound();
                 }
