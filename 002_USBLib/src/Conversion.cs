@@ -44,19 +44,25 @@ namespace USBLib
         {
             int rawsize = Marshal.SizeOf(objectType);
             IntPtr rawdata = Marshal.AllocHGlobal(rawsize);
-            Marshal.StructureToPtr(unManagedObj, rawdata, false);
-            byte* rawBuffer = (byte*)(void*)rawdata;
-            if (length > buffer.Length)
-                throw (new ArgumentException());
+            try
+            {
+                Marshal.StructureToPtr(unManagedObj, rawdata, false);
+                byte* rawBuffer = (byte*)(void*)rawdata;
+                if (length > buffer.Length)
+                    throw (new ArgumentException());
 
-            // A 16-byte structure with offset 12 allows a length of at most 4.
-            if (offset + length > rawsize)
-                throw new ArgumentException();
+                // A 16-byte structure with offset 12 allows a length of at most 4.
+                if (offset + length > rawsize)
+                    throw new ArgumentException();
 
-            for (int i = 0; i < length; i++)
-                buffer[i] = *(rawBuffer + offset + i);
-
-            Marshal.FreeHGlobal(rawdata); 
+                for (int i = 0; i < length; i++)
+                    buffer[i] = *(rawBuffer + offset + i);
+            }
+            finally
+            {
+                // Freed on every path, also when a length check throws.
+                Marshal.FreeHGlobal(rawdata); 
+            }
         }
 
         public static unsafe void IntPtrToBytes(IntPtr mptr, int maxSize, int offset, int length, ref byte[] buffer)

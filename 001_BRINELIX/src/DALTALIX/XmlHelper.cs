@@ -622,11 +622,14 @@ namespace DALTALIX
         /// <returns>True if the string contains an illegal character in XML; False otherwise</returns>
         public static bool HasIllegalXmlChar(string input)
         {
-            // An empty string returns false, and null throws NullReferenceException from foreach.
-            // Scanning stops at the first illegal char.
-            foreach (char c in input)
+            // An empty string returns false, and null throws NullReferenceException from Length.
+            // Scanning stops at the first illegal char. A surrogate pair is one supplementary-plane
+            // character, which is legal.
+            for (int i = 0; i < input.Length; i++)
             {
-                if ( HasIllegalXmlChar(c) )
+                if (char.IsSurrogatePair(input, i))
+                    i++;
+                else if ( HasIllegalXmlChar(input[i]) )
                     return true;
             }
             return false;

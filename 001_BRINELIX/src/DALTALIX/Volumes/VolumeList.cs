@@ -88,11 +88,12 @@ namespace DALTALIX.Volumes
 					sPath.Length = 0;
 					sPath.Append(volume.Path);
 					sPath.Append(sb);
-					Imports.GetVolumeNameForVolumeMountPoint(sPath.ToString(), sGuid, sGuid.Capacity);
+					bool found = Imports.GetVolumeNameForVolumeMountPoint(sPath.ToString(), sGuid, sGuid.Capacity);
 					
-					// The duplicate check also ends the recursion when a volume is mounted more
-					// than once or the mounts form a cycle.
-					if (!FindVolume(sGuid.ToString()))
+					// A mount point whose volume name cannot be read is skipped. The duplicate
+					// check also ends the recursion when a volume is mounted more than once or the
+					// mounts form a cycle.
+					if (found && !FindVolume(sGuid.ToString()))
 					{
 						Volume v = new Volume(sGuid.ToString());
 						Add(v);

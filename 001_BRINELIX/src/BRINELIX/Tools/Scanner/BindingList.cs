@@ -98,9 +98,12 @@ namespace BRINELIX.Tools.Scanner
                     finally
                     {
                         // Set even when DisposeObject throws, so disposal is never retried and
-                        // ObjectDisposed is still raised.
-                        _disposed = true;
-                        OnObjectDisposed(EventArgs.Empty);
+                        // ObjectDisposed is still raised, once: a second thread finds it set.
+                        if (!_disposed)
+                        {
+                            _disposed = true;
+                            OnObjectDisposed(EventArgs.Empty);
+                        }
                     }
                 }
             }

@@ -120,7 +120,7 @@ namespace BRINELIX.Tools.Scanner
 		{
 			// Zero saturation leaves only the brightness, so every hue at the same brightness maps
 			// to the same gray.
-			return HSBColor.HSBToRGB(color.GetHue(), 0, color.GetBrightness());
+			return HSBColor.HSBToRGB(alpha, color.GetHue(), 0, color.GetBrightness());
 		}
 		/// <summary>
 		/// Multiple the RGB component of a color by a scale

@@ -47,7 +47,8 @@ namespace BRINELIX.Tools.Scanner
       }
       set
       {
-        changeDelta = value;
+        // At least one pixel a tick, so a step that truncates to zero still reaches the target.
+        changeDelta = Math.Max(1, value);
       }
     }
 

@@ -496,6 +496,7 @@ namespace BRINELIX.Tools.Scanner
             DropDownStyle = ComboBoxStyle.DropDown;
             MaxDropDownWidth = -1;
             RaiseDALTALIXCellEvents = true;
+            SelectedIndexInternal = -1;
         }
 
         protected object InvokeStringParseMethod(object value, Type targetType, IFormatProvider formatInfo, Type stringType)
@@ -562,7 +563,7 @@ namespace BRINELIX.Tools.Scanner
 
         protected virtual void OnDrawItemText(ComboBox comboBox, DALTALIXDrawItemEventArgs ze)
         {
-            ze.Graphics.DrawString(comboBox.Items[ze.Index].ToString(), ze.Font, ze.ForeColorBrush, ze.Bounds, StringFormat.GenericDefault);
+            ze.Graphics.DrawString(comboBox.GetItemText(comboBox.Items[ze.Index]), ze.Font, ze.ForeColorBrush, ze.Bounds, StringFormat.GenericDefault);
         }
 
         protected virtual DALTALIXDrawItemEventArgs OnGetDrawItemEventArgs(DrawItemEventArgs e)

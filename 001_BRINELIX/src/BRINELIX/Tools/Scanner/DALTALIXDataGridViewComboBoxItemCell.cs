@@ -186,8 +186,12 @@ namespace BRINELIX.Tools.Scanner
 
         protected virtual bool UpdateItemData(IList<IZESComboBoxCellItem> children)
         {
-            // A null or empty child list leaves the old data source in place and returns false.
-            if (children == null || children.Count == 0) return false;
+            // A null or empty child list clears the old data source and returns false.
+            if (children == null || children.Count == 0)
+            {
+                DataSource = null;
+                return false;
+            }
 
             DataSource = children;
 

@@ -187,7 +187,7 @@ namespace BRINELIX.Tools.Scanner
             // 
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.CancelButton = this.btnOK;
+            this.CancelButton = this.btnCancel;
             this.Controls.Add(this.pnlButtons);
             this.Controls.Add(this.grdMsg);
             this.Controls.Add(this.lblMsg);
@@ -224,6 +224,9 @@ namespace BRINELIX.Tools.Scanner
             this.Text = caption;
 
             lblMsg.Text = text;
+            MessageButtons = buttons;
+            MessageIcon = icon;
+            MessageDefaultButton = defaultButton;
         }
 
         #region Event Handlers
@@ -258,6 +261,13 @@ namespace BRINELIX.Tools.Scanner
             // include window caption
             int width = this.Width;
             int height = this.Height;
+
+            // Only the requested buttons show; without a Cancel button, Escape answers OK.
+            btnOK.Visible = (MessageButtons == MessageBoxButtons.OK || MessageButtons == MessageBoxButtons.OKCancel);
+            btnCancel.Visible = (MessageButtons == MessageBoxButtons.OKCancel || MessageButtons == MessageBoxButtons.YesNoCancel);
+            btnYes.Visible = btnNo.Visible = (MessageButtons == MessageBoxButtons.YesNo || MessageButtons == MessageBoxButtons.YesNoCancel);
+            if (MessageButtons == MessageBoxButtons.OK)
+                CancelButton = btnOK;
 
             // see if the grid contains results already or has some column already set up
             bool multipleCols = grdMsg.Visible || grdMsg.ColumnCount > 0;

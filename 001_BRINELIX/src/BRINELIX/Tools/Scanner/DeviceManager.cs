@@ -247,7 +247,7 @@ namespace BRINELIX.Tools.Scanner
             OSDeviceClasses.Add(new OSDeviceClass(Properties.Resources.OSDEVICE_CLASS_DISPLAY_ADAPTER, "{4d36e968-e325-11ce-bfc1-08002be10318}"));
             OSDeviceClasses.Add(new OSDeviceClass(Properties.Resources.OSDEVICE_CLASS_FLOPPY_CONTROLLER, "{4d36e969-e325-11ce-bfc1-08002be10318}"));
             OSDeviceClasses.Add(new OSDeviceClass(Properties.Resources.OSDEVICE_CLASS_FLOPPY_DRIVE, "{4d36e980-e325-11ce-bfc1-08002be10318}"));
-            OSDeviceClasses.Add(new OSDeviceClass(Properties.Resources.OSDEVICE_CLASS_DISK_DRIVE, "{4d36e96a-e325-11ce-bfc1-08002be10318}"));
+            OSDeviceClasses.Add(new OSDeviceClass(Properties.Resources.OSDEVICE_CLASS_HARD_DISK_CONTROLLER, "{4d36e96a-e325-11ce-bfc1-08002be10318}"));
             OSDeviceClasses.Add(new OSDeviceClass(Properties.Resources.OSDEVICE_CLASS_HID, "{745a17a0-74d3-11d0-b6fe-00a0c90f57da}"));
             OSDeviceClasses.Add(new OSDeviceClass(Properties.Resources.OSDEVICE_CLASS_1284_4_DEVICE, "{48721b56-6795-11d2-b1a8-0080c72e74a2}"));
             OSDeviceClasses.Add(new OSDeviceClass(Properties.Resources.OSDEVICE_CLASS_1284_4_PRINT, "{49ce6ac8-6f86-11d2-b1e5-0080c72e74a2}"));
@@ -428,6 +428,14 @@ namespace BRINELIX.Tools.Scanner
                         continue;
                     }
                 }
+            }
+
+            // The last VID had no PIDs either, so make one up too.
+            if ((vid != (USBVendorID)null) && (vid.ProductIDs.Count == 0))
+            {
+                pid = new USBProductID(vid);
+                vid.ProductIDs.Add(pid);
+                ProductIDs.Add(pid);
             }
 
             // The name sets are needed only while parsing and are released once the whole list has

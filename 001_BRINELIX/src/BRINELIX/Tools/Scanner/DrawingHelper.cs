@@ -31,6 +31,10 @@ namespace BRINELIX.Tools.Scanner
 				}
 			}
 
+			// A temporary copy made from a non-Bitmap image is released here.
+			if (bmpSrc != imgSrc)
+				bmpSrc.Dispose();
+
 			return bmpRet;
 		}
 
@@ -383,6 +387,11 @@ namespace BRINELIX.Tools.Scanner
 						imageAttrs
 						);
 				}
+
+				// The attributes and a grey copy made here are released after the draw.
+				imageAttrs.Dispose();
+				if (applyImage != image)
+					applyImage.Dispose();
 			}
 		}
 
@@ -420,6 +429,10 @@ namespace BRINELIX.Tools.Scanner
 					GraphicsUnit.Pixel,
 					imageAttrs
 					);
+
+				imageAttrs.Dispose();
+				if (applyImage != image)
+					applyImage.Dispose();
 			}
 		}
 
@@ -660,7 +673,7 @@ namespace BRINELIX.Tools.Scanner
 					{
 						x += (rcCheck.Width - 14) / 2;
 					}
-					else
+					else if (alignment == ContentAlignment.TopRight)
 					{
 						x = rcCheck.Right - 14;
 					}
@@ -675,7 +688,7 @@ namespace BRINELIX.Tools.Scanner
 					{
 						x += (rcCheck.Width - 14) / 2;
 					}
-					else
+					else if (alignment == ContentAlignment.MiddleRight)
 					{
 						x = rcCheck.Right - 14;
 					}
@@ -690,7 +703,7 @@ namespace BRINELIX.Tools.Scanner
 					{
 						x += (rcCheck.Width - 14) / 2;
 					}
-					else
+					else if (alignment == ContentAlignment.BottomRight)
 					{
 						x = rcCheck.Right - 14;
 					}

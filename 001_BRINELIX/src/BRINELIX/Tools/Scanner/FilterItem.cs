@@ -58,9 +58,8 @@ namespace BRINELIX.Tools.Scanner
 				value = ((string) value).Replace ("'", "''");
 			}
 
-			// Only string values are quoted; numbers are written unquoted, so pattern operators on
-			// non-text values produce an unquoted LIKE pattern. An operator not listed here yields
-			// an empty sub-expression.
+			// Only string values are quoted for comparisons; numbers are written unquoted. A LIKE
+			// pattern is always quoted. An operator not listed here yields an empty sub-expression.
 			switch (op) {
 				case FilterOperator.GreaterThan:
 					subExp = string.Format (isText ? "> '{0}'" : "> {0}", value);
@@ -81,22 +80,22 @@ namespace BRINELIX.Tools.Scanner
 					subExp = string.Format (isText ? "<> '{0}'" : "<> {0}", value);
 					break;
 				case FilterOperator.BeginsWith:
-					subExp = string.Format (isText ? "LIKE '{0}*'" : "LIKE {0}*", value);
+					subExp = string.Format ("LIKE '{0}*'", value);
 					break;
 				case FilterOperator.NotBeginWith:
-					subExp = string.Format (isText ? "NOT LIKE '{0}*'" : "NOT LIKE {0}*", value);
+					subExp = string.Format ("NOT LIKE '{0}*'", value);
 					break;
 				case FilterOperator.EndsWith:
-					subExp = string.Format (isText ? "LIKE '*{0}'" : "LIKE *{0}", value);
+					subExp = string.Format ("LIKE '*{0}'", value);
 					break;
 				case FilterOperator.NotEndWith:
-					subExp = string.Format (isText ? "NOT LIKE '*{0}'" : "NOT LIKE *{0}", value);
+					subExp = string.Format ("NOT LIKE '*{0}'", value);
 					break;
 				case FilterOperator.Contains:
-					subExp = string.Format (isText ? "LIKE '*{0}*'" : "LIKE *{0}*", value);
+					subExp = string.Format ("LIKE '*{0}*'", value);
 					break;
 				case FilterOperator.NotContain:
-					subExp = string.Format (isText ? "NOT LIKE '*{0}*'" : "NOT LIKE *{0}*", value);
+					subExp = string.Format ("NOT LIKE '*{0}*'", value);
 					break;
 			}
 

@@ -127,11 +127,14 @@ namespace BRINELIX.Tools.Scanner
 		{
 			if(IsValidRect(rc))
 			{
-				// With equal colours no brush is built, and the whole surface is cleared rather
-				// than just the shape.
+				// With equal colours no gradient is built; the shape is filled with the plain
+				// colour.
 				if(this.StartColor == this.EndColor)
 				{
-					gx.Clear(this.StartColor);
+					using(SolidBrush brush = new SolidBrush(this.StartColor))
+					{
+						gx.FillEllipse(brush, rc);
+					}
 					return;
 				}
 				// Brush is created for this exact rectangle, so the gradient starts and ends on
@@ -146,7 +149,10 @@ namespace BRINELIX.Tools.Scanner
 			{
 				if(this.StartColor == this.EndColor)
 				{
-					gx.Clear(this.StartColor);
+					using(SolidBrush brush = new SolidBrush(this.StartColor))
+					{
+						gx.FillRectangle(brush, rc);
+					}
 					return;
 				}
 				InitializeBrush(rc);

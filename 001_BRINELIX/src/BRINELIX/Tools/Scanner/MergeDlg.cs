@@ -1533,8 +1533,8 @@ namespace BRINELIX.Tools.Scanner
         }
 
         /// <summary>
-        /// Moves one removable-drive row out of the merge set according to mergeOp. Any exception
-        /// is swallowed so that one bad row does not stop the rest.
+        /// Moves one removable-drive row out of the merge set according to mergeOp. An exception
+        /// leaves the row in its view and counted, and ends the run with the error shown.
         /// </summary>
         private void MergeRSDeviceWorker(int rowIndex, MergeDeviceOperation mergeOp)
         {
@@ -1544,8 +1544,8 @@ namespace BRINELIX.Tools.Scanner
                 switch (mergeOp)
                 {
                     case MergeDeviceOperation.Invalid: // copy row to main tables
-                        // The counter is decremented before the lookup, so the row counts as
-                        // resolved even if the lookup or merge throws.
+                        // The counter is decremented before the lookup; the catch below counts the
+                        // row again if the lookup or merge throws.
                         _rsdInvalidCount--;
                         mergedRow = _rsdInvalidView[rowIndex].Row as RSDeviceRow;
                         // A clone goes into the main table, because the source row stays in the
@@ -1586,11 +1586,14 @@ namespace BRINELIX.Tools.Scanner
             }
             catch (Exception)
             {
+                if (mergeOp == MergeDeviceOperation.Invalid) _rsdInvalidCount++; else _rsdDupCount++;
+                mergedRow = null;
+                throw;
             }
             finally
             {
-                // Setting the state to None removes the row from its filtered view, even after a
-                // swallowed exception. This is what makes descending index order necessary.
+                // Setting the state to None removes the row from its filtered view. This is what
+                // makes descending index order necessary.
                 if (mergedRow != null)
                 {
                     mergedRow.MergeState = MergeRowState.None;
@@ -1643,6 +1646,9 @@ namespace BRINELIX.Tools.Scanner
             }
             catch (Exception)
             {
+                if (mergeOp == MergeDeviceOperation.Invalid) _usbInvalidCount++; else _usbDupCount++;
+                mergedRow = null;
+                throw;
             }
             finally
             {
@@ -1702,6 +1708,7 @@ namespace BRINELIX.Tools.Scanner
                         dlg.GridView.DataSource = _rsdDupView;
                         dlg.GridView.Visible = true;
                         dlg.ShowDialog(this);
+                        dlg.Dispose();
                     }
                     _rsdDupView.RowStateFilter = dvrs;
                 }
@@ -1721,6 +1728,7 @@ namespace BRINELIX.Tools.Scanner
                         dlg.GridView.DataSource = _usbDupView;
                         dlg.GridView.Visible = true;
                         dlg.ShowDialog(this);
+                        dlg.Dispose();
                     }
                     _usbDupView.RowStateFilter = dvrs;
                 }
@@ -1814,13 +1822,14 @@ namespace BRINELIX.Tools.Scanner
         }
 
         /// <summary>
-        /// Each view button has CheckOnClick set. Flipping the other button's check state keeps
-        /// exactly one of the pair checked.
+        /// Each view button has CheckOnClick set. The clicked button is checked and the other
+        /// unchecked, so exactly one of the pair is checked, the one of the grid shown.
         /// </summary>
         private void OnClickInvalidUSBView(bool update)
         {
             _activeGridView = grdUSBInvalid;
-            tsInvalidBtnViewRSD.Checked = !tsInvalidBtnViewRSD.Checked;
+            tsInvalidBtnViewUSB.Checked = true;
+            tsInvalidBtnViewRSD.Checked = false;
             _activeGridView.BringToFront();
             _activeGridView.Focus();
             if (update) UpdateUI(UpdateUIEvent.UpdatePage);
@@ -1829,7 +1838,8 @@ namespace BRINELIX.Tools.Scanner
         private void OnClickInvalidRSDView(bool update)
         {
             _activeGridView = grdRSDInvalid;
-            tsInvalidBtnViewUSB.Checked = !tsInvalidBtnViewUSB.Checked;
+            tsInvalidBtnViewRSD.Checked = true;
+            tsInvalidBtnViewUSB.Checked = false;
             _activeGridView.BringToFront();
             _activeGridView.Focus();
             if (update) UpdateUI(UpdateUIEvent.UpdatePage);
@@ -1838,7 +1848,8 @@ namespace BRINELIX.Tools.Scanner
         private void OnClickDuplicateUSBView(bool update)
         {
             _activeGridView = grdUSBDuplicate;
-            tsDupBtnViewRSD.Checked = !tsDupBtnViewRSD.Checked;
+            tsDupBtnViewUSB.Checked = true;
+            tsDupBtnViewRSD.Checked = false;
             _activeGridView.BringToFront();
             _activeGridView.Focus();
             if (update) UpdateUI(UpdateUIEvent.UpdatePage);
@@ -1847,7 +1858,8 @@ namespace BRINELIX.Tools.Scanner
         private void OnClickDuplicateRSDView(bool update)
         {
             _activeGridView = grdRSDDuplicate;
-            tsDupBtnViewUSB.Checked = !tsDupBtnViewUSB.Checked;
+            tsDupBtnViewRSD.Checked = true;
+            tsDupBtnViewUSB.Checked = false;
             _activeGridView.BringToFront();
             _activeGridView.Focus();
             if (update) UpdateUI(UpdateUIEvent.UpdatePage);

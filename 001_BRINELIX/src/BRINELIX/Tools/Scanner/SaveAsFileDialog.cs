@@ -271,8 +271,8 @@ namespace BRINELIX.Tools.Scanner
 			{
 				case WM_INITDIALOG:
 					{
-						// center on the active screen
-						Rectangle activeScreenBounds = new Rectangle();
+						// center on the active screen, or the primary one when no form was active
+						Rectangle activeScreenBounds = Screen.PrimaryScreen.Bounds;
 						if (_activeScreen != null)
 							activeScreenBounds = _activeScreen.Bounds;
 

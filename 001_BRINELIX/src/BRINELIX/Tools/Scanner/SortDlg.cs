@@ -138,6 +138,11 @@ namespace BRINELIX.Tools.Scanner {
 
             Object
                 cell = e.FormattedValue;
+
+            // A cell left with another value than it holds marks the dialog modified.
+            if (!Object.Equals(cell, grdSort[column, row].FormattedValue)) {
+                _modified = true;
+            }
         }
 
         private void grdSort_DataError(object sender, DataGridViewDataErrorEventArgs e) {
@@ -230,7 +235,9 @@ namespace BRINELIX.Tools.Scanner {
                         MessageBoxIcon.Question);
 
                 if (dr == DialogResult.Yes) {
+                    // Cancelling the naming dialog leaves the changes unsaved, so the caller stops.
                     OnSave();
+                    ok = !_modified;
                 } else if (dr == DialogResult.Cancel) {
                     ok = false;
                 }
@@ -282,6 +289,8 @@ namespace BRINELIX.Tools.Scanner {
                             Properties.Resources.LABEL_SORT);
                     }
                 }
+
+                list.Dispose();
             }
         }
 
@@ -296,6 +305,8 @@ namespace BRINELIX.Tools.Scanner {
             // again.
             if (_sortItem != null) {
                 InitializeSortItem();
+                _modified = false;
+                Text = String.Format("{0} - {1}", _sortName, Properties.Resources.LABEL_SORT);
             } else {
                 DataItemDlg
                     name = new DataItemDlg(DocumentEvent.Save, DataItemType.Sort);
@@ -319,6 +330,8 @@ namespace BRINELIX.Tools.Scanner {
                             Properties.Resources.LABEL_SORT);
                     }
                 }
+
+                name.Dispose();
             }
         }
 
@@ -357,6 +370,7 @@ namespace BRINELIX.Tools.Scanner {
                 dlg = new DataItemDlg(DocumentEvent.Delete, DataItemType.Sort);
 
             dlg.ShowDialog();
+            dlg.Dispose();
         }
 
         private void OnAdd() {
@@ -393,6 +407,8 @@ namespace BRINELIX.Tools.Scanner {
                     grdSort.Rows.Remove(grdSort.SelectedRows[0]);
                 }
             }
+
+            _modified = true;
         }
 
         private void OnCopy() {
@@ -412,6 +428,8 @@ namespace BRINELIX.Tools.Scanner {
 
                 _sortBinding.Add(new SortCriteria(item.Column, item.Direction));
             }
+
+            _modified = true;
         }
 
         private void OnMove(Boolean up) {
@@ -456,6 +474,8 @@ namespace BRINELIX.Tools.Scanner {
                 _sortBinding.Insert(newRowIndex, item);
                 grdSort.Rows[newRowIndex].Selected = true;
             }
+
+            _modified = true;
         }
         #endregion
     }

@@ -629,6 +629,12 @@ namespace BRINELIX.Tools.Scanner {
                         o.Options_Data_USBVersion = System.Xml.XmlConvert.ToUInt32(base.Reader.ReadElementString());
                         paramsRead[28] = true;
                     }
+                    else if (((paramsRead[41] == false) 
+                                && (base.Reader.LocalName == this.Options_Data_USBVersion_Format) 
+                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                        o.Options_Data_USBVersion_Format = this.ReadDisplayFormat(base.Reader.ReadElementString());
+                        paramsRead[41] = true;
+                    }
                     else if (((paramsRead[29] == false) 
                                 && (base.Reader.LocalName == this.id36_Options_Data_DeviceClass) 
                                 && (base.Reader.NamespaceURI == this.NamespaceURI))) {

@@ -168,26 +168,28 @@ namespace BRINELIX.Tools.Scanner
     /// <param name="cell">Child cell being updated (not necessarily current cell)</param>
     public void ParentUpdate(int rowIndex, DataGridViewRow row, int parentCol, DataGridViewCell parentCell, int col, DataGridViewCell cell)
     {
-      // Unlike the subclass cell, usbDeviceRow is used below without a null check.
+      // As in the subclass cell, a row with no device record (a new row) takes 'Not Set'.
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)row;
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
+      ushort deviceClass = (usbDeviceRow != null ? usbDeviceRow.DeviceClass : USBClassCode.NOT_SET);
+      ushort deviceSubClass = (usbDeviceRow != null ? usbDeviceRow.DeviceSubClass : USBClassCode.NOT_SET);
 
       // An unknown class gets a new USBClassCode so a subclass key can still be built.
-      USBClassCode usbClassCode = DeviceManager.USBClassCodes[usbDeviceRow.DeviceClass];
+      USBClassCode usbClassCode = DeviceManager.USBClassCodes[deviceClass];
       if (usbClassCode == null)
       {
         // Since we're here, key should exist if value is 'Not Set'
-        usbClassCode = new USBClassCode(usbDeviceRow.DeviceClass);
+        usbClassCode = new USBClassCode(deviceClass);
       }
 
       // Subclass lookup is keyed by class and subclass together, so equal subclass numbers under
       // different classes stay apart.
-      uint key = USBSubClassCode.CreateKey(usbClassCode.Code, usbDeviceRow.DeviceSubClass);
+      uint key = USBSubClassCode.CreateKey(usbClassCode.Code, deviceSubClass);
       USBSubClassCode usbSubClass = DeviceManager.USBSubClassCodes[key];
       if (usbSubClass == null)
       {
         // Since we're here, key should exist if value is 'Not Set'
-        usbSubClass = new USBSubClassCode(usbDeviceRow.DeviceSubClass, usbClassCode);
+        usbSubClass = new USBSubClassCode(deviceSubClass, usbClassCode);
       }
 
       if (usbSubClass != null)

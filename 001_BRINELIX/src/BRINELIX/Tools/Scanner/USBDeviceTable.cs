@@ -405,7 +405,7 @@ namespace BRINELIX.Tools.Scanner {
             // miss returns null instead of throwing.
             int ndx = DefaultView.Find(key);
             if (ndx < 0) return null;
-            return (USBDeviceRow)Rows[ndx];
+            return (USBDeviceRow)DefaultView[ndx].Row;
         }
 
         /// <summary>

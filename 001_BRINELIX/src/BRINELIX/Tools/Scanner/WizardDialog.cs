@@ -159,7 +159,7 @@ namespace BRINELIX.Tools.Scanner
 			prgStatus.Maximum = max;
 			prgStatus.Minimum = min;
 			prgStatus.Step = step;
-			prgStatus.Value = 0;
+			prgStatus.Value = min;
 			prgStatus.Visible = true;
 		}
 
@@ -185,7 +185,7 @@ namespace BRINELIX.Tools.Scanner
 		{
 			// A visible bar keeps its range; a hidden one is shown as 0..100, step 1.
 			if (prgStatus.Visible)
-				prgStatus.Value = 0;
+				prgStatus.Value = prgStatus.Minimum;
 			else
 				ShowProgressBar();
 			prgStatus.Refresh();
@@ -196,7 +196,7 @@ namespace BRINELIX.Tools.Scanner
 			if (prgStatus.Visible)
 			{
 				prgStatus.Maximum = max;
-				prgStatus.Value = 0;
+				prgStatus.Value = prgStatus.Minimum;
 			}
 			else
 			{

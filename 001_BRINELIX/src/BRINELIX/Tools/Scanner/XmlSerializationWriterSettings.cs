@@ -106,6 +106,7 @@ namespace BRINELIX.Tools.Scanner {
 			this.WriteElementString(@"Options_Data_OSDeviceClass", @"", o.@Options_Data_OSDeviceClass);
 			this.WriteElementString(@"Options_Data_Comment", @"", o.@Options_Data_Comment);
 			this.WriteElementStringRaw(@"Options_Data_USBVersion", @"", System.Xml.XmlConvert.ToString(o.@Options_Data_USBVersion));
+			this.WriteElementString(@"Options_Data_USBVersion_Format", @"", this.WriteDisplayFormat(o.@Options_Data_USBVersion_Format));
 			this.WriteElementStringRaw(@"Options_Data_DeviceClass", @"", System.Xml.XmlConvert.ToString(o.@Options_Data_DeviceClass));
 			// Each numeric device field is followed by its display format. The pairs are written
 			// in the same fixed order as their members.

@@ -24,8 +24,8 @@ namespace DALTALIX.Collections.Generic
 
 		public TItem this[TIndexKey key]
 		{
-			// Resolves IndexKey to Key, then Key to the item.
-			get { return Dictionary[KeyDictionary[key]]; }
+			// Resolves IndexKey to Key, then Key to the item; an unknown IndexKey gives null.
+			get { TKey itemKey; return KeyDictionary.TryGetValue(key, out itemKey) ? Dictionary[itemKey] : null; }
 			set
 			{
 				if (value == null)
@@ -33,7 +33,8 @@ namespace DALTALIX.Collections.Generic
 					throw new ArgumentNullException("value", "Value cannot be null.");
 				}
 
-				SetItem(IndexOf(KeyDictionary[key]), value);
+				// An unknown IndexKey gives -1, and SetItem(int) then throws, as the Key indexer does.
+				SetItem(IndexOf(key), value);
 			}
 		}
 
@@ -56,17 +57,18 @@ namespace DALTALIX.Collections.Generic
 
 		public bool Contains(TIndexKey key)
 		{
-			return Dictionary.ContainsKey(KeyDictionary[key]);
+			TKey itemKey;
+			return KeyDictionary.TryGetValue(key, out itemKey) && Dictionary.ContainsKey(itemKey);
 		}
 
 		public int IndexOf(TIndexKey key)
 		{
-			return IndexOf(KeyDictionary[key], 0, Count);
+			return IndexOf(key, 0, Count);
 		}
 
 		public int IndexOf(TIndexKey key, int index)
 		{
-			return IndexOf(KeyDictionary[key], index, Count - index);
+			return IndexOf(key, index, Count - index);
 		}
 
 		public int IndexOf(TIndexKey key, int index, int count)
@@ -78,17 +80,20 @@ namespace DALTALIX.Collections.Generic
 
 			if (Count - index < count)
 			{
-				throw new ArgumentException("index", "Offset and length were out of bounds for the array or count is greater than the number of elements from index to the end of the source collection.");
+				throw new ArgumentException("Offset and length were out of bounds for the array or count is greater than the number of elements from index to the end of the source collection.", "index");
+			}
+
+			// An unknown IndexKey matches no item.
+			TKey itemKey;
+			if (!KeyDictionary.TryGetValue(key, out itemKey))
+			{
+				return -1;
 			}
 
 			for (int i = index; i < index + count; i++)
 			{
-				// This lookup does not change inside the loop. It resolves the same Key on every
-				// pass.
-				TKey itemKey = KeyDictionary[key];
-
 				TItem storedItem = List[i];
-				if (itemKey.Equals(storedItem.Key))
+				if (EqualityComparer.Equals(itemKey, storedItem.Key))
 				{
 					return i;
 				}
@@ -99,12 +104,12 @@ namespace DALTALIX.Collections.Generic
 
 		public int LastIndexOf(TIndexKey key)
 		{
-			return LastIndexOf(KeyDictionary[key], this.Count - 1, this.Count);
+			return LastIndexOf(key, this.Count - 1, this.Count);
 		}
 
 		public int LastIndexOf(TIndexKey key, int index)
 		{
-			return LastIndexOf(KeyDictionary[key], index, index + 1);
+			return LastIndexOf(key, index, index + 1);
 		}
 
 		public int LastIndexOf(TIndexKey key, int index, int count)
@@ -124,15 +129,19 @@ namespace DALTALIX.Collections.Generic
 				throw new ArgumentOutOfRangeException(index >= Count ? "index" : "count", "Number must not be greater than the size of the collection");
 			}
 
+			TKey itemKey;
+			if (!KeyDictionary.TryGetValue(key, out itemKey))
+			{
+				return -1;
+			}
+
 			// The search goes backward over index - count + 1 through index. With index 4 and
 			// count 2, it checks 4 and 3.
 			int end = index - count + 1;
 			for (int i = index; i >= end; i--)
 			{
-				TKey itemKey = KeyDictionary[key];
-
 				TItem storedItem = List[i];
-				if (itemKey.Equals(storedItem.Key))
+				if (EqualityComparer.Equals(itemKey, storedItem.Key))
 				{
 					return i;
 				}

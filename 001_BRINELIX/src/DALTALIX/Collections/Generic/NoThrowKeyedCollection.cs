@@ -75,8 +75,8 @@ namespace DALTALIX.Collections.Generic
 
 
 		/// <summary>
-		/// Lookups in Dictionary use this comparer. IndexOf and LastIndexOf use the key's own
-		/// Equals, so a custom comparer can make the two disagree.
+		/// Lookups in Dictionary, IndexOf and LastIndexOf all use this comparer, so they agree on
+		/// which keys are equal.
 		/// </summary>
 		public IEqualityComparer<TKey> EqualityComparer { get; protected set; }
 		public bool RaiseCollectionChangeEvents { get; set; }
@@ -273,16 +273,15 @@ namespace DALTALIX.Collections.Generic
 			// 2.
 			if (this.Count - startIndex < count)
 			{
-				throw new ArgumentException("index", "Offset and length were out of bounds for the array or count is greater than the number of elements from index to the end of the source collection.");
+				throw new ArgumentException("Offset and length were out of bounds for the array or count is greater than the number of elements from index to the end of the source collection.", "index");
 			}
 
 			for (int i = startIndex; i < startIndex + count; i++)
 			{
 				TItem item = List[i];
 
-				// The key is compared with Equals, so a null key throws NullReferenceException
-				// here.
-				if (key.Equals(item.Key))
+				// The key is compared with the collection's comparer, as the dictionary does.
+				if (EqualityComparer.Equals(key, item.Key))
 				{
 					return i;
 				}
@@ -400,7 +399,7 @@ namespace DALTALIX.Collections.Generic
 			{
 				TItem item = List[i];
 
-				if (key.Equals(item.Key))
+				if (EqualityComparer.Equals(key, item.Key))
 				{
 					return i;
 				}
@@ -450,7 +449,7 @@ namespace DALTALIX.Collections.Generic
 			// 2.
 			if (Count - index < count)
 			{
-				throw new ArgumentException("index", "Offset and length were out of bounds for the array or count is greater than the number of elements from index to the end of the source collection.");
+				throw new ArgumentException("Offset and length were out of bounds for the array or count is greater than the number of elements from index to the end of the source collection.", "index");
 			}
 
 			if (RaiseCollectionChangeEvents == false)
@@ -459,8 +458,7 @@ namespace DALTALIX.Collections.Generic
 				return;
 			}
 
-			// One Remove event covers the whole range. RemoveRangeInternal then calls RemoveItem,
-			// which raises one more event per item.
+			// One Remove event covers the whole range; RemoveRangeInternal raises no more.
 			KeyedCollectionChangeEventArgs<TItem> args = new KeyedCollectionChangeEventArgs<TItem>(KeyedCollectionChangeAction.Remove, index, count);
 			this.OnCollectionChange(args);
 
@@ -575,9 +573,9 @@ namespace DALTALIX.Collections.Generic
 			{
 				while (en.MoveNext())
 				{
-					// Each item goes in at the same index, so the items end up in reverse order.
-					// Inserting A, B at 0 gives B, A.
-					InsertItemInternal(index, en.Current);
+					// Each item goes in after the one before, so the source order is kept.
+					// Inserting A, B at 0 gives A, B.
+					InsertItemInternal(index++, en.Current);
 				}
 			}
 		}
@@ -605,9 +603,9 @@ namespace DALTALIX.Collections.Generic
 
 			foreach (TItem item in collection)
 			{
-				// Every item goes in at the same index, which reverses the order of the inserted
+				// Each item goes in after the one before, which keeps the order of the inserted
 				// range.
-				InsertItemInternal(index, item);
+				InsertItemInternal(index++, item);
 			}
 		}
 
@@ -671,14 +669,14 @@ namespace DALTALIX.Collections.Generic
 
 			if (Count - index < count)
 			{
-				throw new ArgumentException("index", "Offset and length were out of bounds for the array or count is greater than the number of elements from index to the end of the source collection.");
+				throw new ArgumentException("Offset and length were out of bounds for the array or count is greater than the number of elements from index to the end of the source collection.", "index");
 			}
 
 			for (int i = 0; i < count; i++)
 			{
 				// The next item moves into the same index after each removal, so this index is
 				// removed count times.
-				RemoveItem(index);
+				RemoveItemInternal(index);
 			}
 		}
 

@@ -306,6 +306,7 @@ namespace DALTALIX.PELTATIA.Devices
           // SetupDiChangeState decides the returned code; on failure that code is the Win32 last
           // error rather than a fixed value.
           bSuccess = setupapi.SetupDiChangeState(deviceSet, ref DeviceInfoData);
+          Marshal.FreeHGlobal(pProp);
           if (!bSuccess)
               Error = Marshal.GetLastWin32Error();
           else

@@ -648,6 +648,15 @@ namespace BRINELIX.Tools.Scanner.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Hard Disk Controllers.
+        /// </summary>
+        internal static string OSDEVICE_CLASS_HARD_DISK_CONTROLLER {
+            get {
+                return ResourceManager.GetString("OSDEVICE_CLASS_HARD_DISK_CONTROLLER", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Human Interface Devices.
         /// </summary>
         internal static string OSDEVICE_CLASS_HID {
