@@ -122,6 +122,9 @@ namespace Scanner.Tests
             Assert.Equal(new[] { "USB-Datenträger|1031" }, Strings(disk.GetProductRows()));
             Assert.Equal("USB-Datenträger", disk["product"]);
             Assert.Equal("SMI Corporation", disk["manufacturer"]);
+            // A character outside the basic plane, a surrogate pair, is legal and kept.
+            USBDeviceRow headset = Row(manager, @"USB\VID_046D&PID_0A44&MI_00\7&1c2d3e4f&0&0000");
+            Assert.Equal("Logitech USB Headset H390 \U0001F3A7", headset["product"]);
         }
 
         [Fact]

@@ -163,6 +163,16 @@ namespace Scanner.Tests
             }
 
             Assert.Equal(4, Find<TabControl>(dialogs[4], "tabMerge").TabCount);
+
+            // The message box shows the buttons it is given; Escape answers Cancel, or OK alone.
+            Form okCancel = Show((Form)Activator.CreateInstance(message, "Text", "Caption", MessageBoxButtons.OKCancel,
+                MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, (MessageBoxOptions)0, "", HelpNavigator.TableOfContents, null));
+            Assert.True(Find<Button>(okCancel, "btnCancel").Visible);
+            Assert.False(Find<Button>(okCancel, "btnYes").Visible);
+            Assert.Same(Find<Button>(okCancel, "btnCancel"), okCancel.CancelButton);
+            Form ok = Show((Form)dialogs[3]);
+            Assert.False(Find<Button>(ok, "btnCancel").Visible);
+            Assert.Same(Find<Button>(ok, "btnOK"), ok.CancelButton);
         }
 
         [Fact]
@@ -244,9 +254,20 @@ namespace Scanner.Tests
             Assert.Equal(new object[] { friendlyName, serial, friendlyName }, new[] { levels[0, 0].Value, levels[0, 1].Value, levels[0, 2].Value });
             Assert.True(levels.Rows[0].Selected);
 
-            typeof(SortDlg).GetField("_modified", Private).SetValue(dlg, false);
+            // Removing a level marks the dialog modified; saving the named item clears the mark.
+            FieldInfo modified = typeof(SortDlg).GetField("_modified", Private);
+            modified.SetValue(dlg, false);
+            levels.ClearSelection();
+            levels.Rows[2].Selected = true;
+            Click(dlg, "tsSort", "tsBtnRemoveLevel");
+            Assert.True((bool)modified.GetValue(dlg));
+            typeof(SortDlg).GetField("_sortItem", Private).SetValue(dlg, new SortItem("Mine"));
+            typeof(SortDlg).GetField("_sortName", Private).SetValue(dlg, "Mine");
+            Click(dlg, "tsSort", "tsBtnSaveItem");
+            Assert.False((bool)modified.GetValue(dlg));
+            Assert.DoesNotContain("*", dlg.Text);
             dlg.Close();
-            Assert.Equal(new[] { friendlyName, serial, friendlyName }, dlg.Sort.Criteria.Select(c => c.Column));
+            Assert.Equal(new[] { friendlyName, serial }, dlg.Sort.Criteria.Select(c => c.Column));
             form.ApplySort(dlg.Sort);
 
             List<string> names = grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[grid.Columns["friendlyName"].Index].Value).ToList();
@@ -300,6 +321,12 @@ namespace Scanner.Tests
             WaitFor(() => ok.Enabled);
             Assert.Equal(5, manager.USBDeviceTable.Rows.Count);
             Assert.Equal(0, invalids.RowCount);
+
+            // Clicking the view already shown leaves its toggle, not the other one, checked.
+            ToolStrip invalidBar = Find<ToolStrip>(dlg, "tsInvalid");
+            Click(dlg, "tsInvalid", "tsInvalidBtnViewUSB");
+            Assert.True(((ToolStripButton)invalidBar.Items["tsInvalidBtnViewUSB"]).Checked);
+            Assert.False(((ToolStripButton)invalidBar.Items["tsInvalidBtnViewRSD"]).Checked);
         }
 
         [Fact]

@@ -201,6 +201,7 @@ namespace Scanner.Tests
                 Settings settings = Settings.Load();
                 settings.Options_Data_Name = "Lab";
                 settings.Options_Data_DeviceClass = 8;
+                settings.Options_Data_USBVersion_Format = DisplayFormat.Hex;
                 settings.Options_Gen_StartView = DeviceType.RemovableDrive;
                 settings.MainForm_MRU.Add("a.xml");
                 settings.Options_Merge_Invalid[17] = true;
@@ -217,6 +218,7 @@ namespace Scanner.Tests
                 Assert.Equal("Lab", read.Options_Data_Name);
                 Assert.Equal((ushort)8, read.Options_Data_DeviceClass);
                 Assert.Equal(USBVersion.NOT_SET, read.Options_Data_USBVersion);
+                Assert.Equal(DisplayFormat.Hex, read.Options_Data_USBVersion_Format);
                 Assert.Equal(DeviceType.RemovableDrive, read.Options_Gen_StartView);
                 Assert.Equal(new[] { "a.xml" }, read.MainForm_MRU);
                 Assert.Equal(18, read.Options_Merge_Invalid.Count);
@@ -271,6 +273,47 @@ namespace Scanner.Tests
             Assert.Single(view);
             view.RowFilter = or.BuildExpression();
             Assert.Equal(2, view.Count);
+        }
+
+        private class Port : DALTALIX.Collections.Generic.IIndexKeyedCollectionItem<string, int>, IEquatable<Port>
+        {
+            public Port(string indexKey, int key)
+            {
+                IndexKey = indexKey;
+                Key = key;
+            }
+
+            public string IndexKey { get; private set; }
+
+            public int Key { get; private set; }
+
+            public bool Equals(Port other)
+            {
+                return other != null && Key == other.Key;
+            }
+        }
+
+        [Fact]
+        public void KeyedCollectionsKeepRangeOrderAndFindOnlyKnownKeys()
+        {
+            var names = new DALTALIX.Collections.Generic.NoThrowKeyedCollection<string, DALTALIX.Collections.Generic.KeyedCollectionItem<string>>(StringComparer.OrdinalIgnoreCase);
+            names.AddRange(new[] { "c", "d" }.Select(n => new DALTALIX.Collections.Generic.KeyedCollectionItem<string>(n)));
+            names.InsertRange(0, new[] { "a", "b" }.Select(n => new DALTALIX.Collections.Generic.KeyedCollectionItem<string>(n)).ToList());
+            Assert.Equal(new[] { "a", "b", "c", "d" }, names.Select(n => n.Key));
+            // Remove finds the key as Contains does, through the collection's comparer.
+            Assert.True(names.Remove("B"));
+            Assert.Equal(new[] { "a", "c", "d" }, names.Select(n => n.Key));
+
+            // An index key never added finds nothing, even with an item under the default key.
+            var ports = new DALTALIX.Collections.Generic.NoThrowIndexKeyedCollection<string, int, Port>();
+            ports.Add(new Port("root", 0));
+            Assert.Same(ports[0], ports["root"]);
+            Assert.False(ports.Contains("hub"));
+            Assert.Null(ports["hub"]);
+            Assert.Equal(-1, ports.IndexOf("hub"));
+            Assert.Equal(-1, ports.LastIndexOf("hub"));
+            Assert.Throws<ArgumentOutOfRangeException>(() => ports["hub"] = new Port("hub", 1));
+            Assert.Equal("root", ports[0].IndexKey);
         }
 
         [Fact]
