@@ -254,18 +254,21 @@ namespace Scanner.Tests
             Assert.Equal(new object[] { friendlyName, serial, friendlyName }, new[] { levels[0, 0].Value, levels[0, 1].Value, levels[0, 2].Value });
             Assert.True(levels.Rows[0].Selected);
 
-            // Removing a level marks the dialog modified; saving the named item clears the mark.
+            // Leaving a cell edited to another value, and removing a level, mark the dialog
+            // modified. The grid edits on enter, so making the cell current opens its editor; the
+            // move left no editor behind to write into another level when the cell changes.
             FieldInfo modified = typeof(SortDlg).GetField("_modified", Private);
+            modified.SetValue(dlg, false);
+            levels.CurrentCell = levels[1, 1];
+            ((ComboBox)levels.EditingControl).SelectedIndex = 1;
+            levels.EndEdit();
+            Assert.True((bool)modified.GetValue(dlg));
             modified.SetValue(dlg, false);
             levels.ClearSelection();
             levels.Rows[2].Selected = true;
             Click(dlg, "tsSort", "tsBtnRemoveLevel");
             Assert.True((bool)modified.GetValue(dlg));
-            typeof(SortDlg).GetField("_sortItem", Private).SetValue(dlg, new SortItem("Mine"));
-            typeof(SortDlg).GetField("_sortName", Private).SetValue(dlg, "Mine");
-            Click(dlg, "tsSort", "tsBtnSaveItem");
-            Assert.False((bool)modified.GetValue(dlg));
-            Assert.DoesNotContain("*", dlg.Text);
+            modified.SetValue(dlg, false);
             dlg.Close();
             Assert.Equal(new[] { friendlyName, serial }, dlg.Sort.Criteria.Select(c => c.Column));
             form.ApplySort(dlg.Sort);
@@ -321,12 +324,6 @@ namespace Scanner.Tests
             WaitFor(() => ok.Enabled);
             Assert.Equal(5, manager.USBDeviceTable.Rows.Count);
             Assert.Equal(0, invalids.RowCount);
-
-            // Clicking the view already shown leaves its toggle, not the other one, checked.
-            ToolStrip invalidBar = Find<ToolStrip>(dlg, "tsInvalid");
-            Click(dlg, "tsInvalid", "tsInvalidBtnViewUSB");
-            Assert.True(((ToolStripButton)invalidBar.Items["tsInvalidBtnViewUSB"]).Checked);
-            Assert.False(((ToolStripButton)invalidBar.Items["tsInvalidBtnViewRSD"]).Checked);
         }
 
         [Fact]

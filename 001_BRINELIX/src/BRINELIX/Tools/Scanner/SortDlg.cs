@@ -475,6 +475,9 @@ namespace BRINELIX.Tools.Scanner {
                 grdSort.Rows[newRowIndex].Selected = true;
             }
 
+            // The grid may open an editor on the current cell while the bound list changes; it
+            // is dropped, so it cannot write a stale entry into a level.
+            grdSort.CancelEdit();
             _modified = true;
         }
         #endregion
