@@ -1,5 +1,5 @@
 // STAND-IN FOR WINDOWS (not project code): the gdi32.dll functions of
-// 001_BRINELIX/src/BRINELIX/Tools/Scanner/Win32/Gdi32.Native.cs, with the same signatures:
+// src/BRINELIX/Tools/Scanner/Win32/Gdi32.Native.cs, with the same signatures:
 // they keep the text drawing state of each device context for the User32 stand-in's DrawText.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // STAND-IN FOR WINDOWS (not project code): the kernel32.dll volume functions of
-// 001_BRINELIX/src/DALTALIX/PELTATIA/Imports.Native.cs, with the same signatures. The device
+// src/DALTALIX/PELTATIA/Imports.Native.cs, with the same signatures. The device
 // file describes no volumes, so every search finds none and no path resolves.
 using System;
 using System.Text;

@@ -1,5 +1,5 @@
 // STAND-IN FOR WINDOWS (not project code): the user32.dll functions of
-// 001_BRINELIX/src/BRINELIX/Tools/Scanner/Win32/User32.Native.cs, with the same signatures:
+// src/BRINELIX/Tools/Scanner/Win32/User32.Native.cs, with the same signatures:
 // combo box messages are answered from the Windows Forms control, DrawText draws through
 // System.Drawing with the state the Gdi32 stand-in keeps.
 using System;

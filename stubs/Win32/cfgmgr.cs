@@ -1,5 +1,5 @@
 // STAND-IN FOR WINDOWS (not project code): the cfgmgr32.dll functions of
-// 001_BRINELIX/src/DALTALIX/Native/Win32/cfgmgr.Native.cs, with the same signatures, served
+// src/DALTALIX/Native/Win32/cfgmgr.Native.cs, with the same signatures, served
 // from the device file's device nodes (DeviceTree.cs). They return CONFIGRET codes.
 using System;
 using System.Runtime.InteropServices;

@@ -1,5 +1,5 @@
 // STAND-IN FOR WINDOWS (not project code): the kernel32.dll process functions of
-// 001_BRINELIX/src/DALTALIX/Native/Win32/kernel.Native.cs, with the same signatures. Processes
+// src/DALTALIX/Native/Win32/kernel.Native.cs, with the same signatures. Processes
 // are not part of the device file, so snapshots and process handles are refused.
 using System;
 

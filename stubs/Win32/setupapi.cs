@@ -1,5 +1,5 @@
 // STAND-IN FOR WINDOWS (not project code): the setupapi.dll functions of
-// 001_BRINELIX/src/DALTALIX/Native/Win32/setupapi.Native.cs, with the same signatures, served
+// src/DALTALIX/Native/Win32/setupapi.Native.cs, with the same signatures, served
 // from the device file (DeviceTree.cs). Sets end with ERROR_NO_MORE_ITEMS past the last item.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // STAND-IN FOR WINDOWS (not project code): the shell32.dll function of
-// 001_BRINELIX/src/DALTALIX/Native/Win32/shell.Native.cs, with the same signature, answered
+// src/DALTALIX/Native/Win32/shell.Native.cs, with the same signature, answered
 // from the local user's folders.
 using System;
 using System.Text;
