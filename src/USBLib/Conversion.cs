@@ -112,16 +112,13 @@ namespace USBLib
         // 0 means the values are the same
         public static long IntPtrCompare(IntPtr ptr, int compareValue)
         {
-            int val32 = 0;
             if (IntPtr.Size == Marshal.SizeOf(typeof(UInt32)))
             {
-                val32 = ptr.ToInt32();
-                return (val32 - compareValue);
+                return (ptr.ToInt32() - compareValue);
             }
             else
             {
-                long val64 = ptr.ToInt64();
-                return (val64 - compareValue);
+                return (ptr.ToInt64() - compareValue);
             }
 
         }

@@ -46,7 +46,7 @@ namespace USBLib
                 FileShare.Read | FileShare.Write | FileShare.Delete,
                 0,
                 FileMode.Open,
-                (FileAttributes)(0), IntPtr.Zero)
+                0, IntPtr.Zero)
                 );
         }
 
@@ -80,7 +80,7 @@ namespace USBLib
 
                 error = Control(handle, dwIoControlCode, lpInBuffer, nInBufferSize, lpOutBuffer, nOutBufferSize, out lpBytesReturned);
                 // Stops on any error or on a non-empty result.
-                if (((error == 0) && (lpBytesReturned != 0)) || (error != 0))
+                if ((error != 0) || (lpBytesReturned != 0))
                     break;
                 tries++;
                 Thread.Sleep(SLEEP);
@@ -111,7 +111,7 @@ namespace USBLib
                 lpOutBuffer,
                 nOutBufferSize,
                 out lpBytesReturned,
-                (IntPtr)(0)
+                IntPtr.Zero
                 );
 
             if (!okay)
