@@ -14,15 +14,15 @@ namespace BRINELIX.Tools.Scanner {
         /// "Options_Data_ProductVersion_Format". Check InitIDs before reusing a field in a new
         /// branch.
         /// </summary>
-        private string Options_Data_VendorID_Format;
+        private string id_Options_Data_VendorID_Format;
         
         private string id14_boolean;
         
         private string id73_Y;
         
-        private string Options_Data_Comment;
+        private string id_Options_Data_Comment;
         
-        private string NamespaceURI;
+        private string id_EmptyNamespace;
         
         private string id69_Width;
         
@@ -34,29 +34,29 @@ namespace BRINELIX.Tools.Scanner {
         
         private string id_Options_Data_Device_Defaults;
         
-        private string Options_Data_Manufacturer;
+        private string id_Options_Data_Manufacturer;
         
         private string id41_Item;
         
-        private string Options_Find_DisplayWarning;
+        private string id_Options_Find_DisplayWarning;
         
-        private string LogicalOperatorString;
+        private string id_LogicalOperatorString;
         
-        private string Options_Data_Product;
+        private string id_Options_Data_Product;
         
-        private string Options_Data_ProductID;
+        private string id_Options_Data_ProductID;
         
-        private string Options_Find_Hide;
+        private string id_Options_Find_Hide;
         
-        private string Options_Merge_FixData;
+        private string id_Options_Merge_FixData;
         
-        private string Options_Gen_AtStartup;
+        private string id_Options_Gen_AtStartup;
         
-        private string Options_Data_Description;
+        private string id_Options_Data_Description;
         
-        private string Options_Data_USBVersion_Format;
+        private string id_Options_Data_USBVersion_Format;
         
-        private string Options_Gen_EditReadOnly;
+        private string id_Options_Gen_EditReadOnly;
         
         private string id7_string;
         
@@ -92,7 +92,7 @@ namespace BRINELIX.Tools.Scanner {
         
         private string id34_Options_Data_USBVersion;
         
-        private string id1Settings;
+        private string id1_Settings;
         
         private string id20_Options_Find_Populate;
         
@@ -102,7 +102,7 @@ namespace BRINELIX.Tools.Scanner {
         
         private string id38_Options_Data_DeviceSubClass;
         
-        private string MainForm_WindowState;
+        private string id_MainForm_WindowState;
         
         private string id_FilterItems;
         
@@ -118,7 +118,7 @@ namespace BRINELIX.Tools.Scanner {
         
         private string id57_FilterCriteria;
         
-        private string MainForm_Size;
+        private string id_MainForm_Size;
         
         private string id_DeviceDefaultItem;
         
@@ -126,7 +126,7 @@ namespace BRINELIX.Tools.Scanner {
         
         private string id28_Options_Data_FriendlyName;
 
-        private string MainForm_Location;
+        private string id_MainForm_Location;
         
         private string id55_DateModified;
         
@@ -172,28 +172,28 @@ namespace BRINELIX.Tools.Scanner {
         /// during setup. A new element name has to be added here before a branch can match it.
         /// </summary>
         protected override void InitIDs() {
-            this.Options_Data_VendorID_Format = base.Reader.NameTable.Add("Options_Data_VendorID_Format");
+            this.id_Options_Data_VendorID_Format = base.Reader.NameTable.Add("Options_Data_VendorID_Format");
             this.id14_boolean = base.Reader.NameTable.Add("boolean");
             this.id73_Y = base.Reader.NameTable.Add("Y");
-            this.Options_Data_Comment = base.Reader.NameTable.Add("Options_Data_Comment");
-            this.NamespaceURI = base.Reader.NameTable.Add("");
+            this.id_Options_Data_Comment = base.Reader.NameTable.Add("Options_Data_Comment");
+            this.id_EmptyNamespace = base.Reader.NameTable.Add("");
             this.id69_Width = base.Reader.NameTable.Add("Width");
             this.id37_Item = base.Reader.NameTable.Add("Options_Data_DeviceClass_Format");
             this.id54_Name = base.Reader.NameTable.Add("Name");
             this.id65_Direction = base.Reader.NameTable.Add("Direction");
             this.id_Options_Data_Device_Defaults = base.Reader.NameTable.Add("Options_Data_Device_Defaults");
-            this.Options_Data_Manufacturer = base.Reader.NameTable.Add("Options_Data_Manufacturer");
+            this.id_Options_Data_Manufacturer = base.Reader.NameTable.Add("Options_Data_Manufacturer");
             this.id41_Item = base.Reader.NameTable.Add("Options_Data_DeviceProtocol_Format");
-            this.Options_Find_DisplayWarning = base.Reader.NameTable.Add("Options_Find_DisplayWarning");
-            this.LogicalOperatorString = base.Reader.NameTable.Add("LogicalOperatorString");
-            this.Options_Data_Product = base.Reader.NameTable.Add("Options_Data_Product");
-            this.Options_Data_ProductID = base.Reader.NameTable.Add("Options_Data_ProductID");
-            this.Options_Find_Hide = base.Reader.NameTable.Add("Options_Find_Hide");
-            this.Options_Merge_FixData = base.Reader.NameTable.Add("Options_Merge_FixData");
-            this.Options_Gen_AtStartup = base.Reader.NameTable.Add("Options_Gen_AtStartup");
-            this.Options_Data_Description = base.Reader.NameTable.Add("Options_Data_Description");
-            this.Options_Data_USBVersion_Format = base.Reader.NameTable.Add("Options_Data_USBVersion_Format");
-            this.Options_Gen_EditReadOnly = base.Reader.NameTable.Add("Options_Gen_EditReadOnly");
+            this.id_Options_Find_DisplayWarning = base.Reader.NameTable.Add("Options_Find_DisplayWarning");
+            this.id_LogicalOperatorString = base.Reader.NameTable.Add("LogicalOperatorString");
+            this.id_Options_Data_Product = base.Reader.NameTable.Add("Options_Data_Product");
+            this.id_Options_Data_ProductID = base.Reader.NameTable.Add("Options_Data_ProductID");
+            this.id_Options_Find_Hide = base.Reader.NameTable.Add("Options_Find_Hide");
+            this.id_Options_Merge_FixData = base.Reader.NameTable.Add("Options_Merge_FixData");
+            this.id_Options_Gen_AtStartup = base.Reader.NameTable.Add("Options_Gen_AtStartup");
+            this.id_Options_Data_Description = base.Reader.NameTable.Add("Options_Data_Description");
+            this.id_Options_Data_USBVersion_Format = base.Reader.NameTable.Add("Options_Data_USBVersion_Format");
+            this.id_Options_Gen_EditReadOnly = base.Reader.NameTable.Add("Options_Gen_EditReadOnly");
             this.id7_string = base.Reader.NameTable.Add("string");
             this.id16_Options_Merge_Comment = base.Reader.NameTable.Add("Options_Merge_Comment");
             this.id66_DirectionString = base.Reader.NameTable.Add("DirectionString");
@@ -211,12 +211,12 @@ namespace BRINELIX.Tools.Scanner {
             this.id15_Options_Merge_Drop = base.Reader.NameTable.Add("Options_Merge_Drop");
             this.id71_Point = base.Reader.NameTable.Add("Point");
             this.id34_Options_Data_USBVersion = base.Reader.NameTable.Add("Options_Data_USBVersion");
-            this.id1Settings = base.Reader.NameTable.Add("Settings");
+            this.id1_Settings = base.Reader.NameTable.Add("Settings");
             this.id20_Options_Find_Populate = base.Reader.NameTable.Add("Options_Find_Populate");
             this.id10_Options_Gen_OpenFile = base.Reader.NameTable.Add("Options_Gen_OpenFile");
             this.id47_Item = base.Reader.NameTable.Add("Options_Data_ProductVersion_Format");
             this.id38_Options_Data_DeviceSubClass = base.Reader.NameTable.Add("Options_Data_DeviceSubClass");
-            this.MainForm_WindowState = base.Reader.NameTable.Add("MainForm_WindowState");
+            this.id_MainForm_WindowState = base.Reader.NameTable.Add("MainForm_WindowState");
             this.id_FilterItems = base.Reader.NameTable.Add("FilterItems");
             this.id72_X = base.Reader.NameTable.Add("X");
             this.id36_Options_Data_DeviceClass = base.Reader.NameTable.Add("Options_Data_DeviceClass");
@@ -224,11 +224,11 @@ namespace BRINELIX.Tools.Scanner {
             this.id22_Options_Data_Name = base.Reader.NameTable.Add("Options_Data_Name");
             this.id46_Options_Data_ProductVersion = base.Reader.NameTable.Add("Options_Data_ProductVersion");
             this.id57_FilterCriteria = base.Reader.NameTable.Add("FilterCriteria");
-            this.MainForm_Size = base.Reader.NameTable.Add("MainForm_Size");
+            this.id_MainForm_Size = base.Reader.NameTable.Add("MainForm_Size");
             this.id_DeviceDefaultItem = base.Reader.NameTable.Add("DeviceDefaultItem");
             this.id_SortItem = base.Reader.NameTable.Add("SortItem");
             this.id28_Options_Data_FriendlyName = base.Reader.NameTable.Add("Options_Data_FriendlyName");
-            this.MainForm_Location = base.Reader.NameTable.Add("MainForm_Location");
+            this.id_MainForm_Location = base.Reader.NameTable.Add("MainForm_Location");
             this.id55_DateModified = base.Reader.NameTable.Add("DateModified");
             this.id_FilterItem = base.Reader.NameTable.Add("FilterItem");
             this.id27_Options_Data_SerialNumber = base.Reader.NameTable.Add("Options_Data_SerialNumber");
@@ -255,8 +255,8 @@ namespace BRINELIX.Tools.Scanner {
             object o = null;
             base.Reader.MoveToContent();
             if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
-                if (((base.Reader.LocalName == this.id1Settings) 
-                            && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                if (((base.Reader.LocalName == this.id1_Settings) 
+                            && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                     o = this.ReadSettings(true, true);
                 }
                 else {
@@ -287,8 +287,8 @@ namespace BRINELIX.Tools.Scanner {
             // differs throws.
             if (((checkType 
                         && ((xsiType == null) == false)) 
-                        && (((xsiType.Name == this.id1Settings) == false) 
-                        || ((xsiType.Namespace == this.NamespaceURI) == false)))) {
+                        && (((xsiType.Name == this.id1_Settings) == false) 
+                        || ((xsiType.Namespace == this.id_EmptyNamespace) == false)))) {
                 throw this.CreateUnknownTypeException(xsiType);
             }
             // The nil test comes after the type test, so a nil element that carries a wrong
@@ -357,31 +357,31 @@ namespace BRINELIX.Tools.Scanner {
                 // and the first branch that matches consumes it.
                 if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                     if ((((paramsRead[0] == false) 
-                                && (base.Reader.LocalName == this.MainForm_Location)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_MainForm_Location)) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // Point is a value type, so there is no nil handling. ReadPoint still
                         // rejects a foreign xsi:type.
                         o.MainForm_Location = this.ReadPoint(true);
                         paramsRead[0] = true;
                     }
                     else if (((paramsRead[1] == false)
-                                && (base.Reader.LocalName == this.MainForm_Size)
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_MainForm_Size)
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // ReadSize rejects a foreign xsi:type. Its result replaces the whole Size
                         // at once.
                         o.MainForm_Size = this.ReadSize(true);
                         paramsRead[1] = true;
                     }
                     else if (((paramsRead[2] == false) 
-                                && (base.Reader.LocalName == this.MainForm_WindowState) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_MainForm_WindowState) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // ReadElementString returns the text of a simple element and moves past
                         // its end tag. It throws if the element has child elements.
                         o.MainForm_WindowState = this.ReadFormWindowState(base.Reader.ReadElementString());
                         paramsRead[2] = true;
                     }
                     else if (((base.Reader.LocalName == this.id_MainForm_MRU) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // A nil <MainForm_MRU> leaves the list created above in place; it never
                         // sets the property to null.
                         if ((this.ReadNull() == false)) {
@@ -404,7 +404,7 @@ namespace BRINELIX.Tools.Scanner {
                                         // Only <string> children are taken. Anything else goes to
                                         // UnknownNode and is skipped.
                                         if (((base.Reader.LocalName == this.id7_string) 
-                                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                             // A nil <string> adds a null entry, so later entries
                                             // keep their positions.
                                             if ((this.ReadNull() == true)) {
@@ -434,7 +434,7 @@ namespace BRINELIX.Tools.Scanner {
                     }
                     else if (((paramsRead[4] == false) 
                                 && (base.Reader.LocalName == this.id8_Options_Gen_RecentFileValue) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // XmlConvert.ToInt32 takes XML Schema integer text. Surrounding whitespace
                         // is allowed, so " 12 " gives 12. An empty element or text such as "1,000"
                         // throws FormatException and ends the whole read.
@@ -442,8 +442,8 @@ namespace BRINELIX.Tools.Scanner {
                         paramsRead[4] = true;
                     }
                     else if (((paramsRead[5] == false) 
-                                && (base.Reader.LocalName == this.Options_Gen_EditReadOnly) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Gen_EditReadOnly) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // XmlConvert.ToBoolean accepts only "true", "false", "1" and "0", after
                         // trimming whitespace. "True" or "yes" throws FormatException.
                         o.Options_Gen_EditReadOnly = System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString());
@@ -451,26 +451,26 @@ namespace BRINELIX.Tools.Scanner {
                     }
                     else if (((paramsRead[6] == false) 
                                 && (base.Reader.LocalName == this.id10_Options_Gen_OpenFile) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Gen_OpenFile = System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString());
                         paramsRead[6] = true;
                     }
                     else if (((paramsRead[7] == false) 
                                 && (base.Reader.LocalName == this.id11_Options_Gen_StartView) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // Enum text must match a member name exactly, including case. Any other
                         // text throws and ends the whole read.
                         o.Options_Gen_StartView = this.ReadDeviceType(base.Reader.ReadElementString());
                         paramsRead[7] = true;
                     }
                     else if (((paramsRead[8] == false) 
-                                && (base.Reader.LocalName == this.Options_Gen_AtStartup) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Gen_AtStartup) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Gen_AtStartup = this.ReadOptionAtStartup(base.Reader.ReadElementString());
                         paramsRead[8] = true;
                     }
                     else if (((base.Reader.LocalName == this.id_Options_Merge_Invalid) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // Same list handling as MainForm_MRU: nil keeps the existing list, an
                         // empty element adds nothing, and each repeat appends.
                         if ((this.ReadNull() == false)) {
@@ -492,7 +492,7 @@ namespace BRINELIX.Tools.Scanner {
                                         // Only <boolean> children are taken, each parsed by the
                                         // same rules as the single boolean options.
                                         if (((base.Reader.LocalName == this.id14_boolean) 
-                                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                             a_12.Add(System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString()));
                                         }
                                         else {
@@ -511,49 +511,49 @@ namespace BRINELIX.Tools.Scanner {
                     }
                     else if (((paramsRead[10] == false) 
                                 && (base.Reader.LocalName == this.id15_Options_Merge_Drop) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Merge_Drop = System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString());
                         paramsRead[10] = true;
                     }
                     else if (((paramsRead[11] == false) 
                                 && (base.Reader.LocalName == this.id16_Options_Merge_Comment) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Merge_Comment = System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString());
                         paramsRead[11] = true;
                     }
                     else if (((paramsRead[12] == false) 
-                                && (base.Reader.LocalName == this.Options_Merge_FixData) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Merge_FixData) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Merge_FixData = System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString());
                         paramsRead[12] = true;
                     }
                     else if (((paramsRead[13] == false) 
                                 && (base.Reader.LocalName == this.id18_Options_Find_DisplayInfo) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Find_DisplayInfo = System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString());
                         paramsRead[13] = true;
                     }
                     else if (((paramsRead[14] == false) 
-                                && (base.Reader.LocalName == this.Options_Find_DisplayWarning) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Find_DisplayWarning) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Find_DisplayWarning = System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString());
                         paramsRead[14] = true;
                     }
                     else if (((paramsRead[15] == false) 
                                 && (base.Reader.LocalName == this.id20_Options_Find_Populate) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Find_Populate = System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString());
                         paramsRead[15] = true;
                     }
                     else if (((paramsRead[16] == false) 
-                                && (base.Reader.LocalName == this.Options_Find_Hide) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Find_Hide) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Find_Hide = System.Xml.XmlConvert.ToBoolean(base.Reader.ReadElementString());
                         paramsRead[16] = true;
                     }
                     else if (((paramsRead[17] == false) 
                                 && (base.Reader.LocalName == this.id22_Options_Data_Name) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // Strings are kept exactly as written, surrounding whitespace included. An
                         // empty element gives an empty string, while a missing element leaves the
                         // member null.
@@ -562,67 +562,67 @@ namespace BRINELIX.Tools.Scanner {
                     }
                     else if (((paramsRead[18] == false) 
                                 && (base.Reader.LocalName == this.id23_Options_Data_Access) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_Access = this.ReadUSBAccess(base.Reader.ReadElementString());
                         paramsRead[18] = true;
                     }
                     else if (((paramsRead[19] == false) 
                                 && (base.Reader.LocalName == this.id24_Options_Data_Enforcement) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_Enforcement = this.ReadRSDEnforcement(base.Reader.ReadElementString());
                         paramsRead[19] = true;
                     }
                     else if (((paramsRead[20] == false) 
-                                && (base.Reader.LocalName == this.Options_Data_Manufacturer) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Data_Manufacturer) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_Manufacturer = base.Reader.ReadElementString();
                         paramsRead[20] = true;
                     }
                     else if (((paramsRead[21] == false) 
-                                && (base.Reader.LocalName == this.Options_Data_Product) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Data_Product) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_Product = base.Reader.ReadElementString();
                         paramsRead[21] = true;
                     }
                     else if (((paramsRead[22] == false) 
                                 && (base.Reader.LocalName == this.id27_Options_Data_SerialNumber) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_SerialNumber = base.Reader.ReadElementString();
                         paramsRead[22] = true;
                     }
                     else if ((((paramsRead[23] == false) 
                                 && (base.Reader.LocalName == this.id28_Options_Data_FriendlyName)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_FriendlyName = base.Reader.ReadElementString();
                         paramsRead[23] = true;
                     }
                     else if (((paramsRead[24] == false) 
-                                && (base.Reader.LocalName == this.Options_Data_Description) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Data_Description) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_Description = base.Reader.ReadElementString();
                         paramsRead[24] = true;
                     }
                     else if (((paramsRead[25] == false) 
                                 && (base.Reader.LocalName == this.id30_Options_Data_OSDeviceID) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_OSDeviceID = base.Reader.ReadElementString();
                         paramsRead[25] = true;
                     }
                     else if (((paramsRead[26] == false) 
                                 && (base.Reader.LocalName == this.id32_Options_Data_OSDeviceClass) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_OSDeviceClass = base.Reader.ReadElementString();
                         paramsRead[26] = true;
                     }
                     else if (((paramsRead[27] == false) 
-                                && (base.Reader.LocalName == this.Options_Data_Comment) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Data_Comment) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_Comment = base.Reader.ReadElementString();
                         paramsRead[27] = true;
                     }
                     else if ((((paramsRead[28] == false) 
                                 && (base.Reader.LocalName == this.id34_Options_Data_USBVersion)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // The number is parsed as decimal text only. Hex such as "0x1F" throws
                         // FormatException; the matching _Format member records only how the value
                         // is shown.
@@ -630,14 +630,14 @@ namespace BRINELIX.Tools.Scanner {
                         paramsRead[28] = true;
                     }
                     else if (((paramsRead[41] == false) 
-                                && (base.Reader.LocalName == this.Options_Data_USBVersion_Format) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Data_USBVersion_Format) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_USBVersion_Format = this.ReadDisplayFormat(base.Reader.ReadElementString());
                         paramsRead[41] = true;
                     }
                     else if (((paramsRead[29] == false) 
                                 && (base.Reader.LocalName == this.id36_Options_Data_DeviceClass) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // ushort range is 0 to 65535, so "65536" fails to convert and ends the
                         // read.
                         o.Options_Data_DeviceClass = System.Xml.XmlConvert.ToUInt16(base.Reader.ReadElementString());
@@ -645,78 +645,76 @@ namespace BRINELIX.Tools.Scanner {
                     }
                     else if (((paramsRead[30] == false) 
                                 && (base.Reader.LocalName == this.id37_Item) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // id37_Item holds "Options_Data_DeviceClass_Format".
                         o.Options_Data_DeviceClass_Format = this.ReadDisplayFormat(base.Reader.ReadElementString());
                         paramsRead[30] = true;
                     }
                     else if (((paramsRead[31] == false) 
                                 && (base.Reader.LocalName == this.id38_Options_Data_DeviceSubClass) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_DeviceSubClass = System.Xml.XmlConvert.ToUInt16(base.Reader.ReadElementString());
                         paramsRead[31] = true;
                     }
                     else if (((paramsRead[32] == false) 
                                 && (base.Reader.LocalName == this.id39_Item) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // id39_Item holds "Options_Data_DeviceSubClass_Format".
                         o.Options_Data_DeviceSubClass_Format = this.ReadDisplayFormat(base.Reader.ReadElementString());
                         paramsRead[32] = true;
                     }
                     else if (((paramsRead[33] == false) 
                                 && (base.Reader.LocalName == this.id40_Options_Data_DeviceProtocol) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_DeviceProtocol = System.Xml.XmlConvert.ToUInt16(base.Reader.ReadElementString());
                         paramsRead[33] = true;
                     }
                     else if (((paramsRead[34] == false) 
                                 && (base.Reader.LocalName == this.id41_Item) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // id41_Item holds "Options_Data_DeviceProtocol_Format".
                         o.Options_Data_DeviceProtocol_Format = this.ReadDisplayFormat(base.Reader.ReadElementString());
                         paramsRead[34] = true;
                     }
                     else if (((paramsRead[35] == false) 
                                 && (base.Reader.LocalName == this.id42_Options_Data_VendorID) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_VendorID = System.Xml.XmlConvert.ToUInt32(base.Reader.ReadElementString());
                         paramsRead[35] = true;
                     }
                     else if (((paramsRead[36] == false) 
-                                && (base.Reader.LocalName == this.Options_Data_VendorID_Format) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
-                        // The left side is the Settings property. The same name on this, in the
-                        // test just above, is the atomized element name from InitIDs.
+                                && (base.Reader.LocalName == this.id_Options_Data_VendorID_Format) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_VendorID_Format = this.ReadDisplayFormat(base.Reader.ReadElementString());
                         paramsRead[36] = true;
                     }
                     else if (((paramsRead[37] == false) 
-                                && (base.Reader.LocalName == this.Options_Data_ProductID) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.LocalName == this.id_Options_Data_ProductID) 
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_ProductID = System.Xml.XmlConvert.ToUInt32(base.Reader.ReadElementString());
                         paramsRead[37] = true;
                     }
                     else if (((paramsRead[38] == false) 
                                 && (base.Reader.LocalName == this.id45_Options_Data_ProductID_Format) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_ProductID_Format = this.ReadDisplayFormat(base.Reader.ReadElementString());
                         paramsRead[38] = true;
                     }
                     else if (((paramsRead[39] == false) 
                                 && (base.Reader.LocalName == this.id46_Options_Data_ProductVersion) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Options_Data_ProductVersion = System.Xml.XmlConvert.ToUInt32(base.Reader.ReadElementString());
                         paramsRead[39] = true;
                     }
                     else if (((paramsRead[40] == false) 
                                 && (base.Reader.LocalName == this.id47_Item) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // id47_Item holds "Options_Data_ProductVersion_Format".
                         o.Options_Data_ProductVersion_Format = this.ReadDisplayFormat(base.Reader.ReadElementString());
                         paramsRead[40] = true;
                     }
                     else if (((base.Reader.LocalName == this.id_Options_Data_Device_Defaults) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // Same list handling as MainForm_MRU: nil keeps the existing list, an
                         // empty element adds nothing, and each repeat appends.
                         if ((this.ReadNull() == false)) {
@@ -736,7 +734,7 @@ namespace BRINELIX.Tools.Scanner {
                                             && (base.Reader.NodeType != System.Xml.XmlNodeType.None))) {
                                     if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                         if (((base.Reader.LocalName == this.id_DeviceDefaultItem) 
-                                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                             if ((a_33 == null)) {
                                                 base.Reader.Skip();
                                             }
@@ -761,7 +759,7 @@ namespace BRINELIX.Tools.Scanner {
                         }
                     }
                     else if (((base.Reader.LocalName == this.id_SortItems) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // Same list handling as MainForm_MRU: nil keeps the existing list, an
                         // empty element adds nothing, and each repeat appends.
                         if ((this.ReadNull() == false)) {
@@ -781,7 +779,7 @@ namespace BRINELIX.Tools.Scanner {
                                             && (base.Reader.NodeType != System.Xml.XmlNodeType.None))) {
                                     if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                         if (((base.Reader.LocalName == this.id_SortItem) 
-                                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                             if ((a_37 == null)) {
                                                 base.Reader.Skip();
                                             }
@@ -806,7 +804,7 @@ namespace BRINELIX.Tools.Scanner {
                         }
                     }
                     else if (((base.Reader.LocalName == this.id_FilterItems) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // Same list handling as MainForm_MRU: nil keeps the existing list, an
                         // empty element adds nothing, and each repeat appends.
                         if ((this.ReadNull() == false)) {
@@ -826,7 +824,7 @@ namespace BRINELIX.Tools.Scanner {
                                             && (base.Reader.NodeType != System.Xml.XmlNodeType.None))) {
                                     if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                         if (((base.Reader.LocalName == this.id_FilterItem) 
-                                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                             if ((a_41 == null)) {
                                                 base.Reader.Skip();
                                             }
@@ -885,7 +883,7 @@ namespace BRINELIX.Tools.Scanner {
             if (((checkType 
                         && ((xsiType == null) == false)) 
                         && (((xsiType.Name == this.id_FilterItem) == false) 
-                        || ((xsiType.Namespace == this.NamespaceURI) == false)))) {
+                        || ((xsiType.Namespace == this.id_EmptyNamespace) == false)))) {
                 throw this.CreateUnknownTypeException(xsiType);
             }
             if ((isNull == true)) {
@@ -913,14 +911,14 @@ namespace BRINELIX.Tools.Scanner {
                 if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                     if ((((paramsRead[0] == false) 
                                 && (base.Reader.LocalName == this.id54_Name)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Name = base.Reader.ReadElementString();
                         paramsRead[0] = true;
                     }
                     else {
                         if ((((paramsRead[1] == false) 
                                     && (base.Reader.LocalName == this.id55_DateModified)) 
-                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                             // Parses XML Schema dateTime text. Any other text throws
                             // FormatException and ends the read.
                             o.DateModified = System.Xml.Serialization.XmlSerializationReader.ToDateTime(base.Reader.ReadElementString());
@@ -928,7 +926,7 @@ namespace BRINELIX.Tools.Scanner {
                         }
                         else {
                             if (((base.Reader.LocalName == this.id56_Criteria) 
-                                        && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                        && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                 if ((this.ReadNull() == false)) {
                                     System.Collections.Generic.List<FilterCriteria> a_2 = o.Criteria;
                                     // Entries are read only into a list the item already holds. If
@@ -947,7 +945,7 @@ namespace BRINELIX.Tools.Scanner {
                                                     && (base.Reader.NodeType != System.Xml.XmlNodeType.None))) {
                                             if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                                 if (((base.Reader.LocalName == this.id57_FilterCriteria) 
-                                                            && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                                            && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                                     if ((a_2 == null)) {
                                                         base.Reader.Skip();
                                                     }
@@ -1000,7 +998,7 @@ namespace BRINELIX.Tools.Scanner {
             if (((checkType 
                         && ((xsiType == null) == false)) 
                         && (((xsiType.Name == this.id57_FilterCriteria) == false) 
-                        || ((xsiType.Namespace == this.NamespaceURI) == false)))) {
+                        || ((xsiType.Namespace == this.id_EmptyNamespace) == false)))) {
                 throw this.CreateUnknownTypeException(xsiType);
             }
             if ((isNull == true)) {
@@ -1027,21 +1025,21 @@ namespace BRINELIX.Tools.Scanner {
                 if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                     if ((((paramsRead[0] == false) 
                                 && (base.Reader.LocalName == this.id58_Column)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Column = base.Reader.ReadElementString();
                         paramsRead[0] = true;
                     }
                     else {
                         if ((((paramsRead[1] == false) 
                                     && (base.Reader.LocalName == this.id59_Value)) 
-                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                             o.Value = base.Reader.ReadElementString();
                             paramsRead[1] = true;
                         }
                         else {
                             if ((((paramsRead[2] == false) 
                                         && (base.Reader.LocalName == this.id60_Operator)) 
-                                        && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                        && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                 // Operator text must match a FilterOperator name exactly.
                                 // "NotBeginWith" is accepted, but "NotBeginsWith" or
                                 // "notbeginwith" throws.
@@ -1051,7 +1049,7 @@ namespace BRINELIX.Tools.Scanner {
                             else {
                                 if ((((paramsRead[3] == false) 
                                             && (base.Reader.LocalName == this.id61_LogicalOperator)) 
-                                            && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                            && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                     o.LogicalOperator = this.ReadLogicalOperator(base.Reader.ReadElementString());
                                     paramsRead[3] = true;
                                 }
@@ -1128,7 +1126,7 @@ namespace BRINELIX.Tools.Scanner {
             if (((checkType 
                         && ((xsiType == null) == false)) 
                         && (((xsiType.Name == this.id_SortItem) == false) 
-                        || ((xsiType.Namespace == this.NamespaceURI) == false)))) {
+                        || ((xsiType.Namespace == this.id_EmptyNamespace) == false)))) {
                 throw this.CreateUnknownTypeException(xsiType);
             }
             if ((isNull == true)) {
@@ -1156,14 +1154,14 @@ namespace BRINELIX.Tools.Scanner {
                 if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                     if ((((paramsRead[0] == false) 
                                 && (base.Reader.LocalName == this.id54_Name)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Name = base.Reader.ReadElementString();
                         paramsRead[0] = true;
                     }
                     else {
                         if ((((paramsRead[1] == false) 
                                     && (base.Reader.LocalName == this.id55_DateModified)) 
-                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                             // Parses XML Schema dateTime text. Any other text throws
                             // FormatException and ends the read.
                             o.DateModified = System.Xml.Serialization.XmlSerializationReader.ToDateTime(base.Reader.ReadElementString());
@@ -1171,7 +1169,7 @@ namespace BRINELIX.Tools.Scanner {
                         }
                         else {
                             if (((base.Reader.LocalName == this.id56_Criteria) 
-                                        && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                        && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                 if ((this.ReadNull() == false)) {
                                     System.Collections.Generic.List<SortCriteria> a_2 = o.Criteria;
                                     // Entries are read only into a list the item already holds. If
@@ -1190,7 +1188,7 @@ namespace BRINELIX.Tools.Scanner {
                                                     && (base.Reader.NodeType != System.Xml.XmlNodeType.None))) {
                                             if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                                                 if (((base.Reader.LocalName == this.id64_SortCriteria) 
-                                                            && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                                            && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                                                     if ((a_2 == null)) {
                                                         base.Reader.Skip();
                                                     }
@@ -1243,7 +1241,7 @@ namespace BRINELIX.Tools.Scanner {
             if (((checkType 
                         && ((xsiType == null) == false)) 
                         && (((xsiType.Name == this.id64_SortCriteria) == false) 
-                        || ((xsiType.Namespace == this.NamespaceURI) == false)))) {
+                        || ((xsiType.Namespace == this.id_EmptyNamespace) == false)))) {
                 throw this.CreateUnknownTypeException(xsiType);
             }
             if ((isNull == true)) {
@@ -1270,14 +1268,14 @@ namespace BRINELIX.Tools.Scanner {
                 if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                     if ((((paramsRead[0] == false) 
                                 && (base.Reader.LocalName == this.id58_Column)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Column = base.Reader.ReadElementString();
                         paramsRead[0] = true;
                     }
                     else {
                         if ((((paramsRead[1] == false) 
                                     && (base.Reader.LocalName == this.id65_Direction)) 
-                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                             // Only the full names "Ascending" and "Descending" are accepted; "Asc"
                             // or "desc" throws.
                             o.Direction = this.ReadSortDirection(base.Reader.ReadElementString());
@@ -1321,7 +1319,7 @@ namespace BRINELIX.Tools.Scanner {
             if (((checkType 
                         && ((xsiType == null) == false)) 
                         && (((xsiType.Name == this.id_DeviceDefaultItem) == false) 
-                        || ((xsiType.Namespace == this.NamespaceURI) == false)))) {
+                        || ((xsiType.Namespace == this.id_EmptyNamespace) == false)))) {
                 throw this.CreateUnknownTypeException(xsiType);
             }
             if ((isNull == true)) {
@@ -1348,14 +1346,14 @@ namespace BRINELIX.Tools.Scanner {
                 if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                     if ((((paramsRead[0] == false) 
                                 && (base.Reader.LocalName == this.id59_Value)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.Value = base.Reader.ReadElementString();
                         paramsRead[0] = true;
                     }
                     else {
                         if ((((paramsRead[1] == false) 
                                     && (base.Reader.LocalName == this.id67_Format)) 
-                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                             o.Format = this.ReadDisplayFormat(base.Reader.ReadElementString());
                             paramsRead[1] = true;
                         }
@@ -1476,7 +1474,7 @@ namespace BRINELIX.Tools.Scanner {
             if (((checkType 
                         && ((xsiType == null) == false)) 
                         && (((xsiType.Name == this.id68_Size) == false) 
-                        || ((xsiType.Namespace == this.NamespaceURI) == false)))) {
+                        || ((xsiType.Namespace == this.id_EmptyNamespace) == false)))) {
                 throw this.CreateUnknownTypeException(xsiType);
             }
             System.Drawing.Size o;
@@ -1501,7 +1499,7 @@ namespace BRINELIX.Tools.Scanner {
                 if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                     if ((((paramsRead[0] == false) 
                                 && (base.Reader.LocalName == this.id69_Width)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         // o is a local copy; the caller stores it only through the assignment of
                         // the returned value.
                         o.Width = System.Xml.XmlConvert.ToInt32(base.Reader.ReadElementString());
@@ -1510,7 +1508,7 @@ namespace BRINELIX.Tools.Scanner {
                     else {
                         if ((((paramsRead[1] == false) 
                                     && (base.Reader.LocalName == this.id70_Height)) 
-                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                             o.Height = System.Xml.XmlConvert.ToInt32(base.Reader.ReadElementString());
                             paramsRead[1] = true;
                         }
@@ -1538,7 +1536,7 @@ namespace BRINELIX.Tools.Scanner {
             if (((checkType 
                         && ((xsiType == null) == false)) 
                         && (((xsiType.Name == this.id71_Point) == false) 
-                        || ((xsiType.Namespace == this.NamespaceURI) == false)))) {
+                        || ((xsiType.Namespace == this.id_EmptyNamespace) == false)))) {
                 throw this.CreateUnknownTypeException(xsiType);
             }
             System.Drawing.Point o;
@@ -1563,14 +1561,14 @@ namespace BRINELIX.Tools.Scanner {
                 if ((base.Reader.NodeType == System.Xml.XmlNodeType.Element)) {
                     if ((((paramsRead[0] == false) 
                                 && (base.Reader.LocalName == this.id72_X)) 
-                                && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                         o.X = System.Xml.XmlConvert.ToInt32(base.Reader.ReadElementString());
                         paramsRead[0] = true;
                     }
                     else {
                         if ((((paramsRead[1] == false) 
                                     && (base.Reader.LocalName == this.id73_Y)) 
-                                    && (base.Reader.NamespaceURI == this.NamespaceURI))) {
+                                    && (base.Reader.NamespaceURI == this.id_EmptyNamespace))) {
                             o.Y = System.Xml.XmlConvert.ToInt32(base.Reader.ReadElementString());
                             paramsRead[1] = true;
                         }
