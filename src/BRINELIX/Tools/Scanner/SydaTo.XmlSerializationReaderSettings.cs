@@ -1373,7 +1373,8 @@ namespace BRINELIX.Tools.Scanner {
         }
 
         /// <summary>
-        /// Only "String", "Number" and "Hex" are accepted, with exact case; "hex" throws.
+        /// Only "String", "Number", "Hex", "Guid" and "DF_EXISTING" are accepted, with exact case;
+        /// "hex" throws.
         /// </summary>
         private DisplayFormat ReadDisplayFormat(string s) {
             switch (s) {
