@@ -226,9 +226,7 @@ namespace BRINELIX.Tools.Scanner {
                 this.WriteXsiType("FilterCriteria", "");
             }
             this.WriteElementString("Column", "", o.Column);
-            // The cast means Value must hold a string or null. Any other type throws
-            // InvalidCastException here, partway through the document.
-            this.WriteElementString("Value", "", ((string)(o.Value)));
+            this.WriteElementString("Value", "", o.Value);
             this.WriteElementString("Operator", "", this.WriteFilterOperator(o.Operator));
             this.WriteElementString("LogicalOperator", "", this.WriteLogicalOperator(o.LogicalOperator));
             this.WriteEndElement(o);
