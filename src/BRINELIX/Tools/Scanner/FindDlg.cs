@@ -192,7 +192,7 @@ namespace BRINELIX.Tools.Scanner
         protected override void OnHelpRequested(HelpEventArgs hevent)
         {
             base.OnHelpRequested(hevent);
-            Help.ShowHelp(this, "SydaTo.chm", HelpNavigator.TopicId, "004");
+            Help.ShowHelp(this, HelpTopic.FILE, HelpNavigator.TopicId, HelpTopic.FIND_DLG_ID);
         }
 
         private void OnClose()
@@ -273,7 +273,7 @@ namespace BRINELIX.Tools.Scanner
             if (this.cmbLookIn.Items.Count == 0)
             {
                 this.cmbLookIn.BeginUpdate();
-                this.cmbLookIn.Items.Add(new ListBoxItem<int>(Properties.Resources.FIND_ALL_COLUMNS, -2));
+                this.cmbLookIn.Items.Add(new ListBoxItem<int>(Properties.Resources.FIND_ALL_COLUMNS, SearchInfo.LOOKIN_ALL_COLUMNS));
 
                 foreach (DataGridViewColumn col in grid.Columns)
                 {
@@ -303,14 +303,14 @@ namespace BRINELIX.Tools.Scanner
             if (selectedCells == 0)
             {
                 this.cmbLookIn.SelectedIndex = 0;
-                if (((ListBoxItem<int>)this.cmbLookIn.SelectedItem).Item == -3)
+                if (((ListBoxItem<int>)this.cmbLookIn.SelectedItem).Item == SearchInfo.LOOKIN_SELECTION)
                 {
                     // With no selection, the saved-selection entry is dropped if it heads the
                     // list.
                     this.cmbLookIn.Items.RemoveAt(0);
                 }
 
-                this.cmbLookIn.SelectedItem = -2;
+                this.cmbLookIn.SelectedItem = SearchInfo.LOOKIN_ALL_COLUMNS;
             }
             else
             {
@@ -335,9 +335,9 @@ namespace BRINELIX.Tools.Scanner
                 this.cmbFindWhat.SelectedIndex = this.cmbFindWhat.FindString(saveWhat);
                 this.cmbLookIn.SelectedIndex = 0;
                 // The saved-selection entry is inserted only if it is not already first.
-                if (((ListBoxItem<int>)this.cmbLookIn.SelectedItem).Item != -3)
-                {      // SAVE_CURRENT_SELECTION
-                    this.cmbLookIn.Items.Insert(0, new ListBoxItem<int>(Properties.Resources.SAVE_SELECTION, -3));
+                if (((ListBoxItem<int>)this.cmbLookIn.SelectedItem).Item != SearchInfo.LOOKIN_SELECTION)
+                {
+                    this.cmbLookIn.Items.Insert(0, new ListBoxItem<int>(Properties.Resources.SAVE_SELECTION, SearchInfo.LOOKIN_SELECTION));
                 }
             }
 
@@ -450,7 +450,7 @@ namespace BRINELIX.Tools.Scanner
         /// </summary>
         private void UpdateUI()
         {
-            if (this.tabFind.SelectedIndex == 0)
+            if (this.tabFind.SelectedIndex == FIND_TAB_INDEX)
             {
                 this.cmbFindWhat.SelectAll();
                 this.cmbFindWhat.Focus();

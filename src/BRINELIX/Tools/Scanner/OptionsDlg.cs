@@ -556,7 +556,7 @@ namespace BRINELIX.Tools.Scanner
 
         private void OptionsDlg_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(this, "SydaTo.chm", HelpNavigator.TopicId, "001");
+            Help.ShowHelp(this, HelpTopic.FILE, HelpNavigator.TopicId, HelpTopic.OPTIONS_DLG_ID);
         }
         
         private void tsMergeCheckAll_Click(object sender, EventArgs e)
