@@ -308,12 +308,12 @@ namespace BRINELIX.Tools.Scanner
                     break;
             }
 
-            Graphics O = CreateGraphics();
-            O.PageUnit = GraphicsUnit.Pixel;
+            Graphics graphics = CreateGraphics();
+            graphics.PageUnit = GraphicsUnit.Pixel;
             // Measured without a width limit, so only line breaks in the text wrap it.
-            SizeF SZ = O.MeasureString(lblMsg.Text, lblMsg.Font);
+            SizeF textSize = graphics.MeasureString(lblMsg.Text, lblMsg.Font);
 
-            int lbl_width = lblMsg.Left + (int)SZ.Width + borderPixelWidth + BORDER_MARGIN;
+            int lbl_width = lblMsg.Left + (int)textSize.Width + borderPixelWidth + BORDER_MARGIN;
 
             // set Title length
             int title_width = borderPixelWidth * 2 + 4;
@@ -331,7 +331,7 @@ namespace BRINELIX.Tools.Scanner
                 title_width += HelpButton ? SystemInformation.CaptionButtonSize.Width + 2 : 0;
             }
             // The title bar draws with the system caption font, not the form font.
-            title_width += (int)O.MeasureString(this.Text, SystemFonts.CaptionFont).Width;
+            title_width += (int)graphics.MeasureString(this.Text, SystemFonts.CaptionFont).Width;
 
             // Determine the column width
             int col_width = 0;
@@ -366,11 +366,11 @@ namespace BRINELIX.Tools.Scanner
 
             int extra_pixels = 0;
             // total amount of lines text height > message height
-            if ((int)SZ.Height > lblMsg.Height)
+            if ((int)textSize.Height > lblMsg.Height)
             {
                 // Round the text height up to whole label heights. For example, a 20 px label with
                 // text measuring 50 px high gives ceil(2.5) = 3, so 60 extra pixels.
-                extra_pixels = lblMsg.Height * (int)Math.Ceiling((double)(int)SZ.Height / lblMsg.Height);
+                extra_pixels = lblMsg.Height * (int)Math.Ceiling((double)(int)textSize.Height / lblMsg.Height);
             }
             // single lines text length > form width
             if (lbl_width > this.Width)
@@ -397,36 +397,36 @@ namespace BRINELIX.Tools.Scanner
                 int textWidthColumns = lblMsg.Width - lblMsg.Padding.Horizontal;
 
                 // Determine how many rows the text occupies in normal display
-                SizeF columnsSize = O.MeasureString(lblMsg.Text, lblMsg.Font, textWidthColumns);
+                SizeF columnsSize = graphics.MeasureString(lblMsg.Text, lblMsg.Font, textWidthColumns);
                 int textHeightColumns = (int)Math.Ceiling(columnsSize.Height);
-                int textRows = (int)Math.Floor(textHeightColumns / SZ.Height);
+                int textRows = (int)Math.Floor(textHeightColumns / textSize.Height);
 
                 // Determine where we need to start to keep the ending close to even
                 int remainingWidth = textWidthColumns * textRows;
                 // Spare width left over when the text fills textRows rows. Removing it from the
                 // row width aims for a last row that is nearly full. For example, 300 px rows × 3
                 // = 900, minus an 800 px line gives 100, so the width becomes 200.
-                int extraWidth = remainingWidth - (int)Math.Floor(SZ.Width);
+                int extraWidth = remainingWidth - (int)Math.Floor(textSize.Width);
 
                 // Figure the optimal width for the displayed message
                 width = textWidthColumns - extraWidth;
 
                 // Determine how many rows the new optimal width will require
-                SizeF widthSize = O.MeasureString(lblMsg.Text, lblMsg.Font, width);
+                SizeF widthSize = graphics.MeasureString(lblMsg.Text, lblMsg.Font, width);
                 height_max = (int)Math.Ceiling(widthSize.Height);
-                int rows = (int)Math.Floor(height_max / SZ.Height);
+                int rows = (int)Math.Floor(height_max / textSize.Height);
 
                 // if required elect to reduce the width, at least to the minimum set by the form
                 while (rows <= textRows + EXTRA_LINES && (lblMsg.Left + width + lblMsg.Padding.Horizontal + borderPixelWidth + BORDER_MARGIN) > this.MinimumSize.Width)
                 {
                     extraWidth += (int)Math.Ceiling(width / 2d);
                     width = textWidthColumns - extraWidth;
-                    height_max = (int)Math.Ceiling(O.MeasureString(lblMsg.Text, lblMsg.Font, width).Height);
-                    rows = (int)Math.Floor(height_max / SZ.Height);
+                    height_max = (int)Math.Ceiling(graphics.MeasureString(lblMsg.Text, lblMsg.Font, width).Height);
+                    rows = (int)Math.Floor(height_max / textSize.Height);
                 }
 
                 // Resize the Form for the reduced width
-                height = this.Height + height_max - (int)SZ.Height;
+                height = this.Height + height_max - (int)textSize.Height;
                 height_max = Math.Min(height, height_req);
                 if (height_max > this.Height)
                 {
@@ -451,7 +451,7 @@ namespace BRINELIX.Tools.Scanner
             }
 
             // cleanup
-            O.Dispose();
+            graphics.Dispose();
         }
 
         protected override void OnPaint(PaintEventArgs e)

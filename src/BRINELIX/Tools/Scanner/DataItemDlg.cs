@@ -131,15 +131,15 @@ namespace BRINELIX.Tools.Scanner
             this.PerformLayout();
         }
 
-        public DataItemDlg(DocumentEvent e, DataItemType type)
+        public DataItemDlg(DocumentEvent documentEvent, DataItemType type)
         {
             InitializeComponent();
 
-            _event = e;
+            _event = documentEvent;
             _type = type;
 
             string typeName = (type == DataItemType.Sort ? Properties.Resources.LABEL_SORT : "Filter");
-            switch (e)
+            switch (documentEvent)
             {
                 case DocumentEvent.Save:
                     Text = "Save " + typeName;
@@ -155,7 +155,7 @@ namespace BRINELIX.Tools.Scanner
             lblItems.Text = "Saved items:";
 
             // Only Save asks for a name; the list shows the names already in use.
-            lblName.Visible = txtName.Visible = (e == DocumentEvent.Save);
+            lblName.Visible = txtName.Visible = (documentEvent == DocumentEvent.Save);
 
             foreach (DataItem item in Items)
             {

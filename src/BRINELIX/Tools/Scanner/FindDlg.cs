@@ -419,25 +419,25 @@ namespace BRINELIX.Tools.Scanner
             this.pnlFind.SuspendLayout();
             this.SuspendLayout();
 
-            var f = this.Height;
-            var p = this.pnlFind.Height;
+            var formHeight = this.Height;
+            var panelHeight = this.pnlFind.Height;
             if (this._optionSet)
             {
-                f += this._optionsHeight;
-                p += this._optionsHeight;
+                formHeight += this._optionsHeight;
+                panelHeight += this._optionsHeight;
                 // While the options are shown, the minimum height includes them, so the user
                 // cannot resize them out of view.
                 this.MinimumSize = new Size(this._minSize.Width, this._minSize.Height + this._optionsHeight);
             }
             else
             {
-                f -= this._optionsHeight;
-                p -= this._optionsHeight;
+                formHeight -= this._optionsHeight;
+                panelHeight -= this._optionsHeight;
                 this.MinimumSize = this._minSize;
             }
 
-            this.Height = f;
-            this.pnlFind.Height = p;
+            this.Height = formHeight;
+            this.pnlFind.Height = panelHeight;
 
             this.pnlFind.ResumeLayout(true);
             this.ResumeLayout(true);
