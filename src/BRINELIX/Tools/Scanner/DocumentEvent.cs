@@ -1,17 +1,17 @@
 namespace BRINELIX.Tools.Scanner
 {
-	/// <summary> Edit setting saved or imported. </summary>
+	/// <summary> An action on a document or a saved setting. </summary>
 	public enum DocumentEvent
 	{
-		/// <summary> A new settings was created. </summary>
+		/// <summary> A new setting was created. </summary>
 		New = 0,
-		/// <summary> Edit open triggered. </summary>
+		/// <summary> An open was requested. </summary>
 		Open,
 		/// <summary> Active setting was closed. </summary>
 		Close,
 		/// <summary> Active setting was saved. </summary>
 		Save,
-		/// <summary> An setting was deleted. </summary>
+		/// <summary> A setting was deleted. </summary>
 		Delete
 	}
 }
