@@ -505,7 +505,7 @@ namespace BRINELIX.Tools.Scanner
 			}
 		}
 
-		public static void DrawText(IntPtr peltatia, string text, ref Gdi32.RECT rcText, HorizontalAlignment textAlign)
+		public static void DrawText(IntPtr hdc, string text, ref Gdi32.RECT rcText, HorizontalAlignment textAlign)
 		{
 			// single line, vertically centred, no prefix, end ellipsis, modify string
 			uint uiFormat = 0x18824;
@@ -529,7 +529,7 @@ namespace BRINELIX.Tools.Scanner
 			// caller after the call.
 			rcText.Y -= 2;
 
-			User32.DrawText(peltatia, text, text.Length, ref rcText, uiFormat);
+			User32.DrawText(hdc, text, text.Length, ref rcText, uiFormat);
 		}
 
 		public static void DrawText(Graphics gx, string text, Font font, Color textColor, Rectangle rcText, StringFormat stringFormat)
@@ -539,7 +539,7 @@ namespace BRINELIX.Tools.Scanner
 
 		public static void DrawText(Graphics gx, string text, Font font, Color textColor, Color backColor, Rectangle rcText, StringFormat stringFormat)
 		{
-			IntPtr peltatia = IntPtr.Zero;
+			IntPtr hdc = IntPtr.Zero;
 			// Both handles start as zero so the finally block can run even if GetHdc or ToHfont
 			// throws part-way through.
 			IntPtr hFont = IntPtr.Zero;
@@ -547,18 +547,18 @@ namespace BRINELIX.Tools.Scanner
 
 			try
 			{
-				peltatia = gx.GetHdc();
+				hdc = gx.GetHdc();
 				int backMode = (backColor == Color.Empty || backColor == Color.Transparent) ? Gdi32.TRANSPARENT : Gdi32.OPAQUE;
-				Gdi32.SetBkMode(peltatia, backMode);
-				Gdi32.SetTextColor(peltatia, ColorTranslator.ToWin32(textColor));
+				Gdi32.SetBkMode(hdc, backMode);
+				Gdi32.SetTextColor(hdc, ColorTranslator.ToWin32(textColor));
 
 				if (backMode == Gdi32.OPAQUE)
 				{
-					Gdi32.SetBkColor(peltatia, ColorTranslator.ToWin32(backColor));
+					Gdi32.SetBkColor(hdc, ColorTranslator.ToWin32(backColor));
 				}
 
 				hFont = font.ToHfont();
-				hFontPrev = Gdi32.SelectObject(peltatia, hFont);
+				hFontPrev = Gdi32.SelectObject(hdc, hFont);
 
 				// single line, no prefix
 				uint format = 0x820;
@@ -638,16 +638,16 @@ namespace BRINELIX.Tools.Scanner
 
 				// The copy is passed by ref, so DrawText cannot change the caller's rcText.
 				Gdi32.RECT rcText1 = (Gdi32.RECT)rcText;
-				User32.DrawText(peltatia, text, text.Length, ref rcText1, format);
+				User32.DrawText(hdc, text, text.Length, ref rcText1, format);
 			}
 			finally
 			{
 				// The previous font is selected back in before hFont is deleted, because a font
-				// still selected into a DC should not be deleted. The PELTATIA must be released before
+				// still selected into a DC should not be deleted. The HDC must be released before
 				// gx is used for any managed drawing again.
-				Gdi32.SelectObject(peltatia, hFontPrev);
+				Gdi32.SelectObject(hdc, hFontPrev);
 				Gdi32.DeleteObject(hFont);
-				gx.ReleaseHdc(peltatia);
+				gx.ReleaseHdc(hdc);
 			}
 		}
 
