@@ -7,13 +7,13 @@ namespace BRINELIX.Tools.Scanner
     public class ListBoxItemCollection<T> : List<ListBoxItem<T>> where T : IComparable
     {
         /// <summary>
-        /// 使用默认容量初始化列表
+        /// Initializes the list with the default capacity.
         /// </summary>
         public ListBoxItemCollection() : base() { }
         /// <summary>
-        /// 预留指定元素大小初始化列表
+        /// Initializes the list with room reserved for the given number of items.
         /// </summary>
-        /// <param name="capacity">初始化大小</param>
+        /// <param name="capacity">Initial capacity</param>
         public ListBoxItemCollection(int capacity) : base(capacity) { }
     }
     /// <summary>
@@ -43,9 +43,8 @@ namespace BRINELIX.Tools.Scanner
                 // published, so racing threads all lock the same object.
                 if (_sync == null)
                 {
-                    object o = new object();
                     System.Threading.
-                        Interlocked.CompareExchange(ref _sync, o, null);
+                        Interlocked.CompareExchange(ref _sync, new object(), null);
                 }
                 return _sync;
             }
