@@ -3,7 +3,7 @@ using System;
 namespace BRINELIX.Tools.Scanner
 {
 	/// <summary>
-	/// CheckDisposed presumably throws once disposed, while TryCheckDisposed reports it as a bool.
+	/// CheckDisposed throws once disposed, while TryCheckDisposed reports it as a bool.
 	/// </summary>
 	public interface IDisposableObject : IDisposable
 	{
