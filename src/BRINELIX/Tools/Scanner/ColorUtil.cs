@@ -34,7 +34,7 @@ namespace BRINELIX.Tools.Scanner
 			}
 			float brightness = color.GetBrightness();
 			
-			//Return original color if brightneess is already maxed out
+			//Return original color if brightness is already maxed out
 			if (brightness == 1)
 			{
 				return color;
@@ -123,7 +123,7 @@ namespace BRINELIX.Tools.Scanner
 			return HSBColor.HSBToRGB(alpha, color.GetHue(), 0, color.GetBrightness());
 		}
 		/// <summary>
-		/// Multiple the RGB component of a color by a scale
+		/// Multiply the RGB component of a color by a scale
 		/// </summary>
 		/// <param name="scale">Scale value</param>
 		public static Color ScaleRgb(Color color, double scale)
@@ -131,7 +131,7 @@ namespace BRINELIX.Tools.Scanner
 			return ScaleRgb(color,scale,color.A);		
 		}
 		/// <summary>
-		/// Multiple the RGB component of a color by a scale
+		/// Multiply the RGB component of a color by a scale
 		/// </summary>
 		/// <param name="scale">Scale value</param>
 		public static Color ScaleRgb(Color color, double scale, byte alpha)
@@ -163,7 +163,7 @@ namespace BRINELIX.Tools.Scanner
 		}
 
 		/// <summary>
-		/// Multiple the R component of a color by a scale
+		/// Multiply the R component of a color by a scale
 		/// </summary>
 		/// <param name="rScale">Scale value</param>
 		public static Color ScaleR(Color color, double rScale)
@@ -171,7 +171,7 @@ namespace BRINELIX.Tools.Scanner
 			return ScaleR(color,rScale,color.A);		
 		}
 		/// <summary>
-		/// Multiple the R component of a color by a scale
+		/// Multiply the R component of a color by a scale
 		/// </summary>
 		/// <param name="rScale">Scale value</param>
 		public static Color ScaleR(Color color, double rScale, byte alpha)
@@ -188,7 +188,7 @@ namespace BRINELIX.Tools.Scanner
 		}
 
 		/// <summary>
-		/// Multiple the G component of a color by a scale
+		/// Multiply the G component of a color by a scale
 		/// </summary>
 		/// <param name="gScale">Scale value</param>
 		public static Color ScaleG(Color color, double gScale)
@@ -196,7 +196,7 @@ namespace BRINELIX.Tools.Scanner
 			return ScaleG(color,gScale,color.A);		
 		}
 		/// <summary>
-		/// Multiple the G component of a color by a scale
+		/// Multiply the G component of a color by a scale
 		/// </summary>
 		/// <param name="gScale">Scale value</param>
 		public static Color ScaleG(Color color, double gScale, byte alpha)
@@ -212,7 +212,7 @@ namespace BRINELIX.Tools.Scanner
 		}
 
 		/// <summary>
-		/// Multiple the B component of a color by a scale
+		/// Multiply the B component of a color by a scale
 		/// </summary>
 		/// <param name="bScale">Scale value</param>
 		public static Color ScaleB(Color color, double bScale)
@@ -220,7 +220,7 @@ namespace BRINELIX.Tools.Scanner
 			return ScaleB(color,bScale,color.A);		
 		}
 		/// <summary>
-		/// Multiple the B component of a color by a scale
+		/// Multiply the B component of a color by a scale
 		/// </summary>
 		/// <param name="bScale">Scale value</param>
 		public static Color ScaleB(Color color, double bScale, byte alpha)
