@@ -302,9 +302,9 @@ namespace BRINELIX.Tools.Scanner
 						// The new controls go 8 pixels below the existing label, in screen
 						// coordinates until converted to the parent's client area.
 						point.Y = rect.Bottom + 8; // Exact pos of "Save as type" in XP was rect.Bottom + 12, so we can
-						// substract 4 of margin (we'll re-add one of them later for dropdown list)
+						// subtract 4 of margin (we'll re-add one of them later for dropdown list)
 
-						// client to parent coord
+						// screen to parent client coordinates
 						ScreenToClient(parent, ref point);
 
 						// create label
