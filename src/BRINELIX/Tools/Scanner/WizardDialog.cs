@@ -111,13 +111,13 @@ namespace BRINELIX.Tools.Scanner
 			// Direction is judged against the old page, so it is saved first: ±1 steps use
 			// Next/Previous, other jumps MoveTo, the same page only reactivates.
 			if (newPage == oldPage + 1)
-				wizPageMgr.Next((WizardPage)null);
+				wizPageMgr.Next(null);
 			else if (newPage == oldPage - 1)
-				wizPageMgr.Previous((WizardPage)null);
+				wizPageMgr.Previous(null);
 			else if (newPage != oldPage)
 				wizPageMgr.MoveTo(newPage);
 			else
-				wizPageMgr.Activate((WizardPage)null);
+				wizPageMgr.Activate(null);
 		}
 
 		protected virtual void MoveToPage(int newPage)
