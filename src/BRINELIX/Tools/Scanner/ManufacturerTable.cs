@@ -92,7 +92,7 @@ namespace BRINELIX.Tools.Scanner {
 			}
 		}
 		
-		public event ManufacturerRowChangeEventHandler manufacturerRowChanging {
+		public event ManufacturerRowChangeEventHandler ManufacturerRowChanging {
 			add {
 				this.manufacturerRowChangingHandler = ((ManufacturerRowChangeEventHandler)(System.Delegate.Combine(this.manufacturerRowChangingHandler, value)));
 			}
@@ -101,7 +101,7 @@ namespace BRINELIX.Tools.Scanner {
 			}
 		}
 		
-		public event ManufacturerRowChangeEventHandler manufacturerRowChanged {
+		public event ManufacturerRowChangeEventHandler ManufacturerRowChanged {
 			add {
 				this.manufacturerRowChangedHandler = ((ManufacturerRowChangeEventHandler)(System.Delegate.Combine(this.manufacturerRowChangedHandler, value)));
 			}
@@ -110,7 +110,7 @@ namespace BRINELIX.Tools.Scanner {
 			}
 		}
 		
-		public event ManufacturerRowChangeEventHandler manufacturerRowDeleting {
+		public event ManufacturerRowChangeEventHandler ManufacturerRowDeleting {
 			add {
 				this.manufacturerRowDeletingHandler = ((ManufacturerRowChangeEventHandler)(System.Delegate.Combine(this.manufacturerRowDeletingHandler, value)));
 			}
@@ -119,7 +119,7 @@ namespace BRINELIX.Tools.Scanner {
 			}
 		}
 		
-		public event ManufacturerRowChangeEventHandler manufacturerRowDeleted {
+		public event ManufacturerRowChangeEventHandler ManufacturerRowDeleted {
 			add {
 				this.manufacturerRowDeletedHandler = ((ManufacturerRowChangeEventHandler)(System.Delegate.Combine(this.manufacturerRowDeletedHandler, value)));
 			}

@@ -90,7 +90,7 @@ namespace BRINELIX.Tools.Scanner {
 			}
 		}
 		
-		public event ProductRowChangeEventHandler productRowChanging {
+		public event ProductRowChangeEventHandler ProductRowChanging {
 			add {
 				this.productRowChangingHandler = ((ProductRowChangeEventHandler)(System.Delegate.Combine(this.productRowChangingHandler, value)));
 			}
@@ -99,7 +99,7 @@ namespace BRINELIX.Tools.Scanner {
 			}
 		}
 		
-		public event ProductRowChangeEventHandler productRowChanged {
+		public event ProductRowChangeEventHandler ProductRowChanged {
 			add {
 				this.productRowChangedHandler = ((ProductRowChangeEventHandler)(System.Delegate.Combine(this.productRowChangedHandler, value)));
 			}
@@ -108,7 +108,7 @@ namespace BRINELIX.Tools.Scanner {
 			}
 		}
 		
-		public event ProductRowChangeEventHandler productRowDeleting {
+		public event ProductRowChangeEventHandler ProductRowDeleting {
 			add {
 				this.productRowDeletingHandler = ((ProductRowChangeEventHandler)(System.Delegate.Combine(this.productRowDeletingHandler, value)));
 			}
@@ -117,7 +117,7 @@ namespace BRINELIX.Tools.Scanner {
 			}
 		}
 		
-		public event ProductRowChangeEventHandler productRowDeleted {
+		public event ProductRowChangeEventHandler ProductRowDeleted {
 			add {
 				this.productRowDeletedHandler = ((ProductRowChangeEventHandler)(System.Delegate.Combine(this.productRowDeletedHandler, value)));
 			}
