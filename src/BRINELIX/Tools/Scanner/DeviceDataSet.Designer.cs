@@ -463,7 +463,7 @@ namespace BRINELIX.Tools.Scanner {
 
             if (USBVersion.CanWriteToXml(usbVersion)) {
                 writer.WriteStartAttribute("usbVersion");
-                writer.WriteValue((UInt32)usbVersion);
+                writer.WriteValue(usbVersion);
                 writer.WriteEndAttribute();
             }
 
@@ -487,19 +487,19 @@ namespace BRINELIX.Tools.Scanner {
 
             if (USBVendorID.CanWriteToXml(VendorID)) {
                 writer.WriteStartAttribute("idVendor");
-                writer.WriteValue((UInt32)VendorID);
+                writer.WriteValue(VendorID);
                 writer.WriteEndAttribute();
             }
 
             if (USBProductID.CanWriteToXml(ProductID)) {
                 writer.WriteStartAttribute("idProduct");
-                writer.WriteValue((UInt32)ProductID);
+                writer.WriteValue(ProductID);
                 writer.WriteEndAttribute();
             }
 
             if (USBVersion.CanWriteToXml(ProductVersion)) {
                 writer.WriteStartAttribute("bcdDevice");
-                writer.WriteValue((UInt32)ProductVersion);
+                writer.WriteValue(ProductVersion);
                 writer.WriteEndAttribute();
             }
 
@@ -536,7 +536,7 @@ namespace BRINELIX.Tools.Scanner {
 
             if (cols.Contains(tableUSBDevice.USBVersion) && USBVersion.CanWriteToXml(usbVersion)) {
                 writer.WriteStartAttribute("usbVersion");
-                writer.WriteValue((UInt32)usbVersion);
+                writer.WriteValue(usbVersion);
                 writer.WriteEndAttribute();
             }
 
@@ -560,19 +560,19 @@ namespace BRINELIX.Tools.Scanner {
 
             if (cols.Contains(tableUSBDevice.VendorID) && USBVendorID.CanWriteToXml(VendorID)) {
                 writer.WriteStartAttribute("idVendor");
-                writer.WriteValue((UInt32)VendorID);
+                writer.WriteValue(VendorID);
                 writer.WriteEndAttribute();
             }
 
             if (cols.Contains(tableUSBDevice.ProductID) && USBProductID.CanWriteToXml(ProductID)) {
                 writer.WriteStartAttribute("idProduct");
-                writer.WriteValue((UInt32)ProductID);
+                writer.WriteValue(ProductID);
                 writer.WriteEndAttribute();
             }
 
             if (cols.Contains(tableUSBDevice.ProductVersion) && USBVersion.CanWriteToXml(ProductVersion)) {
                 writer.WriteStartAttribute("bcdDevice");
-                writer.WriteValue((UInt32)ProductVersion);
+                writer.WriteValue(ProductVersion);
                 writer.WriteEndAttribute();
             }
 
