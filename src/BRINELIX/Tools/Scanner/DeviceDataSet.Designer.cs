@@ -297,7 +297,7 @@ namespace BRINELIX.Tools.Scanner {
             }
         }
 
-        /// <summary>The ID clmn is the identity primary key for each row.</summary>
+        /// <summary>The ID column is the identity primary key for each row.</summary>
         public int ID {
             get {
                 return ((int)(this[this.tableUSBDevice.ID]));
@@ -1026,7 +1026,7 @@ namespace BRINELIX.Tools.Scanner {
             }
         }
 
-        /// <summary>The ID clmn is the identity primary key for each row.</summary>
+        /// <summary>The ID column is the identity primary key for each row.</summary>
         public int ID {
             get {
                 return ((int)(this[this.tableRSDevice.ID]));
@@ -1038,7 +1038,7 @@ namespace BRINELIX.Tools.Scanner {
 
         /// <summary>
         /// Get the parent row in the table USBDevice
-        /// in the the Relation USBDevice_rsDevice.
+        /// in the Relation USBDevice_rsDevice.
         /// </summary>
         /// <returns></returns>
         public USBDeviceRow ParentRow {
@@ -1213,7 +1213,7 @@ namespace BRINELIX.Tools.Scanner {
 
         /// <summary>
         /// Get the parent row in the table RSDevice 
-        /// in the the Relation RSDevice_hash.
+        /// in the Relation RSDevice_hash.
         /// </summary>
         /// <returns></returns>
         public RSDeviceRow ParentRow {

@@ -4,7 +4,7 @@ using System.Data;
 namespace BRINELIX.Tools.Scanner {
     /// <summary>
     /// Pairs a changed device row with the DataRowAction describing the change; the same shape
-    /// repeats for the manufacturer, product and serial-device tables.
+    /// repeats for the manufacturer, product and removable-drive tables.
     /// </summary>
     public class USBDeviceRowChangeEvent : EventArgs {
         private USBDeviceRow eventRow;
@@ -81,7 +81,7 @@ namespace BRINELIX.Tools.Scanner {
     }
 
     /// <summary>
-    /// Carries the changed row from the serial-device table.
+    /// Carries the changed row from the removable-drive table.
     /// </summary>
     public class RSDeviceRowChangeEvent : EventArgs {
         private RSDeviceRow eventRow;
