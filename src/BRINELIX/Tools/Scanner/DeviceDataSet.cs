@@ -1174,7 +1174,7 @@ namespace BRINELIX.Tools.Scanner
 			// 0xFFFF and 0xFFFFFFFF are the values used here when there is no default. ReadUInt
 			// also returns 0xFFFFFFFF when parsing fails, and that is cut to 0xFFFF for the ushort
 			// fields.
-			ushort classValue = 0xFFFF;
+			ushort classValue = USBClassCode.NOT_SET;
 			if (!Settings.Default.Options_Merge_Invalid[7])
 			{
 				classValue = Settings.Default.Options_Data_DeviceClass;
@@ -1185,7 +1185,7 @@ namespace BRINELIX.Tools.Scanner
 			}
 			ushort deviceClass = USBDeviceTable.Validate(classValue, USBMergeColumn.DeviceClass, ref mergeColumns);
 
-			classValue = 0xFFFF;
+			classValue = USBClassCode.NOT_SET;
 			if (!Settings.Default.Options_Merge_Invalid[8])
 			{
 				classValue = Settings.Default.Options_Data_DeviceSubClass;
@@ -1196,7 +1196,7 @@ namespace BRINELIX.Tools.Scanner
 			}
 			ushort deviceSubClass = USBDeviceTable.Validate(classValue, USBMergeColumn.DeviceSubClass, ref mergeColumns);
 
-			classValue = 0xFFFF;
+			classValue = USBClassCode.NOT_SET;
 			if (!Settings.Default.Options_Merge_Invalid[9])
 			{
 				classValue = Settings.Default.Options_Data_DeviceProtocol;
@@ -1207,7 +1207,7 @@ namespace BRINELIX.Tools.Scanner
 			}
 			ushort deviceProtocol = USBDeviceTable.Validate(classValue, USBMergeColumn.DeviceProtocol, ref mergeColumns);
 
-			usbVersionValue = 0xFFFFFFFF;
+			usbVersionValue = USBVendorID.NOT_SET;
 			if (!Settings.Default.Options_Merge_Invalid[10])
 			{
 				usbVersionValue = Settings.Default.Options_Data_VendorID;
@@ -1218,7 +1218,7 @@ namespace BRINELIX.Tools.Scanner
 			}
 			uint idVendor = USBDeviceTable.Validate(usbVersionValue, USBMergeColumn.VendorID, ref mergeColumns);
 
-			usbVersionValue = 0xFFFFFFFF;
+			usbVersionValue = USBProductID.NOT_SET;
 			if (!Settings.Default.Options_Merge_Invalid[11])
 			{
 				usbVersionValue = Settings.Default.Options_Data_ProductID;
