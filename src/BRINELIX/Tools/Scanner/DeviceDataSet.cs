@@ -1109,20 +1109,20 @@ namespace BRINELIX.Tools.Scanner
 			MergeRowState mergeState = MergeRowState.None;
 			USBMergeColumn mergeColumns = USBMergeColumn.None;
 
-			string name = null;
+			string stringValue = null;
 			// Each Options_Merge_Invalid slot controls whether a missing attribute falls back to
 			// the configured default (false) or stays null or a sentinel, which Validate is then
 			// given. The indexes are fixed per column and are not in the same order as the
 			// attributes are read.
 			if (!Settings.Default.Options_Merge_Invalid[0])
 			{
-				name = Settings.Default.Options_Data_Name;
+				stringValue = Settings.Default.Options_Data_Name;
 			}
 			if (reader.MoveToAttribute("name"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string tempName = USBDeviceTable.Validate(name, USBMergeColumn.Name, ref mergeColumns);
+			string tempName = USBDeviceTable.Validate(stringValue, USBMergeColumn.Name, ref mergeColumns);
 
 			int defaultAccess = -1;
 			if (!Settings.Default.Options_Merge_Invalid[1])
@@ -1139,37 +1139,37 @@ namespace BRINELIX.Tools.Scanner
 				access = (USBAccess)USBDeviceTable.Validate(defaultAccess, USBMergeColumn.Access, ref mergeColumns);
 			}
 
-			name = null;
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[4])
 			{
-				name = Settings.Default.Options_Data_FriendlyName;
+				stringValue = Settings.Default.Options_Data_FriendlyName;
 			}
 			if (reader.MoveToAttribute("friendlyName"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string friendlyName = USBDeviceTable.Validate(name, USBMergeColumn.FriendlyName, ref mergeColumns);
-			name = null;
+			string friendlyName = USBDeviceTable.Validate(stringValue, USBMergeColumn.FriendlyName, ref mergeColumns);
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[5])
 			{
-				name = Settings.Default.Options_Data_SerialNumber;
+				stringValue = Settings.Default.Options_Data_SerialNumber;
 			}
 			if (reader.MoveToAttribute("serialNumber"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string serialNumber = USBDeviceTable.Validate(name, USBMergeColumn.SerialNumber, ref mergeColumns);
+			string serialNumber = USBDeviceTable.Validate(stringValue, USBMergeColumn.SerialNumber, ref mergeColumns);
 
-			uint usbVersionValue = USBVersion.NOT_SET;
+			uint uintValue = USBVersion.NOT_SET;
 			if (!Settings.Default.Options_Merge_Invalid[6])
 			{
-				usbVersionValue = Settings.Default.Options_Data_USBVersion;
+				uintValue = Settings.Default.Options_Data_USBVersion;
 			}
 			if (reader.MoveToAttribute("usbVersion"))
 			{
-				usbVersionValue = ReadUInt(reader);
+				uintValue = ReadUInt(reader);
 			}
-			uint usbVersion = USBDeviceTable.Validate(usbVersionValue, USBMergeColumn.USBVersion, ref mergeColumns);
+			uint usbVersion = USBDeviceTable.Validate(uintValue, USBMergeColumn.USBVersion, ref mergeColumns);
 
 			// 0xFFFF and 0xFFFFFFFF are the values used here when there is no default. ReadUInt
 			// also returns 0xFFFFFFFF when parsing fails, and that is cut to 0xFFFF for the ushort
@@ -1207,70 +1207,70 @@ namespace BRINELIX.Tools.Scanner
 			}
 			ushort deviceProtocol = USBDeviceTable.Validate(classValue, USBMergeColumn.DeviceProtocol, ref mergeColumns);
 
-			usbVersionValue = USBVendorID.NOT_SET;
+			uintValue = USBVendorID.NOT_SET;
 			if (!Settings.Default.Options_Merge_Invalid[10])
 			{
-				usbVersionValue = Settings.Default.Options_Data_VendorID;
+				uintValue = Settings.Default.Options_Data_VendorID;
 			}
 			if (reader.MoveToAttribute("idVendor"))
 			{
-				usbVersionValue = ReadUInt(reader);
+				uintValue = ReadUInt(reader);
 			}
-			uint idVendor = USBDeviceTable.Validate(usbVersionValue, USBMergeColumn.VendorID, ref mergeColumns);
+			uint idVendor = USBDeviceTable.Validate(uintValue, USBMergeColumn.VendorID, ref mergeColumns);
 
-			usbVersionValue = USBProductID.NOT_SET;
+			uintValue = USBProductID.NOT_SET;
 			if (!Settings.Default.Options_Merge_Invalid[11])
 			{
-				usbVersionValue = Settings.Default.Options_Data_ProductID;
+				uintValue = Settings.Default.Options_Data_ProductID;
 			}
 			if (reader.MoveToAttribute("idProduct"))
 			{
-				usbVersionValue = ReadUInt(reader);
+				uintValue = ReadUInt(reader);
 			}
-			uint idProduct = USBDeviceTable.Validate(usbVersionValue, USBMergeColumn.ProductID, ref mergeColumns);
+			uint idProduct = USBDeviceTable.Validate(uintValue, USBMergeColumn.ProductID, ref mergeColumns);
 
-			usbVersionValue = USBVersion.NOT_SET;
+			uintValue = USBVersion.NOT_SET;
 			if (!Settings.Default.Options_Merge_Invalid[12])
 			{
-				usbVersionValue = Settings.Default.Options_Data_ProductVersion;
+				uintValue = Settings.Default.Options_Data_ProductVersion;
 			}
 			if (reader.MoveToAttribute("bcdDevice"))
 			{
-				usbVersionValue = ReadUInt(reader);
+				uintValue = ReadUInt(reader);
 			}
-			uint bcdDevice = USBDeviceTable.Validate(usbVersionValue, USBMergeColumn.ProductVersion, ref mergeColumns);
+			uint bcdDevice = USBDeviceTable.Validate(uintValue, USBMergeColumn.ProductVersion, ref mergeColumns);
 
-			name = null;
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[14])
 			{
-				name = Settings.Default.Options_Data_OSDeviceID;
+				stringValue = Settings.Default.Options_Data_OSDeviceID;
 			}
 			if (reader.MoveToAttribute("osDeviceID"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string osDeviceID = USBDeviceTable.Validate(name, USBMergeColumn.OSDeviceID, ref mergeColumns);
-			name = null;
+			string osDeviceID = USBDeviceTable.Validate(stringValue, USBMergeColumn.OSDeviceID, ref mergeColumns);
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[13])
 			{
-				name = Settings.Default.Options_Data_OSDeviceClass;
+				stringValue = Settings.Default.Options_Data_OSDeviceClass;
 			}
 			if (reader.MoveToAttribute("osDeviceClass"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string osDeviceClass = USBDeviceTable.Validate(name, USBMergeColumn.OSDeviceClass, ref mergeColumns);
+			string osDeviceClass = USBDeviceTable.Validate(stringValue, USBMergeColumn.OSDeviceClass, ref mergeColumns);
 
-			name = null;
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[15])
 			{
-				name = Settings.Default.Options_Data_Comment;
+				stringValue = Settings.Default.Options_Data_Comment;
 			}
 			if (reader.MoveToAttribute("comment"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string comment = USBDeviceTable.Validate(name, USBMergeColumn.Comment, ref mergeColumns);
+			string comment = USBDeviceTable.Validate(stringValue, USBMergeColumn.Comment, ref mergeColumns);
 
 			bool scanned = false;
 			if (reader.MoveToAttribute("scanned"))
@@ -1281,10 +1281,10 @@ namespace BRINELIX.Tools.Scanner
 			// the element before Read() moves on to the child lists.
 			reader.MoveToElement();
 			
-			name = null;
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[2])
 			{
-				name = Settings.Default.Options_Data_Manufacturer;
+				stringValue = Settings.Default.Options_Data_Manufacturer;
 			}
 			List<StringDescriptor> manufacturerList = new List<StringDescriptor>();
 			// Read() moves into the first child, and the manufacturer list is expected first. If
@@ -1299,14 +1299,14 @@ namespace BRINELIX.Tools.Scanner
 			// list is empty, the default (or null) is what Validate checks.
 			if (manufacturerList.Count > 0)
 			{
-				name = manufacturer.Value;
+				stringValue = manufacturer.Value;
 			}
-			manufacturer.Value = USBDeviceTable.Validate(name, USBMergeColumn.Manufacturer, ref mergeColumns);
+			manufacturer.Value = USBDeviceTable.Validate(stringValue, USBMergeColumn.Manufacturer, ref mergeColumns);
 			
-			name = null;
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[3])
 			{
-				name = Settings.Default.Options_Data_Product;
+				stringValue = Settings.Default.Options_Data_Product;
 			}
 			List<StringDescriptor> productList = new List<StringDescriptor>();
 			// There is no Read() here, because ReadEndElement on the manufacturer list has already
@@ -1319,9 +1319,9 @@ namespace BRINELIX.Tools.Scanner
 			StringDescriptor product = DeviceManager.GetDisplayDescriptor(productList);
 			if (productList.Count > 0)
 			{
-				name = product.Value;
+				stringValue = product.Value;
 			}
-			product.Value = USBDeviceTable.Validate(name, USBMergeColumn.Product, ref mergeColumns);
+			product.Value = USBDeviceTable.Validate(stringValue, USBMergeColumn.Product, ref mergeColumns);
 
 			// Merge the record
 			USBDeviceRow newRow = null;
@@ -1440,16 +1440,16 @@ namespace BRINELIX.Tools.Scanner
 			MergeRowState mergeState = MergeRowState.None;
 			RSDMergeColumn mergeColumns = RSDMergeColumn.None;
 
-			string name = null;
+			string stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[0])
 			{
-				name = Settings.Default.Options_Data_Name;
+				stringValue = Settings.Default.Options_Data_Name;
 			}
 			if (reader.MoveToAttribute("name"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string tempName = RSDeviceTable.Validate(name, RSDMergeColumn.Name, ref mergeColumns);
+			string tempName = RSDeviceTable.Validate(stringValue, RSDMergeColumn.Name, ref mergeColumns);
 
 			int defaultEnforcement = -1;
 			if (!Settings.Default.Options_Merge_Invalid[1])
@@ -1469,40 +1469,40 @@ namespace BRINELIX.Tools.Scanner
 					RSDMergeColumn.Enforcement, ref mergeColumns);
 			}
 
-			name = null;
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[2])
 			{
-				name = Settings.Default.Options_Data_SerialNumber;
+				stringValue = Settings.Default.Options_Data_SerialNumber;
 			}
 			if (reader.MoveToAttribute("serialNumber"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string serialNumber = RSDeviceTable.Validate(name,
+			string serialNumber = RSDeviceTable.Validate(stringValue,
 				RSDMergeColumn.SerialNumber, ref mergeColumns);
 
-			name = null;
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[3])
 			{
-				name = Settings.Default.Options_Data_Description;
+				stringValue = Settings.Default.Options_Data_Description;
 			}
 			if (reader.MoveToAttribute("description"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string description = RSDeviceTable.Validate(name,
+			string description = RSDeviceTable.Validate(stringValue,
 				RSDMergeColumn.Description, ref mergeColumns);
 
-			name = null;
+			stringValue = null;
 			if (!Settings.Default.Options_Merge_Invalid[4])
 			{
-				name = Settings.Default.Options_Data_Comment;
+				stringValue = Settings.Default.Options_Data_Comment;
 			}
 			if (reader.MoveToAttribute("comment"))
 			{
-				name = ReadString(reader);
+				stringValue = ReadString(reader);
 			}
-			string comment = RSDeviceTable.Validate(name,
+			string comment = RSDeviceTable.Validate(stringValue,
 				RSDMergeColumn.Comment, ref mergeColumns);
 
 			// Unlike the other fields, the OS device ID is validated only when the attribute is
