@@ -962,7 +962,7 @@ namespace BRINELIX.Tools.Scanner
         {
             if (e.ColumnIndex == GRID_MRG_COL && e.RowIndex >= 0)
             {
-                if ((byte)(int)e.Value == 0)
+                if ((byte)(int)e.Value == (byte)MergeRowState.None)
                 {
                     DataGridView dataGrid = sender as DataGridView;
                     dataGrid.Rows[e.RowIndex].Cells[GRID_IMG_COL].Value = imgDevice.Images[DEVICE_IMG_SUCCESS];
