@@ -92,10 +92,10 @@ namespace BRINELIX.Tools.Scanner
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.Windows.Forms.ColumnHeader header1;
+            System.Windows.Forms.ColumnHeader columnHeader1;
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MergeDlg));
-            System.Windows.Forms.ColumnHeader header3;
-            System.Windows.Forms.ColumnHeader header2;
+            System.Windows.Forms.ColumnHeader columnHeader3;
+            System.Windows.Forms.ColumnHeader columnHeader2;
             System.Windows.Forms.ColumnHeader columnHeader4;
             System.Windows.Forms.ColumnHeader columnHeader6;
             System.Windows.Forms.ColumnHeader columnHeader5;
@@ -141,9 +141,9 @@ namespace BRINELIX.Tools.Scanner
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnOK = new System.Windows.Forms.Button();
             this.imgDevice = new System.Windows.Forms.ImageList(this.components);
-            header1 = new System.Windows.Forms.ColumnHeader();
-            header3 = new System.Windows.Forms.ColumnHeader();
-            header2 = new System.Windows.Forms.ColumnHeader();
+            columnHeader1 = new System.Windows.Forms.ColumnHeader();
+            columnHeader3 = new System.Windows.Forms.ColumnHeader();
+            columnHeader2 = new System.Windows.Forms.ColumnHeader();
             columnHeader4 = new System.Windows.Forms.ColumnHeader();
             columnHeader6 = new System.Windows.Forms.ColumnHeader();
             columnHeader5 = new System.Windows.Forms.ColumnHeader();
@@ -162,17 +162,17 @@ namespace BRINELIX.Tools.Scanner
             this.pnlButtons.SuspendLayout();
             this.SuspendLayout();
             // 
-            // header1
+            // columnHeader1
             // 
-            resources.ApplyResources(header1, "columnHeader1");
+            resources.ApplyResources(columnHeader1, "columnHeader1");
             // 
-            // header3
+            // columnHeader3
             // 
-            resources.ApplyResources(header3, "columnHeader3");
+            resources.ApplyResources(columnHeader3, "columnHeader3");
             // 
-            // header2
+            // columnHeader2
             // 
-            resources.ApplyResources(header2, "columnHeader2");
+            resources.ApplyResources(columnHeader2, "columnHeader2");
             // 
             // columnHeader4
             // 
@@ -211,9 +211,9 @@ namespace BRINELIX.Tools.Scanner
             // 
             resources.ApplyResources(this.lsvFiles, "lsvFiles");
             this.lsvFiles.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            header1,
-            header3,
-            header2});
+            columnHeader1,
+            columnHeader3,
+            columnHeader2});
             this.lsvFiles.FullRowSelect = true;
             this.lsvFiles.HideSelection = false;
             this.lsvFiles.Name = "lsvFiles";
