@@ -1875,20 +1875,20 @@ namespace BRINELIX.Tools.Scanner
             // In All mode, the row count is captured now. The worker must not read the grid while
             // the grid is detached from its data.
             int gridRowCount = _activeGridView.RowCount;
-            List<int> rowsIndices = null;
+            List<int> rowIndices = null;
             // If nothing is selected and all is false, no worker starts and the UI is re-enabled
             // at once.
             if (!all && _activeGridView.SelectedRowsCount > 0)
             {
-                rowsIndices = new List<int>(_activeGridView.SelectedRowsCount);
+                rowIndices = new List<int>(_activeGridView.SelectedRowsCount);
                 // hack to sort rows in descending order
                 _activeGridView.SelectedRowsCore.Sort(delegate(DataGridViewRow v1, DataGridViewRow v2) { return v1.Index.CompareTo(v2.Index); });
                 for (int i = 0; i < _activeGridView.SelectedRowsCount; i++)
                 {
-                    rowsIndices.Add(_activeGridView.SelectedRowsCore[i].Index);
+                    rowIndices.Add(_activeGridView.SelectedRowsCore[i].Index);
                 }
             }
-            if (all || rowsIndices != null)
+            if (all || rowIndices != null)
             {
                 SetDataSources(false);
                 MainForm.EnableGridChangeEvents(false);
@@ -1901,7 +1901,7 @@ namespace BRINELIX.Tools.Scanner
                 // The operation is stored in a field because the worker reads it there instead of
                 // from its argument.
                 _activeMergeDeviceOp = all ? MergeDeviceOperation.All | mergeOp : mergeOp;
-                _mergeDeviceWorker.RunWorkerAsync(all ? (object)gridRowCount : rowsIndices);
+                _mergeDeviceWorker.RunWorkerAsync(all ? (object)gridRowCount : rowIndices);
             }
             else
             {
