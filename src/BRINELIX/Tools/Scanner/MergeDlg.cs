@@ -1075,7 +1075,7 @@ namespace BRINELIX.Tools.Scanner
             // 2 pixels of left padding plus the 4 extra pixels of column width keep the status
             // icon off the grid border.
             Padding MERGE_IMG_PADDING = new Padding(2, 0, 0, 0);
-            string mrgStCol = _mergeDataSet.RSDeviceTable.MergeState.ColumnName;
+            string mrgStRsdCol = _mergeDataSet.RSDeviceTable.MergeState.ColumnName;
             string mrgStUsbCol = _mergeDataSet.USBDeviceTable.MergeState.ColumnName;
 
             grdRSDInvalid.ColumnOffset = GRID_IMG_COL + 1; // hide merge state columns
@@ -1096,7 +1096,7 @@ namespace BRINELIX.Tools.Scanner
             devCol.Visible = false;
             // The hidden column binds to the merge state field, so the cell formatting handler and
             // UpdateUI can read each row's state.
-            devCol.Name = devCol.DataPropertyName = mrgStCol;
+            devCol.Name = devCol.DataPropertyName = mrgStRsdCol;
             grdRSDInvalid.Columns.Insert(0, devCol);
             grdRSDInvalid.ReadOnly = true;
             grdRSDInvalid.AllowUserToAddRows = false;
@@ -1135,7 +1135,7 @@ namespace BRINELIX.Tools.Scanner
             imgCol.Width = imgDevice.ImageSize.Width + 4;
             devCol = new DataGridViewTextBoxColumn();
             devCol.Visible = false;
-            devCol.Name = devCol.DataPropertyName = mrgStCol;
+            devCol.Name = devCol.DataPropertyName = mrgStRsdCol;
             grdRSDDuplicate.Columns.Insert(0, imgCol);
             grdRSDDuplicate.Columns.Insert(0, devCol);
             grdRSDDuplicate.ReadOnly = true;
@@ -1171,14 +1171,14 @@ namespace BRINELIX.Tools.Scanner
             // by one.
             // The filter is also given to the binding source, which sets its own filter on the
             // view when the view becomes its data source.
-            _rsdInvalidView = new DataView(_mergeDataSet.RSDeviceTable, string.Format("{0} = {1}", mrgStCol, (byte)MergeRowState.Invalid), null, DataViewRowState.CurrentRows);
+            _rsdInvalidView = new DataView(_mergeDataSet.RSDeviceTable, string.Format("{0} = {1}", mrgStRsdCol, (byte)MergeRowState.Invalid), null, DataViewRowState.CurrentRows);
             _rsdInvalidBinding.Filter = _rsdInvalidView.RowFilter;
             _rsdInvalidBinding.DataSource = _rsdInvalidView;
             _usbInvalidView = new DataView(_mergeDataSet.USBDeviceTable, string.Format("{0} = {1}", mrgStUsbCol, (byte)MergeRowState.Invalid), null, DataViewRowState.CurrentRows);
             _usbInvalidBinding.Filter = _usbInvalidView.RowFilter;
             _usbInvalidBinding.DataSource = _usbInvalidView;
 
-            _rsdDupView = new DataView(_mergeDataSet.RSDeviceTable, string.Format("{0} = {1}", mrgStCol, (byte)MergeRowState.Duplicate), null, DataViewRowState.CurrentRows);
+            _rsdDupView = new DataView(_mergeDataSet.RSDeviceTable, string.Format("{0} = {1}", mrgStRsdCol, (byte)MergeRowState.Duplicate), null, DataViewRowState.CurrentRows);
             _rsdDupBinding.Filter = _rsdDupView.RowFilter;
             _rsdDupBinding.DataSource = _rsdDupView;
             _usbDupView = new DataView(_mergeDataSet.USBDeviceTable, string.Format("{0} = {1}", mrgStUsbCol, (byte)MergeRowState.Duplicate), null, DataViewRowState.CurrentRows);
