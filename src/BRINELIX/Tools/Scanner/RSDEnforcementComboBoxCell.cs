@@ -44,10 +44,10 @@ namespace BRINELIX.Tools.Scanner
       /// If we have a child collection, return formatted display of those items
       if (this.Item != null)
       {
-        // The row lookup is only needed for DataValue 3; every other item value is shown as is.
+        // The row lookup is only needed for RSDEnforcement.Default; every other item value is shown as is.
         RSDeviceRow rsdRow = null;
         /// We need to blank out Banned Enforcement if whole row is empty
-        if ((byte)this.Item.DataValue == 3)
+        if ((byte)this.Item.DataValue == (byte)RSDEnforcement.Default)
         {
           // A missing grid, a bad row index or a row of another type all fall through to the catch
           // and are treated as no row.

@@ -44,9 +44,9 @@ namespace BRINELIX.Tools.Scanner
       if (this.Item != null)
       {
         /// We need to blank out Banned Enforcement if whole row is empty
-        if ((byte)this.Item.DataValue == 4)
+        if ((byte)this.Item.DataValue == (byte)USBAccess.Default)
         {
-          // The row lookup is only needed for DataValue 4; every other access value is shown
+          // The row lookup is only needed for USBAccess.Default; every other access value is shown
           // without it.
           USBDeviceRow usbDeviceRow = null;
           // A missing grid, a bad row index or a row of another type all fall through to the catch

@@ -41,7 +41,7 @@ namespace BRINELIX.Tools.Scanner
         TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
     {
       /// Special case
-      if ((value != null) && (((ushort)value == 65534) || ((ushort)value > 255)))
+      if ((value != null) && (((ushort)value == USBClassCode.INVALID_VALUE) || ((ushort)value > 255)))
       {
         return this.InvalidValue;
       }

@@ -43,7 +43,7 @@ namespace BRINELIX.Tools.Scanner
         TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
     {
       /// Special case
-      if ((value != null) && (((ushort)value == 65534) || ((ushort)value > 255)))
+      if ((value != null) && (((ushort)value == USBClassCode.INVALID_VALUE) || ((ushort)value > 255)))
       {
         return this.InvalidValue;
       }
@@ -62,11 +62,11 @@ namespace BRINELIX.Tools.Scanner
       }
 
       // A protocol is formatted against both the class and the subclass of its row; without a row,
-      // both default to 65535.
+      // both default to USBClassCode.NOT_SET.
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)this.DataGridView.Rows[rowIndex];
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
-      ushort deviceClassValue = 65535;
-      ushort deviceSubClassValue = 65535;
+      ushort deviceClassValue = USBClassCode.NOT_SET;
+      ushort deviceSubClassValue = USBClassCode.NOT_SET;
       if (usbDeviceRow != null)
       {
         deviceClassValue = usbDeviceRow.DeviceClass;
@@ -101,8 +101,8 @@ namespace BRINELIX.Tools.Scanner
       // committed.
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)this.DataGridView.Rows[this.RowIndex];
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
-      ushort deviceClassValue = 65535;
-      ushort deviceSubClassValue = 65535;
+      ushort deviceClassValue = USBClassCode.NOT_SET;
+      ushort deviceSubClassValue = USBClassCode.NOT_SET;
       if (usbDeviceRow != null)
       {
         deviceClassValue = usbDeviceRow.DeviceClass;
@@ -136,8 +136,8 @@ namespace BRINELIX.Tools.Scanner
       // Validation depends on the row's class and subclass together.
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)this.DataGridView.Rows[rowIndex];
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
-      ushort deviceClassValue = 65535;
-      ushort deviceSubClassValue = 65535;
+      ushort deviceClassValue = USBClassCode.NOT_SET;
+      ushort deviceSubClassValue = USBClassCode.NOT_SET;
       if (usbDeviceRow != null)
       {
         deviceClassValue = usbDeviceRow.DeviceClass;

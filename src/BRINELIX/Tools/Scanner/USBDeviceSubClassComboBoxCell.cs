@@ -41,7 +41,7 @@ namespace BRINELIX.Tools.Scanner
         TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
     {
       /// Special case
-      if ((value != null) && (((ushort)value == 65534) || ((ushort)value > 255)))
+      if ((value != null) && (((ushort)value == USBClassCode.INVALID_VALUE) || ((ushort)value > 255)))
       {
         return this.InvalidValue;
       }
@@ -59,10 +59,10 @@ namespace BRINELIX.Tools.Scanner
         return string.Empty;
       }
 
-      // A subclass is formatted against its row's class; without a row, class 65535 is used.
+      // A subclass is formatted against its row's class; without a row, class USBClassCode.NOT_SET is used.
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)this.DataGridView.Rows[rowIndex];
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
-      ushort deviceClassValue = 65535;
+      ushort deviceClassValue = USBClassCode.NOT_SET;
       if (usbDeviceRow != null)
       {
         deviceClassValue = usbDeviceRow.DeviceClass;
@@ -96,7 +96,7 @@ namespace BRINELIX.Tools.Scanner
       // row.
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)this.DataGridView.Rows[this.RowIndex];
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
-      ushort deviceClassValue = 65535;
+      ushort deviceClassValue = USBClassCode.NOT_SET;
       if (usbDeviceRow != null)
       {
         deviceClassValue = usbDeviceRow.DeviceClass;
@@ -130,7 +130,7 @@ namespace BRINELIX.Tools.Scanner
 
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)this.DataGridView.Rows[rowIndex];
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
-      ushort deviceClassValue = 65535;
+      ushort deviceClassValue = USBClassCode.NOT_SET;
       if (usbDeviceRow != null)
       {
         deviceClassValue = usbDeviceRow.DeviceClass;
@@ -174,7 +174,7 @@ namespace BRINELIX.Tools.Scanner
       else
       {
         // No entries so use 'Not Set' anyway
-        usbClassCode = DeviceManager.USBClassCodes[65535u];
+        usbClassCode = DeviceManager.USBClassCodes[USBClassCode.NOT_SET];
       }
 
       if (usbClassCode != null)

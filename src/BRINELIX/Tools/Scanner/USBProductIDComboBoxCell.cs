@@ -41,7 +41,7 @@ namespace BRINELIX.Tools.Scanner
         TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
     {
       /// Special case
-      if ((value != null) && (((uint)value == 4294967294u) || ((uint)value > 65535u)))
+      if ((value != null) && (((uint)value == USBProductID.INVALID_VALUE) || ((uint)value > 65535u)))
       {
         return this.InvalidValue;
       }

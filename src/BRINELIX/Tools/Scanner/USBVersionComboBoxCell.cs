@@ -141,7 +141,7 @@ namespace BRINELIX.Tools.Scanner
 
       // Column 6 gets the USB version message; any other column, such as 12, gets the product
       // version message.
-      if (col == 6)
+      if (col == USBDeviceTable.COL_USBVERSION)
       {
         errorText = Properties.Resources.INVALID_FORMAT_USB_VERSION;
       }
