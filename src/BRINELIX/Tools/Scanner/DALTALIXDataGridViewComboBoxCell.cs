@@ -583,9 +583,8 @@ namespace BRINELIX.Tools.Scanner
                 txtColor = DataGridView.DefaultCellStyle.SelectionForeColor;
             }
 
-            DALTALIXDrawItemEventArgs ze = new DALTALIXDrawItemEventArgs(e.Graphics, DataGridView.DefaultCellStyle.Font, e.Bounds,
+            return new DALTALIXDrawItemEventArgs(e.Graphics, DataGridView.DefaultCellStyle.Font, e.Bounds,
                 e.Index, e.State, txtColor, bckColor);
-            return ze;
         }
 
         protected virtual void OnTextChanged() { }

@@ -224,8 +224,7 @@ namespace BRINELIX.Tools.Scanner
                 if (childControl != null)
                     childControl.ParentUpdate(rowIndex, row, col, cell, thisCell.ChildCell.ColumnIndex, thisCell.ChildCell);
 
-                DataGridViewCell c = row.Cells[thisCell.ChildCell.ColumnIndex];
-                thisCell = (DALTALIXDataGridViewComboBoxItemCell)c;
+                thisCell = (DALTALIXDataGridViewComboBoxItemCell)row.Cells[thisCell.ChildCell.ColumnIndex];
             }
         }
     }

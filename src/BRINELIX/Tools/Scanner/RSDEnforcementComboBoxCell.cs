@@ -25,8 +25,7 @@ namespace BRINELIX.Tools.Scanner
     {
       // The cast yields null if the base clone is not of this type, so callers must not assume a
       // non-null result.
-      RSDEnforcementComboBoxCell cell = base.CloneInternal(newRow) as RSDEnforcementComboBoxCell;
-      return cell;
+      return base.CloneInternal(newRow) as RSDEnforcementComboBoxCell;
     }
     /// <summary>
     /// Returns the formatted value of the removable storage enforcement.
@@ -94,8 +93,7 @@ namespace BRINELIX.Tools.Scanner
       }
 
       // The cast needs a boxed byte; a value of another boxed type throws here.
-      RSDEnforcementItem item = new RSDEnforcementItem((byte)value);
-      return item.FormattedValue;
+      return new RSDEnforcementItem((byte)value).FormattedValue;
     }
 
     /// <summary>

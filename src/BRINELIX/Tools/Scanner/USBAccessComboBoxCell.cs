@@ -24,8 +24,7 @@ namespace BRINELIX.Tools.Scanner
     protected override DALTALIXDataGridViewComboBoxCell CloneInternal(bool newRow)
     {
       // The cast yields null if the base clone is not of this type.
-      USBAccessComboBoxCell cell = base.CloneInternal(newRow) as USBAccessComboBoxCell;
-      return cell;
+      return base.CloneInternal(newRow) as USBAccessComboBoxCell;
     }
     /// <summary>
     /// Returns the formatted value of the USB access.
@@ -94,8 +93,7 @@ namespace BRINELIX.Tools.Scanner
       }
 
       // The cast needs a boxed byte; a value of another boxed type throws here.
-      USBAccessItem item = new USBAccessItem((byte)value);
-      return item.FormattedValue;
+      return new USBAccessItem((byte)value).FormattedValue;
     }
 
     /// <summary>

@@ -25,8 +25,7 @@ namespace BRINELIX.Tools.Scanner
     /// <returns>Cloned comboBox cell with format type</returns>
     protected override DALTALIXDataGridViewComboBoxCell CloneInternal(bool newRow)
     {
-      USBDeviceProtocolComboBoxCell cell = base.CloneInternal(newRow) as USBDeviceProtocolComboBoxCell;
-      return cell;
+      return base.CloneInternal(newRow) as USBDeviceProtocolComboBoxCell;
     }
 
     /// <summary>

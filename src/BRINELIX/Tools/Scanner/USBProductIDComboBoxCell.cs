@@ -23,8 +23,7 @@ namespace BRINELIX.Tools.Scanner
     /// <returns>Cloned comboBox cell with format type</returns>
     protected override DALTALIXDataGridViewComboBoxCell CloneInternal(bool newRow)
     {
-      USBProductIDComboBoxCell cell = base.CloneInternal(newRow) as USBProductIDComboBoxCell;
-      return cell;
+      return base.CloneInternal(newRow) as USBProductIDComboBoxCell;
     }
 
     /// <summary>

@@ -25,8 +25,7 @@ namespace BRINELIX.Tools.Scanner
     /// <returns>Cloned comboBox cell with format type</returns>
     protected override DALTALIXDataGridViewComboBoxCell CloneInternal(bool newRow)
     {
-      USBVersionComboBoxCell cell = base.CloneInternal(newRow) as USBVersionComboBoxCell;
-      return cell;
+      return base.CloneInternal(newRow) as USBVersionComboBoxCell;
     }
 
     /// <summary>
@@ -113,8 +112,7 @@ namespace BRINELIX.Tools.Scanner
       // typed twice gives one entry.
       if (!collection.Contains(itemValue))
       {
-        USBVersion item = new USBVersion(itemValue);
-        collection.Add(item);
+        collection.Add(new USBVersion(itemValue));
       }
     }
 
