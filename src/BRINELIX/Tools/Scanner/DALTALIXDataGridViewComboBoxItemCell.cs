@@ -24,7 +24,7 @@ namespace BRINELIX.Tools.Scanner
             {
                 // The child list is refilled only when the selection really changes; a null value
                 // is ignored, and ClearItem is used to clear.
-                if (value != null && (value as object) != SelectedItem)
+                if (value != null && value != SelectedItem)
                 {
                     SelectedItem = value;
                     UpdateChildData();
