@@ -67,10 +67,10 @@ namespace BRINELIX.Tools.Scanner
     public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle,
       TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
     {
-      // Text that fails to parse yields NOT_SET, since intValue starts with that value.
-      string intValue = OSDeviceClass.NOT_SET;
-      OSDeviceClass.TryParseValue((string)formattedValue, ref intValue);
-      return intValue;
+      // Text that fails to parse yields NOT_SET, since classValue starts with that value.
+      string classValue = OSDeviceClass.NOT_SET;
+      OSDeviceClass.TryParseValue((string)formattedValue, ref classValue);
+      return classValue;
     }
     #endregion
 

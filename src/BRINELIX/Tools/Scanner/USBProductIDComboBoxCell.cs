@@ -62,14 +62,14 @@ namespace BRINELIX.Tools.Scanner
       // as the vendor.
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)this.DataGridView.Rows[rowIndex];
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
-      uint intVendorValue = uint.MaxValue;
+      uint vendorValue = uint.MaxValue;
       if (usbDeviceRow != null)
       {
-        intVendorValue = usbDeviceRow.VendorID;
+        vendorValue = usbDeviceRow.VendorID;
       }
 
       // The same product number can show different text under different vendors.
-      return USBProductID.GetFormattedValue(intVendorValue, (uint)value, this.InvalidValue);
+      return USBProductID.GetFormattedValue(vendorValue, (uint)value, this.InvalidValue);
     }
 
     /// <summary>
@@ -96,13 +96,13 @@ namespace BRINELIX.Tools.Scanner
       // there.
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)this.DataGridView.Rows[this.RowIndex];
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
-      uint intVendorValue = uint.MaxValue;
+      uint vendorValue = uint.MaxValue;
       if (usbDeviceRow != null)
       {
-        intVendorValue = usbDeviceRow.VendorID;
+        vendorValue = usbDeviceRow.VendorID;
       }
 
-      return USBProductID.ParseValue((string)formattedValue, intVendorValue);
+      return USBProductID.ParseValue((string)formattedValue, vendorValue);
     }
     #endregion
 
@@ -130,14 +130,14 @@ namespace BRINELIX.Tools.Scanner
       // under another.
       DALTALIXDataGridViewUSBDeviceRow daltalixRow = (DALTALIXDataGridViewUSBDeviceRow)this.DataGridView.Rows[rowIndex];
       USBDeviceRow usbDeviceRow = daltalixRow.USBDeviceRow;
-      uint intVendorValue = uint.MaxValue;
+      uint vendorValue = uint.MaxValue;
       if (usbDeviceRow != null)
       {
-        intVendorValue = usbDeviceRow.VendorID;
+        vendorValue = usbDeviceRow.VendorID;
       }
 
       /// Special case
-      if (USBProductID.Validate(value, intVendorValue))
+      if (USBProductID.Validate(value, vendorValue))
       {
         // Passing validation clears any earlier rejected text.
         this.InvalidValue = string.Empty;

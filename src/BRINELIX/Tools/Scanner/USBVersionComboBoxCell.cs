@@ -192,10 +192,10 @@ namespace BRINELIX.Tools.Scanner
         return;
       }
 
-      bool show = text.Contains(".");
+      bool hasDot = text.Contains(".");
       if (e.KeyChar == '.')
       {
-        if (show)
+        if (hasDot)
         {
           // Don't allow a second '.'
           e.Handled = true;
@@ -206,7 +206,7 @@ namespace BRINELIX.Tools.Scanner
       {
         // After two characters without a dot, only a '.' is accepted, so input such as "02" must
         // go on as "02.".
-        if ((text.Length >= 2) && !show)
+        if ((text.Length >= 2) && !hasDot)
         {
           // need '.' next
           e.Handled = true;
