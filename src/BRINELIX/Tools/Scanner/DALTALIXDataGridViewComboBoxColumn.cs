@@ -38,7 +38,7 @@ namespace BRINELIX.Tools.Scanner
     #region Properties
 
     /// <summary>
-    /// Gets the ComboBox.  In the base classe, we are based on
+    /// Gets the ComboBox.  In the base class, we are based on
     /// ComboBoxCell instead of DataGridViewComboBoxCell
     /// </summary>
     public ComboBox ComboBox
@@ -93,14 +93,14 @@ namespace BRINELIX.Tools.Scanner
             // SharedRow avoids unsharing every row, which keeps this loop cheap for large grids.
             for (int i = 0; i < rowCount; i++)
             {
-              /// Retrieve shared row the list of shared rows
+              /// Retrieve the shared row from the list of shared rows
               DataGridViewRow dataGridViewRow = dataGridViewRowCollection.SharedRow(i);
 
               /// Anytime we make a change in edit mode to any provided
               /// DALTALIXDataGridViewComboBoxCell, we are passed a shared
               /// row and the edited control is resident in edit mode.  In order
               /// to keep our DataGridView looking enabled, we need to update
-              /// all shared DALTALIXComboBoxCell boxes with the new value.
+              /// all shared DALTALIXDataGridViewComboBoxCell boxes with the new value.
               DALTALIXDataGridViewComboBoxCell daltalixDataGridViewComboBoxCell = dataGridViewRow.Cells[this.Index] as DALTALIXDataGridViewComboBoxCell;
               // Cells of another type in this column are skipped.
               if (daltalixDataGridViewComboBoxCell != null)
@@ -173,14 +173,14 @@ namespace BRINELIX.Tools.Scanner
             int rowCount = dataGridViewRowCollection.Count;
             for (int i = 0; i < rowCount; i++)
             {
-              /// Retrieve shared row the list of shared rows
+              /// Retrieve the shared row from the list of shared rows
               DataGridViewRow dataGridViewRow = dataGridViewRowCollection.SharedRow(i);
 
               /// Anytime we make a change in edit mode to any provided
               /// DALTALIXDataGridViewComboBoxCell, we are passed a shared
               /// row and the edited control is resident in edit mode.  In order
               /// to keep our DataGridView looking enabled, we need to update
-              /// all shared DALTALIXComboBoxCell boxes with the new value.
+              /// all shared DALTALIXDataGridViewComboBoxCell boxes with the new value.
               DALTALIXDataGridViewComboBoxCell c = dataGridViewRow.Cells[this.Index] as DALTALIXDataGridViewComboBoxCell;
               // Cells of another type in this column are skipped.
               if (c != null)

@@ -30,7 +30,7 @@ namespace BRINELIX.Tools.Scanner
     /// <summary>
     /// Returns the formatted value of the removable storage enforcement.
     /// </summary>
-    /// <param name="value">Current entry (RemovableStorageData)</param>
+    /// <param name="value">Current entry (RSDEnforcement)</param>
     /// <param name="rowIndex">Current rowIndex</param>
     /// <param name="cellStyle">Cell style</param>
     /// <param name="valueTypeConverter">Value type converter</param>

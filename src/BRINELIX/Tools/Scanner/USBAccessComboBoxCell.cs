@@ -29,7 +29,7 @@ namespace BRINELIX.Tools.Scanner
     /// <summary>
     /// Returns the formatted value of the USB access.
     /// </summary>
-    /// <param name="value">Current entry (USBStorageData)</param>
+    /// <param name="value">Current entry (USBAccess)</param>
     /// <param name="rowIndex">Current rowIndex</param>
     /// <param name="cellStyle">Cell style</param>
     /// <param name="valueTypeConverter">Value type converter</param>

@@ -31,7 +31,7 @@ namespace BRINELIX.Tools.Scanner
     /// <summary>
     /// Returns the formatted value of the USB device protocol.
     /// </summary>
-    /// <param name="value">Current entry (USBDeviceProtocol)</param>
+    /// <param name="value">Current entry (USBProtocolCode)</param>
     /// <param name="rowIndex">Current rowIndex</param>
     /// <param name="cellStyle">Cell style</param>
     /// <param name="valueTypeConverter">Value type converter</param>
@@ -121,7 +121,7 @@ namespace BRINELIX.Tools.Scanner
     }
 
     /// <summary>
-    /// Validation logic.  Empty string and USBDeviceCode.INVALID_VALUE are legal
+    /// Validation logic.  Empty string and USBClassCode.INVALID_VALUE are legal
     /// </summary>
     /// <param name="rowIndex">Row index</param>
     /// <param name="col">Column index</param>

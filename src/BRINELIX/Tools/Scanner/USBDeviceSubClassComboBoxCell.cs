@@ -29,7 +29,7 @@ namespace BRINELIX.Tools.Scanner
     /// <summary>
     /// Returns the formatted value of the USB device subclass.
     /// </summary>
-    /// <param name="value">Current entry (USBDeviceClass)</param>
+    /// <param name="value">Current entry (USBSubClassCode)</param>
     /// <param name="rowIndex">Current rowIndex</param>
     /// <param name="cellStyle">Cell style</param>
     /// <param name="valueTypeConverter">Value type converter</param>
@@ -114,7 +114,7 @@ namespace BRINELIX.Tools.Scanner
     }
 
     /// <summary>
-    /// Validation logic.  Empty string and USBDeviceSubClass.INVALID_VALUE are legal
+    /// Validation logic.  Empty string and USBClassCode.INVALID_VALUE are legal
     /// </summary>
     /// <param name="rowIndex">Row index</param>
     /// <param name="col">Column index</param>
