@@ -18,7 +18,7 @@ namespace DALTALIX
             IntPtr snap = kernel.CreateToolhelp32Snapshot(kernel.SnapshotFlags.Process, 0);
             // CreateToolhelp32Snapshot signals failure with INVALID_HANDLE_VALUE (-1), not a null
             // handle, so the check compares against -1.
-            if (USBLib.Conversion.IntPtrCompare(snap, -1) == 0)
+            if (USBLib.Conversion.IntPtrCompare(snap, Const.INVALID_HANDLE_VALUE) == 0)
             {
                 return error;
             }
@@ -70,7 +70,7 @@ namespace DALTALIX
             kernel.PROCESSENTRY32 PE32 = new kernel.PROCESSENTRY32();
             exePath = string.Empty;
             IntPtr snap = kernel.CreateToolhelp32Snapshot(kernel.SnapshotFlags.Process, 0);
-            if (USBLib.Conversion.IntPtrCompare(snap, -1) == 0)
+            if (USBLib.Conversion.IntPtrCompare(snap, Const.INVALID_HANDLE_VALUE) == 0)
             {
                 return error;
             }
@@ -122,7 +122,7 @@ namespace DALTALIX
             int parentId = 0;
             kernel.PROCESSENTRY32 PE32 = new kernel.PROCESSENTRY32();
             IntPtr snap = kernel.CreateToolhelp32Snapshot(kernel.SnapshotFlags.Process, 0);
-            if (USBLib.Conversion.IntPtrCompare(snap, -1) == 0)
+            if (USBLib.Conversion.IntPtrCompare(snap, Const.INVALID_HANDLE_VALUE) == 0)
             {
                 return 0;
             }
@@ -162,7 +162,7 @@ namespace DALTALIX
             // The module snapshot is taken for this pid only. Its first entry is the process's
             // main executable module.
             IntPtr snap = kernel.CreateToolhelp32Snapshot(kernel.SnapshotFlags.Module, pid);
-            if (USBLib.Conversion.IntPtrCompare(snap, -1) == 0)
+            if (USBLib.Conversion.IntPtrCompare(snap, Const.INVALID_HANDLE_VALUE) == 0)
             {
                 // Unlike the process lookups, a failed snapshot here returns the Win32 error, and
                 // both out values stay null.

@@ -4,6 +4,7 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using USBLib;
+using DALTALIX.Native.Win32;
 using DALTALIX.PELTATIA;
 using DALTALIX.PELTATIA.DevInterfaces;
 
@@ -73,7 +74,7 @@ namespace DALTALIX.Volumes
 
 			// An invalid handle means the volume has no mount points or cannot be read; 1 is
 			// returned and the list is unchanged.
-			if (Conversion.IntPtrEqual(hFind, -1))
+			if (Conversion.IntPtrEqual(hFind, Const.INVALID_HANDLE_VALUE))
 			{
 				return 1;
 			}
@@ -117,7 +118,7 @@ namespace DALTALIX.Volumes
 			IntPtr hFind = Imports.FindFirstVolume(sb, sb.Capacity);
 
 
-			if (Conversion.IntPtrEqual(hFind, -1))
+			if (Conversion.IntPtrEqual(hFind, Const.INVALID_HANDLE_VALUE))
 			{
 				return 1;
 			}

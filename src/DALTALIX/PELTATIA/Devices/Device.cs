@@ -192,7 +192,7 @@ namespace DALTALIX.PELTATIA.Devices
       // The class GUID is copied first because the call takes it by ref. An empty GUID comes from
       // a Device built without a class.
       devSet = setupapi.SetupDiGetClassDevs(ref classguid, 0, IntPtr.Zero, setupapi.DIGCF_PROFILE);
-      if (Conversion.IntPtrEqual(devSet, -1))
+      if (Conversion.IntPtrEqual(devSet, Const.INVALID_HANDLE_VALUE))
           return 36;
 
       data.cbSize = (uint)Marshal.SizeOf(typeof(setupapi.SP_DEVINFO_DATA));
@@ -380,7 +380,7 @@ namespace DALTALIX.PELTATIA.Devices
       // A set passed in through deviceSet is reused and extended. The caller owns the returned
       // handle and must destroy it, even when the list comes back empty.
       deviceSet = setupapi.SetupDiGetClassDevsEx(ref classGuid, null, IntPtr.Zero, setupapi.DIGCF_PRESENT, deviceSet, null, IntPtr.Zero);
-      if (Conversion.IntPtrEqual(deviceSet, -1))
+      if (Conversion.IntPtrEqual(deviceSet, Const.INVALID_HANDLE_VALUE))
           return 36;
 
       while (true)
@@ -454,7 +454,7 @@ namespace DALTALIX.PELTATIA.Devices
       device = null;
 
       deviceSet = setupapi.SetupDiGetClassDevs(ref classGuid, 0, IntPtr.Zero, setupapi.DIGCF_PRESENT);
-      if (Conversion.IntPtrEqual(deviceSet, -1))
+      if (Conversion.IntPtrEqual(deviceSet, Const.INVALID_HANDLE_VALUE))
           return 36;
 
       dev_info_data.cbSize = (uint)Marshal.SizeOf(typeof(setupapi.SP_DEVINFO_DATA));
