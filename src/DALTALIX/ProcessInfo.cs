@@ -11,7 +11,7 @@ namespace DALTALIX
     /// </summary>
     public class ProcessInfo
     {
-        public static int ProcessRuning(int pid)
+        public static int ProcessRunning(int pid)
         {            
             int error = 1;
             kernel.PROCESSENTRY32 PE32 = new kernel.PROCESSENTRY32();
@@ -88,7 +88,7 @@ namespace DALTALIX
                bool findPid = false;
 
                // exePath stays empty unless the pid is found. The error code follows the same
-               // rules as in ProcessRuning.
+               // rules as in ProcessRunning.
                error = 0;
                do
                {

@@ -9,14 +9,14 @@ namespace DALTALIX
     public class StringListHelper
     {
         // see if a string is in a list
-        public static bool InList(List<string> list, string value, bool bCaseInsentive)
+        public static bool InList(List<string> list, string value, bool bCaseInsensitive)
         {
             bool bFound = false;
             foreach (string comp in list)
             {
                 // Comparison uses the current culture. A null value matches only a null entry, and
                 // an empty list returns false.
-                int result = String.Compare(value, comp, bCaseInsentive);
+                int result = String.Compare(value, comp, bCaseInsensitive);
                 if (result == 0)
                 {
                     bFound = true;

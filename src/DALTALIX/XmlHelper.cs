@@ -520,7 +520,7 @@ namespace DALTALIX
         /// <param name="nodeName">string: Attribute name to read from</param>
         /// <param name="defaultValue">int: return this value if the attribute is missing (and don't bother to look up the default value in list)</param>
         /// <returns>(int) The attribute's value, translated if needed; OR the default value if missing</returns>
-        public static int ReadAttributetAsTranslation(XmlReader reader, DALTALIX.Translation[] list, string nodeName, int defaultValue)
+        public static int ReadAttributeAsTranslation(XmlReader reader, DALTALIX.Translation[] list, string nodeName, int defaultValue)
         {
             int tag = ReadAttributeAsInt(reader, nodeName, defaultValue);
             // The list must hold an entry whose Tag1 equals every value this can produce,
