@@ -13,7 +13,7 @@ namespace DALTALIX
         private string m_description;
 
         /// <summary>
-        /// List member contructor
+        /// List member constructor
         /// </summary>
         /// <param name="tag">tag id for the member</param>
         /// <param name="description">tag name for the member</param>
@@ -72,7 +72,7 @@ namespace DALTALIX
         /// </summary>
         /// <param name="list">The string to tag dictionary to look through</param>
         /// <param name="description">string to find</param>
-        /// <param name="defaultTag">ifnotfound tag id to return</param>
+        /// <param name="defaultTag">tag id to return if not found</param>
         /// <returns>The list member that is found</returns>
         public static int Find(TagList[] list, string description, int defaultTag)
         {

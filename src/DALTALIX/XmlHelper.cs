@@ -78,8 +78,8 @@ namespace DALTALIX
         /// <summary>
         /// Constructs a NameSpaceManager for use with the XML DOM, Xpath, and searching
         /// </summary>
-        /// <parm name="doc">System.Xml.XmlDocument: The XML DOM</parm>
-        /// <parm name="xmlnsManager">System.Xml.XmlNamespaceManager: The constructed Name Space Manager</parm>
+        /// <param name="doc">System.Xml.XmlDocument: The XML DOM</param>
+        /// <param name="xmlnsManager">System.Xml.XmlNamespaceManager: The constructed Name Space Manager</param>
         public static void GetNameSpaceMgr(XmlDocument doc, out XmlNamespaceManager xmlnsManager)
         {
             // The manager shares the document's NameTable, so it is only valid for XPath on this
@@ -252,7 +252,7 @@ namespace DALTALIX
         /// Adds a date attribute written in XML Date Time format to the XML Document with content
         /// </summary>
         /// <param name="attributeName">string: name of the attribute</param>
-        /// <param name="dateTime">DateTime: of the data of the attribute</param>
+        /// <param name="date">DateTime: of the data of the attribute</param>
         /// <param name="parent">XmlNode: parent of the element</param>
         /// <returns>The attribute added</returns>
         public static XmlNode AddAttributeAsDate(string attributeName, DateTime date, XmlNode parent)
@@ -265,8 +265,8 @@ namespace DALTALIX
         /// <summary>
         /// Locates the next element in the XML Reader
         /// </summary>
-        /// <parm name="nodeName">string: Name of the element to look for</parm>
-        /// <parm name="reader">XmlReader: XML reader</parm>
+        /// <param name="nodeName">string: Name of the element to look for</param>
+        /// <param name="reader">XmlReader: XML reader</param>
         /// <returns>True if found</returns>
         public static bool FindElement(string nodeName, XmlReader reader)
         {
@@ -375,9 +375,9 @@ namespace DALTALIX
         /// <summary>
         /// Reads an attribute as an Int64 from the XML Reader
         /// </summary>
-        /// <parm name="reader">XmlReader: the XML reader</parm>
-        /// <parm name="nodeName">string: Attribute name to read from</parm>
-        /// <parm name="defaultValue">Int64: return this value if the attribute is missing</parm>
+        /// <param name="reader">XmlReader: the XML reader</param>
+        /// <param name="nodeName">string: Attribute name to read from</param>
+        /// <param name="defaultValue">Int64: return this value if the attribute is missing</param>
         /// <returns>(Int64) The attribute's value; OR the default value if missing</returns>
         public static Int64 ReadAttributeAsLong(XmlReader reader, string nodeName, Int64 defaultValue)
         {
@@ -401,9 +401,9 @@ namespace DALTALIX
         /// <summary>
         /// Reads an attribute as an UInt64 from the XML Reader
         /// </summary>
-        /// <parm name="reader">XmlReader: the XML reader</parm>
-        /// <parm name="nodeName">string: Attribute name to read from</parm>
-        /// <parm name="defaultValue">UInt64: return this value if the attribute is missing</parm>
+        /// <param name="reader">XmlReader: the XML reader</param>
+        /// <param name="nodeName">string: Attribute name to read from</param>
+        /// <param name="defaultValue">UInt64: return this value if the attribute is missing</param>
         /// <returns>(UInt64) The attribute's value; OR the default value if missing</returns>
         public static UInt64 ReadAttributeAsUInt64(XmlReader reader, string nodeName, UInt64 defaultValue)
         {
@@ -426,9 +426,9 @@ namespace DALTALIX
         /// <summary>
         /// Reads an attribute as an Int64 from the XML Reader
         /// </summary>
-        /// <parm name="reader">XmlReader: the XML reader</parm>
-        /// <parm name="nodeName">string: Attribute name to read from</parm>
-        /// <parm name="defaultValue">Int64: return this value if the attribute is missing</parm>
+        /// <param name="reader">XmlReader: the XML reader</param>
+        /// <param name="nodeName">string: Attribute name to read from</param>
+        /// <param name="defaultValue">Int64: return this value if the attribute is missing</param>
         /// <returns>(Int64) The attribute's value; OR the default value if missing</returns>
         public static Int64 ReadAttributeAsInt64(XmlReader reader, string nodeName, Int64 defaultValue)
         {
@@ -494,13 +494,13 @@ namespace DALTALIX
         }
 
 		/// <summary>
-		/// Reads an attribute from the XML Reader and uses the provide list to convert it to a number
+		/// Reads an attribute from the XML Reader and uses the provided list to convert it to a number
 		/// </summary>
 		/// <param name="reader">XmlReader: the XML reader</param>
 		/// <param name="list">TagList[]: list of tags that the attribute value should be defined in</param>
 		/// <param name="nodeName">string: Attribute name to read from</param>
 		/// <param name="defaultValue">int: return this value if the attribute is missing (and don't bother to look up the default value in list)</param>
-		/// <returns>(int) The attribute's value, lookup up in the list; OR the default value if missing</returns>
+		/// <returns>(int) The attribute's value, looked up in the list; OR the default value if missing</returns>
         public static int ReadAttributeAsTag(XmlReader reader, DALTALIX.TagList[] list, string nodeName, int defaultValue)
         {
             string readTag = reader.GetAttribute(nodeName);
@@ -513,7 +513,7 @@ namespace DALTALIX
         }
 
         /// <summary>
-        /// Reads an attribute and performs translation if needed from the XML Reader and uses the provide list to convert it to a number
+        /// Reads an attribute and performs translation if needed from the XML Reader and uses the provided list to convert it to a number
         /// </summary>
         /// <param name="reader">XmlReader: the XML reader</param>
         /// <param name="list">Translation[]: list of translations instructions</param>
@@ -557,7 +557,7 @@ namespace DALTALIX
         }
 
         /// <summary>
-        /// Removes incomplete (only first byes) unicode byte order mark (BOM) characters
+        /// Removes incomplete (only first bytes) unicode byte order mark (BOM) characters
         /// </summary>
         /// <param name="xml">string: string to remove any BOM chars from</param>
         /// <returns>string: xml without the BOM chars</returns>

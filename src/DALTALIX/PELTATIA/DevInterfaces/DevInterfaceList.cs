@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace DALTALIX.PELTATIA.DevInterfaces
 {
     /// <summary>
-    /// List of Devices enuemrated.
+    /// List of Devices enumerated.
     /// </summary>
     public class DevInterfaceList : IEnumerable<DevInterface>
     {
@@ -12,7 +12,7 @@ namespace DALTALIX.PELTATIA.DevInterfaces
         private List<DevInterface> m_list = new List<DevInterface>();
         #endregion
         /// <summary>
-        /// Determines if a device is already in the list of devices by it's GUID, Device Path, and DevInst
+        /// Determines if a device is already in the list of devices by its GUID, Device Path, and DevInst
         /// </summary>
         /// <param name="inf">The DevInterface() item to verify against the current list.</param>
         /// <returns>True if a duplicate is found, False if not.</returns>

@@ -72,9 +72,9 @@ namespace DALTALIX.PELTATIA.Devices
     public string Description { get { return m_sDescription; } set { m_sDescription = value; } }
 
     /// <summary>
-    /// Gets or sets the name of the friendly.
+    /// Gets or sets the friendly name.
     /// </summary>
-    /// <value>The name of the friendly.</value>
+    /// <value>The friendly name.</value>
     public string FriendlyName { get { return m_sFriendlyName; } set { m_sFriendlyName = value; } }
 
     /// <summary>
@@ -90,9 +90,9 @@ namespace DALTALIX.PELTATIA.Devices
     public string ParentPNPID { get { return m_sParentPNPID; } set { m_sParentPNPID = value; } }
 
     /// <summary>
-    /// Gets or sets a value indicating whether [inst found].
+    /// Gets or sets a value indicating whether the device instance was found.
     /// </summary>
-    /// <value><c>true</c> if [inst found]; otherwise, <c>false</c>.</value>
+    /// <value><c>true</c> if the device instance was found; otherwise, <c>false</c>.</value>
     public bool InstFound { get; set; }
 
     #region Private Fields
@@ -242,9 +242,9 @@ namespace DALTALIX.PELTATIA.Devices
     }
 
     /// <summary>
-    /// Statuses the specified b enabled.
+    /// Reads whether the device is enabled.
     /// </summary>
-    /// <param name="bEnabled">if set to <c>true</c> [b enabled].</param>
+    /// <param name="bEnabled">set to <c>true</c> if the device is enabled.</param>
     /// <returns></returns>
     public int Status(ref bool bEnabled)
     {
