@@ -131,9 +131,8 @@ namespace DALTALIX
                PE32.dwSize = (uint)Marshal.SizeOf(PE32);
                if (!kernel.Process32First(snap, ref PE32))
                {
-                    int error = Marshal.GetLastWin32Error();
                     // Trace information result code.
-                    Trace.WriteLine(string.Format("ParentPID:ProcessId Process32First error: {0}", error));
+                    Trace.WriteLine(string.Format("ParentPID:ProcessId Process32First error: {0}", Marshal.GetLastWin32Error()));
                     return 0;
                }
                do

@@ -16,8 +16,7 @@ namespace DALTALIX
             {
                 // Comparison uses the current culture. A null value matches only a null entry, and
                 // an empty list returns false.
-                int result = String.Compare(value, comp, bCaseInsensitive);
-                if (result == 0)
+                if (String.Compare(value, comp, bCaseInsensitive) == 0)
                 {
                     bFound = true;
                     break;

@@ -108,8 +108,7 @@ namespace DALTALIX
             // an empty text node.
             if ( textContent != null )
             {
-                XmlNode node = parent.OwnerDocument.CreateTextNode(textContent);
-                tag.AppendChild(node);
+                tag.AppendChild(parent.OwnerDocument.CreateTextNode(textContent));
             }
             return tag;
         }
@@ -129,8 +128,7 @@ namespace DALTALIX
             parent.AppendChild(tag);
             if ( textContent != null )
             {
-                XmlNode node = parent.OwnerDocument.CreateTextNode(textContent);
-                tag.AppendChild(node);
+                tag.AppendChild(parent.OwnerDocument.CreateTextNode(textContent));
             }
             return tag;
         }
@@ -508,8 +506,7 @@ namespace DALTALIX
                 return defaultValue;
             // The match ignores case. Text with no entry in list, including an empty attribute,
             // yields defaultValue.
-            int parsedTag = TagList.Find(list, readTag, defaultValue);
-            return parsedTag;
+            return TagList.Find(list, readTag, defaultValue);
         }
 
         /// <summary>

@@ -158,15 +158,13 @@ namespace DALTALIX.Volumes
 			{
 				if (m_driveTypes[i])
 				{
-					Guid guid = Volume.DriveTypeToInterfaceGuid(i, false);
-					m_interfaceList.Enumerate(guid);
+					m_interfaceList.Enumerate(Volume.DriveTypeToInterfaceGuid(i, false));
 				}
 			}
 
 			if (bHasFloppy)
 			{
-				Guid guid = Volume.DriveTypeToInterfaceGuid(2, true);
-				m_interfaceList.Enumerate(guid);
+				m_interfaceList.Enumerate(Volume.DriveTypeToInterfaceGuid(2, true));
 			}
 		}
 

@@ -217,8 +217,7 @@ namespace DALTALIX.PELTATIA.Devices
         if (!setupapi.SetupDiGetDeviceInstanceId(devSet, ref data, DeviceId, DeviceId.Capacity, IntPtr.Zero))
           DeviceId = new StringBuilder("");
 
-        int r = String.Compare(DeviceId.ToString(), PNPID, true);
-        if (r == 0)
+        if (String.Compare(DeviceId.ToString(), PNPID, true) == 0)
         {
           Error = 0;
           break;
