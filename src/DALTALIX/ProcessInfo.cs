@@ -197,7 +197,7 @@ namespace DALTALIX
         public static int Terminate(int pid)
         {
             IntPtr hSrcProc;
-            int iTimeout = 0;
+            int iAttempts = 0;
             int errCode = 0;
 
             // Makes up to 5 attempts, sleeping 75 ms after each failure, about 375 ms at most. The
@@ -228,8 +228,8 @@ namespace DALTALIX
                     break;
                 }
                 Thread.Sleep(75);
-                iTimeout++;
-            } while (iTimeout < 5);
+                iAttempts++;
+            } while (iAttempts < 5);
 
             return errCode;
         }

@@ -15,8 +15,8 @@ namespace DALTALIX.Collections.Generic
 		public NoThrowIndexKeyedCollection() : this(null) { }
 		public NoThrowIndexKeyedCollection(object owner) : base(owner)
 		{
-			// Only the owner constructor is shown here, so this collection always starts with an
-			// empty list and the base dictionary.
+			// This collection has only the owner constructors, so it always starts with an empty
+			// list and the base dictionary.
 			KeyDictionary = new NoThrowDictionary<TIndexKey, TKey>(List.Capacity);
 		}
 
