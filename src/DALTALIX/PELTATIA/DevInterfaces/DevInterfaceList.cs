@@ -71,12 +71,12 @@ namespace DALTALIX.PELTATIA.DevInterfaces
                             strucDetail.cbSize = (System.UInt32)System.Runtime.InteropServices.Marshal.SizeOf(typeof(DALTALIX.Native.Win32.setupapi.SP_DEVICE_INTERFACE_DETAIL_DATA_SIZE_OF));
                         }
 
-                        System.UInt32 size = 0;
-                        // size2 is the buffer length handed to setupapi, so a path longer than the
+                        System.UInt32 requiredSize = 0;
+                        // detailSize is the buffer length handed to setupapi, so a path longer than the
                         // managed struct can hold makes the call fail and that device is skipped.
-                        System.UInt32 size2 = (System.UInt32)System.Runtime.InteropServices.Marshal.SizeOf(typeof(DALTALIX.Native.Win32.setupapi.SP_DEVICE_INTERFACE_DETAIL_DATA));
+                        System.UInt32 detailSize = (System.UInt32)System.Runtime.InteropServices.Marshal.SizeOf(typeof(DALTALIX.Native.Win32.setupapi.SP_DEVICE_INTERFACE_DETAIL_DATA));
 
-                        if (DALTALIX.Native.Win32.setupapi.SetupDiGetDeviceInterfaceDetail(hDevInfo, ref interfaceStruct, ref strucDetail, size2, ref size, ref devData))
+                        if (DALTALIX.Native.Win32.setupapi.SetupDiGetDeviceInterfaceDetail(hDevInfo, ref interfaceStruct, ref strucDetail, detailSize, ref requiredSize, ref devData))
                         {
                             // Entries that are already listed are not added again, which keeps
                             // repeated calls to Enumerate from adding the same device twice.
