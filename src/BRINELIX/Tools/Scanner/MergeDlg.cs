@@ -798,7 +798,7 @@ namespace BRINELIX.Tools.Scanner
 
         private void MergeDlg_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(this, "SydaTo.chm", HelpNavigator.TopicId, "005");
+            Help.ShowHelp(this, HelpTopic.FILE, HelpNavigator.TopicId, HelpTopic.MERGE_DLG_ID);
         }
 
         private void btn_Click(object sender, EventArgs e)

@@ -96,7 +96,7 @@ namespace BRINELIX.Tools.Scanner {
         }
 
         private void SortDlg_HelpRequested(object sender, HelpEventArgs hlpevent) {
-            Help.ShowHelp(this, "SydaTo.chm", HelpNavigator.TopicId, "002");
+            Help.ShowHelp(this, HelpTopic.FILE, HelpNavigator.TopicId, HelpTopic.SORT_DLG_ID);
         }
 
         private void tsBtnOpenItem_Click(object sender, EventArgs e) {
