@@ -9,11 +9,11 @@ namespace BRINELIX.Tools.Scanner
     public class NoThrowStringKeyCollection<TItem> : DALTALIX.Collections.Generic.NoThrowKeyedCollection<string, TItem>, IZESComboBoxCellItemCollection where TItem : class, System.IEquatable<TItem>, DALTALIX.Collections.Generic.IKeyedCollectionItem<string>
     {          
         /// <summary>
-        /// Constructor for the No Throw standalone kraken
+        /// Constructor for the No Throw collection
         /// </summary>
         public NoThrowStringKeyCollection(): base() { }
         /// <summary>
-        /// Constructor for the No Throw protected member kraken
+        /// Constructor for the No Throw collection held by an owner
         /// </summary>
         public NoThrowStringKeyCollection(object owner): base(owner) { }
 
@@ -38,7 +38,7 @@ namespace BRINELIX.Tools.Scanner
         }
 
         /// <summary>
-        /// Determines the index of a specific item in the C<string, TItem>ollection>.
+        /// Determines the index of a specific item in the collection.
         /// </summary>
         /// <typeparam name="TItem">The type of the elements in the collection.</typeparam>
         /// <param name="item">The System.Object to locate in the System.Collections.Generic.List<>.</param>
@@ -65,11 +65,11 @@ namespace BRINELIX.Tools.Scanner
     public class NoThrowByteKeyCollection<TItem> : DALTALIX.Collections.Generic.NoThrowKeyedCollection<byte, TItem>, IZESComboBoxCellItemCollection where TItem : class, System.IEquatable<TItem>, DALTALIX.Collections.Generic.IKeyedCollectionItem<byte>
     {
         /// <summary>
-        /// Constructor for the No Throw standalone kraken
+        /// Constructor for the No Throw collection
         /// </summary>
         public NoThrowByteKeyCollection(): base() { }
         /// <summary>
-        /// Constructor for the No Throw protected member kraken
+        /// Constructor for the No Throw collection held by an owner
         /// </summary>
         public NoThrowByteKeyCollection(object owner): base(owner) { }
 
@@ -94,7 +94,7 @@ namespace BRINELIX.Tools.Scanner
         }
 
         /// <summary>
-        /// Determines the index of a specific item in the C<byte, TItem>ollection>.
+        /// Determines the index of a specific item in the collection.
         /// </summary>
         /// <typeparam name="TItem">The type of the elements in the collection.</typeparam>
         /// <param name="item">The System.Object to locate in the System.Collections.Generic.List<>.</param>
@@ -121,11 +121,11 @@ namespace BRINELIX.Tools.Scanner
     public class NoThrowUIntKeyCollection<TItem> : DALTALIX.Collections.Generic.NoThrowKeyedCollection<uint, TItem>, IZESComboBoxCellItemCollection where TItem : class, System.IEquatable<TItem>, DALTALIX.Collections.Generic.IKeyedCollectionItem<uint>
     {
         /// <summary>
-        /// Constructor for the No Throw standalone kraken
+        /// Constructor for the No Throw collection
         /// </summary>
         public NoThrowUIntKeyCollection(): base() { }
         /// <summary>
-        /// Constructor for the No Throw protected member kraken
+        /// Constructor for the No Throw collection held by an owner
         /// </summary>
         public NoThrowUIntKeyCollection(object owner): base(owner) { }
 
@@ -150,7 +150,7 @@ namespace BRINELIX.Tools.Scanner
         }
 
         /// <summary>
-        /// Determines the index of a specific item in the C<uint, TItem>ollection>.
+        /// Determines the index of a specific item in the collection.
         /// </summary>
         /// <typeparam name="TItem">The type of the elements in the collection.</typeparam>
         /// <param name="item">The System.Object to locate in the System.Collections.Generic.List<>.</param>
@@ -177,11 +177,11 @@ namespace BRINELIX.Tools.Scanner
     public class NoThrowUShortKeyCollection<TItem> : DALTALIX.Collections.Generic.NoThrowKeyedCollection<ushort, TItem>, IZESComboBoxCellItemCollection where TItem : class, System.IEquatable<TItem>, DALTALIX.Collections.Generic.IKeyedCollectionItem<ushort>
     {
         /// <summary>
-        /// Constructor for the No Throw standalone kraken
+        /// Constructor for the No Throw collection
         /// </summary>
         public NoThrowUShortKeyCollection(): base() { }
         /// <summary>
-        /// Constructor for the No Throw protected member kraken
+        /// Constructor for the No Throw collection held by an owner
         /// </summary>
         public NoThrowUShortKeyCollection(object owner): base(owner) { }
 
@@ -206,7 +206,7 @@ namespace BRINELIX.Tools.Scanner
         }
 
         /// <summary>
-        /// Determines the index of a specific item in the C<ushort, TItem>ollection>.
+        /// Determines the index of a specific item in the collection.
         /// </summary>
         /// <typeparam name="TItem">The type of the elements in the collection.</typeparam>
         /// <param name="item">The System.Object to locate in the System.Collections.Generic.List<>.</param>
@@ -233,11 +233,11 @@ namespace BRINELIX.Tools.Scanner
     public class NoThrowULongKeyCollection<TItem> : DALTALIX.Collections.Generic.NoThrowKeyedCollection<ulong, TItem>, IZESComboBoxCellItemCollection where TItem : class, System.IEquatable<TItem>, DALTALIX.Collections.Generic.IKeyedCollectionItem<ulong>
     {
         /// <summary>
-        /// Constructor for the No Throw standalone kraken
+        /// Constructor for the No Throw collection
         /// </summary>
         public NoThrowULongKeyCollection(): base() { }
         /// <summary>
-        /// Constructor for the No Throw protected member kraken
+        /// Constructor for the No Throw collection held by an owner
         /// </summary>
         public NoThrowULongKeyCollection(object owner): base(owner) { }
 
@@ -262,7 +262,7 @@ namespace BRINELIX.Tools.Scanner
         }
 
         /// <summary>
-        /// Determines the index of a specific item in the C<ulong, TItem>ollection>.
+        /// Determines the index of a specific item in the collection.
         /// </summary>
         /// <typeparam name="TItem">The type of the elements in the collection.</typeparam>
         /// <param name="item">The System.Object to locate in the System.Collections.Generic.List<>.</param>
