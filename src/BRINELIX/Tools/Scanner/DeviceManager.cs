@@ -328,10 +328,10 @@ namespace BRINELIX.Tools.Scanner
             ProductVersions.Add(new USBVersion(USBVersion.NOT_SET));
 
             // USB Vendors
-            NoThrowKeyedItemCollection<string> pids = new NoThrowKeyedItemCollection<string>();
-            NoThrowKeyedItemCollection<string> vendors = new NoThrowKeyedItemCollection<string>();
+            NoThrowKeyedItemCollection<string> productNames = new NoThrowKeyedItemCollection<string>();
+            NoThrowKeyedItemCollection<string> vendorNames = new NoThrowKeyedItemCollection<string>();
 
-            string productDescription = null;
+            string vendorName = null;
 
             using (StringReader reader = new StringReader(Properties.Resources.DeviceList))
             {
@@ -348,11 +348,11 @@ namespace BRINELIX.Tools.Scanner
                         if (index >= 0)
                         {
                             ushort vendorID = Convert.ToUInt16(line.Substring(0, index), 16);
-                            productDescription = line.Substring(index).Trim();
-                            productDescription = productDescription.Replace("[hex]", "");
+                            vendorName = line.Substring(index).Trim();
+                            vendorName = vendorName.Replace("[hex]", "");
 
                             // Last VID had no PIDs so make one up.
-                            if ((vid != (USBVendorID)null) && (vid.ProductIDs.Count == 0))
+                            if ((vid != null) && (vid.ProductIDs.Count == 0))
                             {
                                 pid = new USBProductID(vid);
                                 vid.ProductIDs.Add(pid);
@@ -363,26 +363,26 @@ namespace BRINELIX.Tools.Scanner
                             // name keeps it as is. Later vendors with the same name get the
                             // decimal vendor ID appended, for example "Acme VID#4660" for ID
                             // 0x1234.
-                            if (!vendors.Contains(productDescription))
+                            if (!vendorNames.Contains(vendorName))
                             {
-                                vendors.Add(new StringKeyedCollectionItem(productDescription));
+                                vendorNames.Add(new StringKeyedCollectionItem(vendorName));
                             }
                             else
                             {
                                 // With a count of 1, Split returns the whole string as its only
                                 // element, so this block keeps the description unchanged. The VID
                                 // suffix below is what makes the name unique.
-                                string[] spliters = productDescription.Split(new string[] { "Co", "CO", "Corp", "CORP", ",", "." }, 1, StringSplitOptions.RemoveEmptyEntries);
-                                if ((spliters != null) && (spliters.Length == 1) &&
-                                    (spliters[0] != null) && (spliters[0].Length > 0))
+                                string[] parts = vendorName.Split(new string[] { "Co", "CO", "Corp", "CORP", ",", "." }, 1, StringSplitOptions.RemoveEmptyEntries);
+                                if ((parts != null) && (parts.Length == 1) &&
+                                    (parts[0] != null) && (parts[0].Length > 0))
                                 {
-                                    productDescription = spliters[0];
+                                    vendorName = parts[0];
                                 }
 
-                                productDescription = string.Format("{0} VID#{1}", productDescription, string.Format(CultureInfo.CurrentCulture.NumberFormat, "{0:d}", vendorID));
+                                vendorName = string.Format("{0} VID#{1}", vendorName, string.Format(CultureInfo.CurrentCulture.NumberFormat, "{0:d}", vendorID));
                             }
 
-                            vid = new USBVendorID((uint)vendorID, productDescription);
+                            vid = new USBVendorID((uint)vendorID, vendorName);
                             VendorIDs.Add(vid);
                         }
 
@@ -398,29 +398,29 @@ namespace BRINELIX.Tools.Scanner
                             // before the hex parse. A value that is not hex, or that is larger
                             // than 0xFFFF, throws here and stops Initialize.
                             ushort productID = Convert.ToUInt16(line.Substring(0, index).Trim(), 16);
-                            string productDescJ = line.Substring(index).Trim();
+                            string productName = line.Substring(index).Trim();
 
                             // Product names are made unique across all vendors, not only within
                             // one. A repeated name gets its decimal product ID and the current
                             // vendor's name added, for example "Mouse PID#49152, Acme".
-                            if (!pids.Contains(productDescJ))
+                            if (!productNames.Contains(productName))
                             {
-                                pids.Add(new StringKeyedCollectionItem(productDescJ));
+                                productNames.Add(new StringKeyedCollectionItem(productName));
                             }
                             else
                             {
-                                productDescJ = string.Format(
+                                productName = string.Format(
                                     "{0} PID#{1}, {2}",
-                                    productDescJ,
+                                    productName,
                                     string.Format(CultureInfo.CurrentCulture.NumberFormat, "{0:d}", productID),
-                                    productDescription);
+                                    vendorName);
                             }
                             
 
                             // vid is the vendor built from the last hex line. Before the first
                             // vendor line it is still the vendor built from the option settings,
                             // so any tab lines there attach to that vendor.
-                            pid = new USBProductID(vid, (uint)productID, productDescJ);
+                            pid = new USBProductID(vid, (uint)productID, productName);
                             vid.ProductIDs.Add(pid);
                             ProductIDs.Add(pid);
                         }
@@ -431,7 +431,7 @@ namespace BRINELIX.Tools.Scanner
             }
 
             // The last VID had no PIDs either, so make one up too.
-            if ((vid != (USBVendorID)null) && (vid.ProductIDs.Count == 0))
+            if ((vid != null) && (vid.ProductIDs.Count == 0))
             {
                 pid = new USBProductID(vid);
                 vid.ProductIDs.Add(pid);
@@ -440,11 +440,11 @@ namespace BRINELIX.Tools.Scanner
 
             // The name sets are needed only while parsing and are released once the whole list has
             // been read.
-            pids.Clear();
-            pids = null;
+            productNames.Clear();
+            productNames = null;
 
-            vendors.Clear();
-            vendors = null;
+            vendorNames.Clear();
+            vendorNames = null;
 
             // The empty name gives the name selector a blank first row.
             USBNames.Add(new KeyedStringCellItem(string.Empty));
