@@ -465,21 +465,21 @@ namespace BRINELIX.Tools.Scanner {
                     // 65535 is the "not read" sentinel for the byte-sized descriptor fields and is
                     // kept. Values 256 to 65534 are replaced; for example, 300 becomes
                     // Options_Data_DeviceClass and DeviceClass is flagged.
-                    if (value != 65535)
+                    if (value != USBClassCode.NOT_SET)
                         if (value < 0 || value > 255) {
                             value = Settings.Default.Options_Data_DeviceClass;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.DeviceSubClass:
-                    if (value != 65535)
+                    if (value != USBClassCode.NOT_SET)
                         if (value < 0 || value > 255) {
                             value = Settings.Default.Options_Data_DeviceSubClass;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.DeviceProtocol:
-                    if (value != 65535)
+                    if (value != USBClassCode.NOT_SET)
                         if (value < 0 || value > 255) {
                             value = Settings.Default.Options_Data_DeviceProtocol;
                             mergeCol |= validateCol;
