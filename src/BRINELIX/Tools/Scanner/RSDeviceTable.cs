@@ -351,7 +351,7 @@ namespace BRINELIX.Tools.Scanner {
                     break;
                 case RSDMergeColumn.SerialNumber:
                     if (value != string.Empty)
-                        if (value == null || value.Length > 126) {
+                        if (value == null || value.Length > DeviceManager.USBSTR_MAXLEN) {
                             value = Settings.Default.Options_Data_SerialNumber;
                             mergeCol |= validateCol;
                         }
@@ -365,14 +365,14 @@ namespace BRINELIX.Tools.Scanner {
                     break;
                 case RSDMergeColumn.OSDeviceID:
                     if (value != string.Empty)
-                        if (value == null || value.Length > 256) {
+                        if (value == null || value.Length > DeviceManager.OSDEVICE_MAXLEN) {
                             value = Settings.Default.Options_Data_OSDeviceID;
                             mergeCol |= validateCol;
                         }
                     break;
                 case RSDMergeColumn.Comment:
                     if (value != string.Empty)
-                        if (value == null || value.Length > 1024) {
+                        if (value == null || value.Length > DeviceManager.COMMENT_MAXLEN) {
                             value = Settings.Default.Options_Data_Comment;
                             mergeCol |= validateCol;
                         }

@@ -527,21 +527,21 @@ namespace BRINELIX.Tools.Scanner {
                     // 126 matches the MaxLength of the manufacturer, product, serial and
                     // friendly-name columns.
                     if (value != string.Empty)
-                        if (value == null || value.Length > 126) {
+                        if (value == null || value.Length > DeviceManager.USBSTR_MAXLEN) {
                             value = Settings.Default.Options_Data_Manufacturer;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.Product:
                     if (value != string.Empty)
-                        if (value == null || value.Length > 126) {
+                        if (value == null || value.Length > DeviceManager.USBSTR_MAXLEN) {
                             value = Settings.Default.Options_Data_Product;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.SerialNumber:
                     if (value != string.Empty)
-                        if (value == null || value.Length > 126) {
+                        if (value == null || value.Length > DeviceManager.USBSTR_MAXLEN) {
                             value = Settings.Default.Options_Data_SerialNumber;
                             mergeCol |= validateCol;
                         }
@@ -556,14 +556,14 @@ namespace BRINELIX.Tools.Scanner {
                 case USBMergeColumn.OSDeviceID:
                     // 256 matches OSDeviceID.MaxLength.
                     if (value != string.Empty)
-                        if (value == null || value.Length > 256) {
+                        if (value == null || value.Length > DeviceManager.OSDEVICE_MAXLEN) {
                             value = Settings.Default.Options_Data_OSDeviceID;
                             mergeCol |= validateCol;
                         }
                     break;
                 case USBMergeColumn.OSDeviceClass:
                     if (value != string.Empty)
-                        if (value == null || value.Length > 256 || !BRINELIX.Tools.Scanner.OSDeviceClass.IsValidGuid(value)) {
+                        if (value == null || value.Length > DeviceManager.OSDEVICE_MAXLEN || !BRINELIX.Tools.Scanner.OSDeviceClass.IsValidGuid(value)) {
                             value = Settings.Default.Options_Data_OSDeviceClass;
                             mergeCol |= validateCol;
                         }
@@ -571,7 +571,7 @@ namespace BRINELIX.Tools.Scanner {
                 case USBMergeColumn.Comment:
                     // 1024 matches Comment.MaxLength.
                     if (value != string.Empty)
-                        if (value == null || value.Length > 1024) {
+                        if (value == null || value.Length > DeviceManager.COMMENT_MAXLEN) {
                             value = Settings.Default.Options_Data_Comment;
                             mergeCol |= validateCol;
                         }
