@@ -83,7 +83,7 @@ namespace BRINELIX.Tools.Scanner {
         }
         
         public USBHashRow AddRow(string hash, int usbDeviceId) {
-            USBHashRow rowUSBHashRow = this.NewUSBDeviceHashRow();
+            USBHashRow rowUSBHashRow = this.NewUSBHashRow();
             // The order is hash then device id, matching InitClass column order.
             rowUSBHashRow.ItemArray = new object[] {
                         hash,
@@ -92,7 +92,7 @@ namespace BRINELIX.Tools.Scanner {
             return rowUSBHashRow;
         }
 
-        public USBHashRow NewUSBDeviceHashRow() {
+        public USBHashRow NewUSBHashRow() {
             return (USBHashRow)NewRow();
         }
         
