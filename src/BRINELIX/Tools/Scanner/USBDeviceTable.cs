@@ -211,7 +211,7 @@ namespace BRINELIX.Tools.Scanner {
             }
         }
         
-        /// <summary>Duplicate USB Rows the database.</summary>
+        /// <summary>Duplicate USB rows in the database.</summary>
         public int DuplicateCount { get; set; }
         
         public int InvalidCount { get; set; }
