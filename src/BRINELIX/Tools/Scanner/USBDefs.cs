@@ -92,9 +92,9 @@ namespace BRINELIX.Tools.Scanner
 		public const string XML_STORAGE_DEVICE_REPORT = "TCStorageDeviceReport";
 
 		/// <summary>
-		/// This equals int.MaxValue, used to mark a numeric value as not set.
+		/// Marks a numeric value as not set.
 		/// </summary>
-		public const int NOT_SET = 2147483647;
+		public const int NOT_SET = int.MaxValue;
 
 	}
 }
