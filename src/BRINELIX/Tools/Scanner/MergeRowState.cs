@@ -1,13 +1,6 @@
 namespace BRINELIX.Tools.Scanner
 {
 	/// <summary>
-	/// Handler signature for manufacturer row change events.
-	/// </summary>
-	public delegate void ManufacturerRowChangeEventHandler (object sender, ManufacturerRowChangeEvent e);
-}
-namespace BRINELIX.Tools.Scanner
-{
-	/// <summary>
 	/// None is 0 and each flag below is its own value.
 	/// </summary>
 	public enum MergeRowState : byte
