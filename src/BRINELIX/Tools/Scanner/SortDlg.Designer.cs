@@ -126,6 +126,7 @@ namespace BRINELIX.Tools.Scanner {
             // 
             // grdSort
             // 
+            this.grdSort.AllowUserToAddRows = false;
             resources.ApplyResources(this.grdSort, "grdSort");
             this.grdSort.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.column,

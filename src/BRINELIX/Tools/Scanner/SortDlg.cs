@@ -338,8 +338,7 @@ namespace BRINELIX.Tools.Scanner {
         private void InitializeSortItem() {
 
             // Criteria are rebuilt in grid row order, so the first row is the first sort level.
-            // Rows without a column, such as a blank level or the new-row placeholder, are
-            // skipped.
+            // Rows without a column, such as a blank level, are skipped.
             _sortItem.Criteria.Clear();
 
             for (Int32 i = 0; i < grdSort.RowCount; i++) {
