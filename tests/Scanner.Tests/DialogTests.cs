@@ -275,6 +275,32 @@ namespace Scanner.Tests
 
             List<string> names = grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[grid.Columns["friendlyName"].Index].Value).ToList();
             Assert.Equal(new[] { "USB Mass Storage Device", "USB Input Device" }, names);
+
+            // Open Sort shows the opened item's levels in place of the blank first level. The
+            // open dialog is modal, so a timer picks the item in it.
+            SortItem saved = new SortItem("DialogTests by name");
+            saved.Criteria.Add(new SortCriteria(friendlyName, SortDirection.Descending));
+            Settings.Default.SortItems.Add(saved);
+            SortDlg opening = Show(new SortDlg(DocumentEvent.New, grid.Columns));
+            modified.SetValue(opening, false);
+            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 50 };
+            answer.Tick += (s, e) =>
+            {
+                Form list = Application.OpenForms.OfType<DataItemDlg>().FirstOrDefault();
+                if (list != null)
+                {
+                    answer.Stop();
+                    Find<ListBox>(list, "lstItems").SelectedItem = saved.Name;
+                    Find<Button>(list, "btnOK").PerformClick();
+                }
+            };
+            answer.Start();
+            Click(opening, "tsSort", "tsBtnOpenItem");
+            answer.Dispose();
+            Settings.Default.SortItems.Remove(saved);
+            levels = Find<DataGridView>(opening, "grdSort");
+            Assert.Equal(1, levels.RowCount);
+            Assert.Equal(new object[] { friendlyName, SortDirection.Descending }, new[] { levels[0, 0].Value, levels[1, 0].Value });
         }
 
         [Fact]

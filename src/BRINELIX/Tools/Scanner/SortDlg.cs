@@ -269,7 +269,7 @@ namespace BRINELIX.Tools.Scanner {
                     _sortItem = list.Item as SortItem;
                     _sortName = _sortItem.Name;
 
-                    grdSort.Rows.Clear();
+                    _sortBinding.Clear();
 
                     foreach (SortCriteria item in _sortItem.Criteria) {
                         // Rows are added through the binding source, so the grid and _criteria
