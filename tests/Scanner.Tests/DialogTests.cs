@@ -265,12 +265,13 @@ namespace Scanner.Tests
             Assert.True((bool)modified.GetValue(dlg));
             modified.SetValue(dlg, false);
             levels.ClearSelection();
-            levels.Rows[2].Selected = true;
+            levels.Rows[1].Selected = true;
             Click(dlg, "tsSort", "tsBtnRemoveLevel");
             Assert.True((bool)modified.GetValue(dlg));
+            Assert.Equal(new object[] { friendlyName, friendlyName }, new[] { levels[0, 0].Value, levels[0, 1].Value });
             modified.SetValue(dlg, false);
             dlg.Close();
-            Assert.Equal(new[] { friendlyName, serial }, dlg.Sort.Criteria.Select(c => c.Column));
+            Assert.Equal(new[] { friendlyName, friendlyName }, dlg.Sort.Criteria.Select(c => c.Column));
             form.ApplySort(dlg.Sort);
 
             List<string> names = grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[grid.Columns["friendlyName"].Index].Value).ToList();

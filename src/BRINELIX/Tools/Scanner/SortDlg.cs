@@ -391,22 +391,35 @@ namespace BRINELIX.Tools.Scanner {
                 grdSort.EndEdit();
             }
 
-            // Passing false means only displayed cells must be selected. In that case all rows go
-            // in one call.
-            if (grdSort.AreAllCellsSelected(false)) {
-                grdSort.Rows.Clear();
-            } else {
-                Int32
-                    rCount = grdSort.Rows.GetRowCount(
-                        DataGridViewElementStates.Selected);
+            // The selected levels are taken first, because leaving the current cell clears the
+            // selection. Passing false means only displayed cells must be selected; then all
+            // levels go in one call.
+            Boolean
+                all = grdSort.AreAllCellsSelected(false);
+            List<Object>
+                items = new List<Object>();
 
-                // The count is taken first and index 0 is removed each pass, because SelectedRows
-                // shrinks after every removal.
-                for (Int32 i = 0; i < rCount; i++) {
-                    grdSort.Rows.Remove(grdSort.SelectedRows[0]);
+            foreach (DataGridViewRow row in grdSort.SelectedRows) {
+                items.Add(_sortBinding[row.Index]);
+            }
+
+            // The grid is bound, so levels are taken out of the bound list. As in OnMove, the
+            // current cell is left first and no editor opens while the list changes.
+            DataGridViewEditMode
+                editMode = grdSort.EditMode;
+
+            grdSort.CurrentCell = null;
+            grdSort.EditMode = DataGridViewEditMode.EditProgrammatically;
+
+            if (all) {
+                _sortBinding.Clear();
+            } else {
+                foreach (Object item in items) {
+                    _sortBinding.Remove(item);
                 }
             }
 
+            grdSort.EditMode = editMode;
             _modified = true;
         }
 
