@@ -254,6 +254,11 @@ namespace Scanner.Tests
             Assert.Equal(new object[] { friendlyName, serial, friendlyName }, new[] { levels[0, 0].Value, levels[0, 1].Value, levels[0, 2].Value });
             Assert.True(levels.Rows[0].Selected);
 
+            // Down at once after Up puts the level back; no editor writes into another level.
+            Click(dlg, "tsSort", "tsBtnMoveDown");
+            Assert.Equal(new object[] { serial, friendlyName, friendlyName }, new[] { levels[0, 0].Value, levels[0, 1].Value, levels[0, 2].Value });
+            Click(dlg, "tsSort", "tsBtnMoveUp");
+
             // Leaving a cell edited to another value, and removing a level, mark the dialog
             // modified. The grid edits on enter, so making the cell current opens its editor; the
             // move left no editor behind to write into another level when the cell changes.

@@ -469,8 +469,13 @@ namespace BRINELIX.Tools.Scanner {
             }
 
             // The current cell is left first, so its editor cannot write into the level that
-            // moves into its row.
+            // moves into its row. No editor opens while the bound list changes: one opened then
+            // holds the entry of another level and writes it in when the current cell moves.
+            DataGridViewEditMode
+                editMode = grdSort.EditMode;
+
             grdSort.CurrentCell = null;
+            grdSort.EditMode = DataGridViewEditMode.EditProgrammatically;
             grdSort.ClearSelection();
 
             foreach (Int32 curRowIndex in rows) {
@@ -487,9 +492,7 @@ namespace BRINELIX.Tools.Scanner {
                 grdSort.Rows[newRowIndex].Selected = true;
             }
 
-            // The grid may open an editor on the current cell while the bound list changes; it
-            // is dropped, so it cannot write a stale entry into a level.
-            grdSort.CancelEdit();
+            grdSort.EditMode = editMode;
             _modified = true;
         }
         #endregion
